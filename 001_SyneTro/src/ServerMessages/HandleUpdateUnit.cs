@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace SyneTro.ServerMessages
+{
+    /// <summary>
+    /// Unit update messages are accepted and ignored.
+    /// </summary>
+    class HandleUpdateUnit : ServerResult
+    {
+
+        public System.Threading.Tasks.Task DoActionAsync(List<string> ProcessParameters)
+        {
+            return null;
+        }
+
+
+        public void DoAction(List<string> ProcessParameters)
+        {
+        }
+    }
+}
