@@ -8,6 +8,8 @@ using SyneTro.Helper;
 using Xamarin.Essentials;
 using static Xamarin.Essentials.Platform;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SyneTro.Droid.Environment))]
+
 namespace SyneTro.Droid
 {
 

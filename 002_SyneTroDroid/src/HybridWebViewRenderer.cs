@@ -3,6 +3,8 @@ using Android.Content;
 using Xamarin.Forms.Platform.Android;
 using static Android.Webkit.WebView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(SyneTro.HybridWebView), typeof(SyneTro.Droid.HybridWebViewRenderer))]
+
 namespace SyneTro.Droid
 {
     public class HybridWebViewRenderer : WebViewRenderer

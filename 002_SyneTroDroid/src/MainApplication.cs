@@ -14,6 +14,7 @@ namespace SyneTro.Droid
         public override void OnCreate()
         {
             base.OnCreate();
+            Plugin.FirebasePushNotification.FirebasePushNotificationManager.Initialize(this, true);
         }
     }
 }

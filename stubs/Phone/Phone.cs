@@ -1,0 +1,584 @@
+// Stand-in for the phone that runs the Android head (002_SyneTroDroid): it launches the application and the
+// launcher activity as Android does, prints the current page as text (title, toolbar, each visible element
+// with its x:Name or text, entries' values, list items with their index, open dialogs and popups) and
+// carries out the user's commands: show, tap, type, pick, toggle, back, menu, answer, js, finger, push,
+// offline, online. Everything that touches the app runs on the app's main thread.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.App;
+using Android.OS;
+using Android.Runtime;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Android;
+using AndroidScreen = Xamarin.Forms.Platform.Android.Screen;
+
+namespace SyneTro.Phone
+{
+    public class Phone
+    {
+        readonly object bus = new object();
+        readonly Dictionary<Element, string> names = new Dictionary<Element, string>();
+        readonly List<(Element owner, object item, Element view)> items = new List<(Element, object, Element)>();
+        readonly List<string> shown = new List<string>();
+        Activity activity;
+
+        public Phone(string dataFolder)
+        {
+            DataFolder = Path.GetFullPath(dataFolder);
+        }
+
+        public string DataFolder { get; }
+
+        /// <summary>Lines that the app's stand-ins showed on the screen (toasts, loading, files, ...).</summary>
+        public event Action<string> Shown;
+
+        public IReadOnlyList<string> ShownLines { get { lock (shown) return shown.ToList(); } }
+
+        public void Start()
+        {
+            Directory.CreateDirectory(DataFolder);
+            System.Environment.SetEnvironmentVariable("HOME", DataFolder);
+            System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+            System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+            MessagingCenter.Subscribe<object, string>(bus, "Phone.Show", (sender, text) =>
+            {
+                lock (shown)
+                    shown.Add(text);
+                Shown?.Invoke(text);
+            });
+            var assembly = typeof(SyneTro.Droid.MainActivity).Assembly;
+            Looper.MainLooper.Run(() =>
+            {
+                var appType = assembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ApplicationAttribute>() != null);
+                if (appType != null)
+                    ((Android.App.Application)Activator.CreateInstance(appType, IntPtr.Zero, JniHandleOwnership.DoNotTransfer)).OnCreate();
+                var launcher = assembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+                activity = (Activity)Activator.CreateInstance(launcher);
+                activity.PerformLaunch(null);
+                return true;
+            });
+            Settle();
+        }
+
+        public void Stop()
+        {
+            if (activity != null)
+                Looper.MainLooper.Run(() => { activity.PerformStop(); return true; });
+        }
+
+        /// <summary>Waits until the screen shows the text, or the time is up.</summary>
+        public bool WaitFor(string text, int seconds = 20)
+        {
+            var end = DateTime.UtcNow.AddSeconds(seconds);
+            while (DateTime.UtcNow < end)
+            {
+                if (Screen().Contains(text))
+                    return true;
+                Thread.Sleep(200);
+            }
+            return false;
+        }
+
+        public string Execute(string command)
+        {
+            var words = command.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return Screen();
+            string rest = words.Length > 1 ? words[1].Trim() : "";
+            string result;
+            try
+            {
+                result = words[0] switch
+                {
+                    "show" => null,
+                    "tap" => OnMain(() => Tap(rest)),
+                    "type" => OnMain(() => Type(rest)),
+                    "pick" => OnMain(() => Pick(rest)),
+                    "toggle" => OnMain(() => Toggle(rest)),
+                    "back" => OnMain(() => { activity.OnBackPressed(); return null; }),
+                    "menu" => OnMain(Menu),
+                    "answer" => OnMain(() => Answer(rest)),
+                    "js" => Js(rest),
+                    "finger" => Send("Phone.Finger", rest == "ok"),
+                    "push" => Send("Phone.Push", SplitTwo(rest)),
+                    "offline" => Send("Phone.Online", false),
+                    "online" => Send("Phone.Online", true),
+                    _ => "unknown command: " + words[0]
+                };
+            }
+            catch (Exception ex)
+            {
+                result = "error: " + (ex.InnerException ?? ex).Message;
+            }
+            Settle();
+            return (result == null ? "" : result + "\n") + Screen();
+        }
+
+        public string Screen()
+        {
+            return OnMain(() =>
+            {
+                AndroidScreen.Refresh();
+                var text = new StringBuilder();
+                Render(text);
+                return text.ToString();
+            });
+        }
+
+        static T OnMain<T>(Func<T> function) { return Looper.MainLooper.Run(function); }
+
+        static void Settle()
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                Thread.Sleep(150);
+                Looper.MainLooper.Run(() => { AndroidScreen.Refresh(); return true; });
+            }
+        }
+
+        string Send<T>(string message, T value)
+        {
+            OnMain(() => { MessagingCenter.Send<object, T>(bus, message, value); return true; });
+            return null;
+        }
+
+        static string[] SplitTwo(string text)
+        {
+            var parts = text.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            return new[] { parts.ElementAtOrDefault(0) ?? "", parts.ElementAtOrDefault(1) ?? "" };
+        }
+
+        // ---- the screen ----
+
+        void Render(StringBuilder text)
+        {
+            names.Clear();
+            items.Clear();
+            var pages = AndroidScreen.VisiblePages;
+            if (pages.Count == 0)
+            {
+                text.AppendLine("(no page)");
+                return;
+            }
+            var top = pages.LastOrDefault(p => p is ContentPage) ?? pages.Last();
+            var flyout = pages.OfType<FlyoutPage>().FirstOrDefault();
+            if (flyout != null && flyout.IsPresented)
+                top = flyout.Flyout;
+            text.AppendLine("== " + (top.Title ?? top.GetType().Name) + " ==");
+            foreach (var tabs in pages.OfType<TabbedPage>())
+                text.AppendLine("tabs: " + string.Join(" ", tabs.Children.Select(c => c == tabs.CurrentPage ? "[" + c.Title + "]*" : "[" + c.Title + "]")));
+            var toolbar = pages.SelectMany(p => p.ToolbarItems).ToList();
+            if (toolbar.Count > 0)
+                text.AppendLine("toolbar: " + string.Join(" ", toolbar.Select(t => "[" + t.Text + "]")));
+            if (AndroidScreen.IsBusy)
+                text.AppendLine("(busy)");
+            Name(top);
+            RenderElement(text, top, 0);
+            foreach (var popup in Popups())
+            {
+                text.AppendLine("-- popup " + popup.GetType().Name + " --");
+                Name(popup);
+                RenderElement(text, popup, 1);
+            }
+            lock (AndroidScreen.Dialogs)
+            {
+                foreach (var dialog in AndroidScreen.Dialogs)
+                {
+                    switch (dialog)
+                    {
+                        case AlertArguments a:
+                            text.AppendLine($"-- alert: {a.Title}: {a.Message} [{a.Accept}]" + (a.Cancel != null ? $" [{a.Cancel}]" : ""));
+                            break;
+                        case ActionSheetArguments s:
+                            text.AppendLine($"-- choose: {s.Title} " + string.Join(" ", s.Buttons.Concat(new[] { s.Destruction, s.Cancel }).Where(b => b != null).Select(b => "[" + b + "]")));
+                            break;
+                        case PromptArguments p:
+                            text.AppendLine($"-- prompt: {p.Title}: {p.Message} [{p.Accept}] [{p.Cancel}]");
+                            break;
+                    }
+                }
+            }
+        }
+
+        static IEnumerable<Page> Popups()
+        {
+            return Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack;
+        }
+
+        /// <summary>Names elements by the fields of the page or view that holds them (its x:Names).</summary>
+        void Name(Element owner)
+        {
+            foreach (var field in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (typeof(Element).IsAssignableFrom(field.FieldType) && field.GetValue(owner) is Element element && element != owner && !names.ContainsKey(element))
+                    names[element] = field.Name;
+            }
+        }
+
+        void RenderElement(StringBuilder text, Element element, int depth)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return;
+            if (element is ContentView || element is Page)
+                Name(element);
+            string indent = new string(' ', 2 * depth);
+            string describe = Describe(element);
+            names.TryGetValue(element, out var name);
+            if (describe != null)
+                text.AppendLine(indent + (name != null ? name + ": " : "") + describe);
+            else if (name != null && IsList(element))
+                text.AppendLine(indent + name + ":");
+            if (element is Page && !(element is ContentPage))
+                return;
+            int childDepth = describe != null || name != null ? depth + 1 : depth;
+            foreach (var (item, view) in ItemsOf(element))
+            {
+                items.Add((element, item, view));
+                text.AppendLine(indent + "  #" + items.Count + (view == null ? " " + item : ""));
+                if (view != null)
+                    RenderElement(text, view, childDepth + 1);
+            }
+            if (element is ItemsView || element is ListView)
+                return;
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                if (!items.Any(i => i.view == child))
+                    RenderElement(text, child, childDepth);
+        }
+
+        static bool IsList(Element element)
+        {
+            return element is ListView || element is ItemsView || element.GetType().Name == "SfListView";
+        }
+
+        static string Describe(Element element)
+        {
+            switch (element)
+            {
+                case Label label:
+                    var value = label.Text ?? label.FormattedText?.ToString();
+                    return string.IsNullOrEmpty(value) ? null : "\"" + value + "\"";
+                case Button button:
+                    return "[" + button.Text + "]";
+                case ImageButton _:
+                    return "[image button]";
+                case Entry entry:
+                    return "entry \"" + entry.Text + "\"" + (string.IsNullOrEmpty(entry.Text) && entry.Placeholder != null ? " (" + entry.Placeholder + ")" : "");
+                case Editor editor:
+                    return "editor \"" + editor.Text + "\"";
+                case SearchBar search:
+                    return "search \"" + search.Text + "\"";
+                case Switch toggle:
+                    return "switch " + (toggle.IsToggled ? "on" : "off");
+                case CheckBox check:
+                    return "check " + (check.IsChecked ? "on" : "off");
+                case Picker picker:
+                    return "picker \"" + picker.SelectedItem + "\" of " + string.Join(", ", picker.Items);
+                case DatePicker date:
+                    return "date " + date.Date.ToString("yyyy-MM-dd");
+                case TimePicker time:
+                    return "time " + time.Time;
+                case Xamarin.Forms.WebView web:
+                    return "web " + (web.Source as UrlWebViewSource)?.Url;
+                case ActivityIndicator busy:
+                    return busy.IsRunning ? "(busy)" : null;
+            }
+            var type = element.GetType();
+            if (type.Assembly == typeof(View).Assembly)
+                return null;
+            var text = type.GetProperty("Text", typeof(string));
+            if (text != null)
+                return "[" + text.GetValue(element) + "]";
+            var number = type.GetProperty("Value");
+            if (number != null && number.PropertyType != typeof(object) && !(element is Layout))
+                return type.Name + " " + number.GetValue(element);
+            return null;
+        }
+
+        static IEnumerable<(object item, Element view)> ItemsOf(Element element)
+        {
+            if (element is ListView list)
+            {
+                var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+                for (int i = 0; i < cells.Count; i++)
+                {
+                    var cell = cells[i];
+                    yield return (cell.BindingContext, cell is ViewCell viewCell ? (Element)viewCell.View : cell is TextCell textCell ? new Label { Text = textCell.Text + " " + textCell.Detail } : null);
+                }
+            }
+            else if (element is ItemsView itemsView && itemsView.ItemsSource != null)
+            {
+                foreach (var item in itemsView.ItemsSource)
+                {
+                    var template = itemsView.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, itemsView) : itemsView.ItemTemplate;
+                    var view = template?.CreateContent() as View;
+                    if (view != null)
+                        view.BindingContext = item;
+                    yield return (item, view);
+                }
+            }
+            else if (element.GetType().Name == "SfListView" && element is Layout<View> layout)
+            {
+                foreach (var child in layout.Children)
+                    yield return (child.BindingContext, child);
+            }
+        }
+
+        // ---- finding and acting ----
+
+        Element Find(string what)
+        {
+            Screen();
+            var key = what.TrimStart('#');
+            if (int.TryParse(key, out int index) && index >= 1 && index <= items.Count)
+                return items[index - 1].view ?? items[index - 1].owner;
+            var named = names.FirstOrDefault(n => n.Value == what).Key;
+            if (named != null)
+                return named;
+            var pages = AndroidScreen.VisiblePages;
+            var toolbar = pages.SelectMany(p => p.ToolbarItems).FirstOrDefault(t => t.Text == what);
+            if (toolbar != null)
+                return toolbar;
+            foreach (var element in All())
+            {
+                var text = element.GetType().GetProperty("Text", typeof(string))?.GetValue(element) as string;
+                if (text != null && string.Equals(text.Trim(), what, StringComparison.OrdinalIgnoreCase))
+                    return element;
+            }
+            throw new InvalidOperationException("nothing on screen is called " + what);
+        }
+
+        IEnumerable<Element> All()
+        {
+            foreach (var entry in items.Where(i => i.view != null))
+                foreach (var e in Tree(entry.view))
+                    yield return e;
+            foreach (var page in Popups().Concat(AndroidScreen.VisiblePages.Where(p => p is ContentPage).Reverse()))
+                foreach (var e in Tree(page))
+                    yield return e;
+        }
+
+        static IEnumerable<Element> Tree(Element element)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                yield break;
+            yield return element;
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                foreach (var e in Tree(child))
+                    yield return e;
+        }
+
+        string Tap(string what)
+        {
+            var element = Find(what);
+            var key = what.TrimStart('#');
+            if (int.TryParse(key, out int index) && index >= 1 && index <= items.Count)
+                return TapItem(items[index - 1]);
+            switch (element)
+            {
+                case ToolbarItem tool:
+                    ((IMenuItemController)tool).Activate();
+                    return null;
+                case Button button:
+                    button.SendPressed();
+                    button.SendClicked();
+                    button.SendReleased();
+                    return null;
+                case ImageButton image:
+                    image.SendClicked();
+                    return null;
+                case Switch toggle:
+                    toggle.IsToggled = !toggle.IsToggled;
+                    return null;
+                case CheckBox check:
+                    check.IsChecked = !check.IsChecked;
+                    return null;
+            }
+            if (Invoke(element, "SendClicked") || Invoke(element, "SendTapped"))
+                return null;
+            for (var e = element; e != null; e = e.Parent)
+            {
+                if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                {
+                    tap.SendTapped(view);
+                    return null;
+                }
+                var entry = items.FirstOrDefault(i => i.view == e);
+                if (entry.owner != null)
+                    return TapItem(entry);
+            }
+            return "nothing happens when " + what + " is tapped";
+        }
+
+        static bool Invoke(object target, string method, params object[] args)
+        {
+            var m = target.GetType().GetMethod(method, args.Select(a => a.GetType()).ToArray());
+            if (m == null)
+                return false;
+            m.Invoke(target, args);
+            return true;
+        }
+
+        string TapItem((Element owner, object item, Element view) entry)
+        {
+            switch (entry.owner)
+            {
+                case ListView list:
+                    var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+                    int index = cells.GetGlobalIndexOfItem(entry.item);
+                    list.NotifyRowTapped(index, cells[index]);
+                    return null;
+                case SelectableItemsView selectable:
+                    selectable.SelectedItem = entry.item;
+                    return null;
+            }
+            if (Invoke(entry.owner, "SendItemTapped", entry.item))
+                return null;
+            return "the list does not react to a tap";
+        }
+
+        string Type(string rest)
+        {
+            var parts = rest.Split(' ', 2);
+            var element = Find(parts[0]);
+            var text = parts.Length > 1 ? parts[1] : "";
+            switch (element)
+            {
+                case InputView input:
+                    input.Text = text;
+                    return null;
+                case SearchBar search:
+                    search.Text = text;
+                    return null;
+            }
+            foreach (var name in new[] { "Text", "Value" })
+            {
+                var property = element.GetType().GetProperty(name);
+                if (property != null && property.CanWrite)
+                {
+                    var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                    property.SetValue(element, type == typeof(object) ? double.Parse(text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture));
+                    return null;
+                }
+            }
+            return parts[0] + " takes no text";
+        }
+
+        string Pick(string rest)
+        {
+            var parts = rest.Split(' ', 2);
+            var element = Find(parts[0]);
+            var choice = parts.Length > 1 ? parts[1] : "";
+            switch (element)
+            {
+                case Picker picker:
+                    int index = picker.Items.IndexOf(choice);
+                    if (index < 0)
+                        return choice + " is not in " + parts[0];
+                    picker.SelectedIndex = index;
+                    return null;
+                case DatePicker date:
+                    date.Date = DateTime.Parse(choice, System.Globalization.CultureInfo.InvariantCulture);
+                    return null;
+                case TimePicker time:
+                    time.Time = TimeSpan.Parse(choice, System.Globalization.CultureInfo.InvariantCulture);
+                    return null;
+            }
+            var type = element.GetType();
+            var source = (type.GetProperty("ItemsSource")?.GetValue(element) as IEnumerable)?.Cast<object>().ToList();
+            if (source != null)
+            {
+                var display = type.GetProperty("DisplayMemberPath")?.GetValue(element) as string;
+                var item = source.FirstOrDefault(i => Shown(i, display) == choice);
+                if (item == null)
+                    return choice + " is not in " + parts[0];
+                var selectedIndex = type.GetProperty("SelectedIndex");
+                if (selectedIndex != null && selectedIndex.CanWrite)
+                    selectedIndex.SetValue(element, source.IndexOf(item));
+                else
+                    type.GetProperty("SelectedItem")?.SetValue(element, item);
+                return null;
+            }
+            return parts[0] + " has nothing to pick";
+        }
+
+        static string Shown(object item, string display)
+        {
+            if (item == null)
+                return null;
+            var property = string.IsNullOrEmpty(display) ? null : item.GetType().GetProperty(display);
+            if (property != null)
+                return property.GetValue(item)?.ToString();
+            return (item.GetType().GetProperty("Text")?.GetValue(item) ?? item).ToString();
+        }
+
+        string Toggle(string what)
+        {
+            switch (Find(what))
+            {
+                case Switch toggle:
+                    toggle.IsToggled = !toggle.IsToggled;
+                    return null;
+                case CheckBox check:
+                    check.IsChecked = !check.IsChecked;
+                    return null;
+                case Element other when other.GetType().GetProperty("IsChecked") is PropertyInfo property:
+                    var current = property.GetValue(other) as bool?;
+                    property.SetValue(other, !(current ?? false));
+                    return null;
+            }
+            return what + " is not a switch";
+        }
+
+        string Menu()
+        {
+            var flyout = AndroidScreen.VisiblePages.OfType<FlyoutPage>().FirstOrDefault();
+            if (flyout == null)
+                return "this page has no menu";
+            flyout.IsPresented = !flyout.IsPresented;
+            return null;
+        }
+
+        string Answer(string button)
+        {
+            object dialog;
+            lock (AndroidScreen.Dialogs)
+                dialog = AndroidScreen.Dialogs.LastOrDefault();
+            switch (dialog)
+            {
+                case AlertArguments alert:
+                    alert.SetResult(button == alert.Accept);
+                    return null;
+                case ActionSheetArguments sheet:
+                    sheet.SetResult(button);
+                    return null;
+                case PromptArguments prompt:
+                    prompt.SetResult(button == prompt.Cancel ? null : button);
+                    return null;
+            }
+            return "no dialog is open";
+        }
+
+        /// <summary>Plays the chart page's script: calls the jsBridge object that the web view renderer registered.</summary>
+        string Js(string rest)
+        {
+            var args = rest.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            var renderer = OnMain(() => AndroidScreen.Renderers.Values.OfType<WebViewRenderer>().FirstOrDefault());
+            if (renderer?.Control == null || !renderer.Control.JavascriptInterfaces.TryGetValue("jsBridge", out var bridge))
+                return "no chart page is on screen";
+            var method = bridge.GetType().GetMethods().First(m => m.GetCustomAttribute<Java.Interop.ExportAttribute>()?.Name == "invokeAction");
+            int before = renderer.Control.EvaluatedScripts.Count;
+            var result = Task.Run(() => method.Invoke(bridge, new object[] { args.ElementAtOrDefault(0) ?? "", args.ElementAtOrDefault(1) ?? "", args.ElementAtOrDefault(2) ?? "" })).Result;
+            Settle();
+            var evaluated = OnMain(() => renderer.Control.EvaluatedScripts.Skip(before).ToList());
+            return "returned: " + result + string.Concat(evaluated.Select(s => "\nevaluated: " + s));
+        }
+    }
+}

@@ -1,0 +1,30 @@
+// The phone stand-in's console: `dotnet run --project stubs/Phone -- <data folder>`, then typed commands.
+using System;
+
+namespace SyneTro.Phone
+{
+    static class Program
+    {
+        static int Main(string[] args)
+        {
+            if (args.Length < 1)
+            {
+                Console.Error.WriteLine("usage: Phone <data folder>");
+                return 2;
+            }
+            var phone = new Phone(args[0]);
+            phone.Shown += line => Console.WriteLine("[phone] " + line);
+            phone.Start();
+            Console.WriteLine(phone.Screen());
+            string command;
+            while ((command = Console.ReadLine()) != null)
+            {
+                if (command.Trim() == "quit")
+                    break;
+                Console.WriteLine(phone.Execute(command));
+            }
+            phone.Stop();
+            return 0;
+        }
+    }
+}
