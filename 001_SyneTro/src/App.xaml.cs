@@ -52,7 +52,24 @@ namespace SyneTro
             {
                 SavePreferences("SelectedLanguage", "EN");
             }
+            selectedTheme = theme;
             Models.Languages.FillLanguage(ReadPreferences("SelectedLanguage"), false, true);
+        }
+
+        static OSAppTheme selectedTheme = OSAppTheme.Dark;
+
+        /// <summary>
+        /// Merges the dictionary of the theme last passed to SetSelectedLanguage, or its
+        /// right-to-left twin; the dictionary also sets FlowDirction, which the pages bind their
+        /// FlowDirection to. Languages.FillLanguage calls it, so a language change swaps it too.
+        /// </summary>
+        public static void MergeThemeDictionary(bool rightToLeft)
+        {
+            ResourceDictionary theme = selectedTheme == OSAppTheme.Light
+                ? (rightToLeft ? (ResourceDictionary)new style.LightThemeRTL() : new style.LightTheme())
+                : (rightToLeft ? (ResourceDictionary)new style.DarkThemeRTL() : new style.DarkTheme());
+            Current.Resources.MergedDictionaries.Clear();
+            Current.Resources.MergedDictionaries.Add(theme);
         }
 
         /// <summary>
@@ -485,9 +502,9 @@ namespace SyneTro
             Vibrate();
         }
 
-        public static void ToastMSG(string msg, bool Iswarning = true, bool isInternetIssue = false)
+        public static void ToastMSG(string message, bool Iswarning = true, bool isInternetIssue = false)
         {
-            ToastMSGiOS(msg, Iswarning, true);
+            ToastMSGiOS(message, Iswarning, true);
         }
 
         /// <summary>
@@ -667,7 +684,7 @@ namespace SyneTro
         /// or local-only access counts as offline and adds a toast and a journal entry on every
         /// call.
         /// </summary>
-        public static bool HasInternetAsync(bool WithBackToLogin)
+        public static bool HasInternetAsync(bool WithBackToLogin = false)
         {
             if (Xamarin.Essentials.Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -683,7 +700,7 @@ namespace SyneTro
         /// at once. Both paths run on the main thread. The try covers only the scheduling, so
         /// errors inside the queued actions do not reach TrackError.
         /// </summary>
-        public static void NavigateToHomePage(bool confirm)
+        public static void NavigateToHomePage(bool confirm = false)
         {
             try
             {

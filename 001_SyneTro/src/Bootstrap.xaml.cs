@@ -1,6 +1,4 @@
 using SyneTro.Helper;
-using SyneTro.Helper.App;
-using SyneTro.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.CommunityToolkit.ObjectModel;

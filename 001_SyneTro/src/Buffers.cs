@@ -10,15 +10,11 @@ using SyneTro.Responses;
 using SyneTro.Models;
 using Xamarin.Forms;
 using MvvmHelpers;
-using VFXUTILS.Models;
-using VFXUTILS.Views;
 using SyneTro.Models.Responses;
 using SyneTro.Views;
 using Xamarin.Essentials;
-using SyneTro.Models.Requsets;
 using Rg.Plugins.Popup.Services;
 using SyneTro.ViewModels;
-using SyneTro.Dashboard;
 
 namespace SyneTro
 {
@@ -88,7 +84,7 @@ namespace SyneTro
 
         public int ComplementStep { get; internal set; }
         public Account ReportAccount { get; internal set; }
-        public StatementPage ReportsPage { get; internal set; }
+        public GridPage ReportsPage { get; internal set; }
 
       
         public List<Unit> AmountUnitsBuffer { get; set; }

@@ -164,7 +164,7 @@ namespace SyneTro
         /// zero and positive values, returns an empty string, so callers must treat "" as "no
         /// message".
         /// </summary>
-        string getError(long res)
+        internal static string getError(long res)
         {
             switch (res)
             {

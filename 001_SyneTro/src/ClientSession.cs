@@ -92,7 +92,7 @@ namespace SyneTro
         public bool IsLogining { get; internal set; }
         public bool AccountSwitched { get; set; } = false;
 
-        public ClientSession(string address, int port, string username, string password, string WlId, LoginViewModel loginviewmodel, string fcmtoken, bool _isSilentLogin) : base(address, port)
+        public ClientSession(string ip, int port, string username, string password, string WLID, LoginViewModel parent, string FcmToken, bool _isSilentLogin = false) : base(ip, port)
         {
             // TryAdd keeps the first entry if a key appears twice, so a later line with the same
             // key string does not replace the earlier one.
@@ -227,8 +227,8 @@ namespace SyneTro
 
             LocalTokensDictionary.TryAdd("ZQ+wY<s&%K_?x[SadXnL^B-D2L", new VFXToken(TokensEnum.CONNECT_HANDCHAKE_TOKEN, "ZQ+wY<s&%K_?x[SadXnL^B-D2L", "Handshake", 1, typeof(HandleShakeMessage)));
             LocalTokensDictionary.TryAdd("/eC*J5)u1N7itLb8$-8S`L4kfw", new VFXToken(TokensEnum.ROUT_SERVER_TOKEN, "/eC*J5)u1N7itLb8$-8S`L4kfw", "server routing", 2, typeof(HandleRoutingResult)));
-            LoginViewModel = loginviewmodel;
-            Address = address;
+            LoginViewModel = parent;
+            Address = ip;
             Port = port;
             // The username is stored upper-cased, and ChangeLogin does the same, so both login
             // paths send the same form.
@@ -236,8 +236,8 @@ namespace SyneTro
             Password = password;
             isSilentLogin = _isSilentLogin;
             UserType = "CLIENT";
-            WLID = WlId;
-            FCMToken = fcmtoken;
+            this.WLID = WLID;
+            FCMToken = FcmToken;
             // Rebinds SelectedServer to the entry in the current server list with the same company
             // name. If none matches, the constructor stops before ConnectAsync and no connection
             // is attempted.

@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using SQLite;
 
 using Newtonsoft.Json.Linq;
-using SyneTro.ServerConnection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 

@@ -2,19 +2,15 @@ using System;
 using SyneTro.ViewsModels;
 using SyneTro.Responses;
 using System.ComponentModel;
+using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace SyneTro
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HistoryView : ContentView, INotifyPropertyChanged
     {
-        public HistoryView ()
-		{
-			InitializeComponent ();
-		}
 
         // Card for one history entry: a header grid inside an expander, the details come from the content template.
         private object LoadHistoryItemTemplate()
@@ -149,6 +145,26 @@ namespace SyneTro
             expander.ContentTemplate = new DataTemplate(LoadHistoryDetailTemplate);
             historyFrame.Content = expander;
             return historyFrame;
+        }
+
+        // Body of a history card: ticket, commission and comment of the entry, one row each.
+        private object LoadHistoryDetailTemplate()
+        {
+            var grid = new Grid { Padding = new Thickness(25, 10), ColumnSpacing = 10, RowSpacing = 7 };
+            string[] captions = { "Ticket", "Commission", "Comment" };
+            string[] paths = { "Ticket", "Commission", "Note" };
+            for (int row = 0; row < captions.Length; row++)
+            {
+                var caption = CreateHistoryLabel(row, 0, 12, TextAlignment.Start, false);
+                caption.SetBinding(Label.TextProperty, ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = captions[row] }).ProvideValue(null));
+                caption.SetDynamicResource(Label.TextColorProperty, "HstryContentTextColor");
+                grid.Children.Add(caption);
+                var value = CreateHistoryLabel(row, 1, 12, TextAlignment.End, false);
+                value.SetBinding(Label.TextProperty, paths[row]);
+                value.SetDynamicResource(Label.TextColorProperty, "HstryContentTextColor");
+                grid.Children.Add(value);
+            }
+            return grid;
         }
 
         /// <summary>

@@ -15,19 +15,9 @@ using Syncfusion.Data.Extensions;
 
 namespace SyneTro
 {
-        [XamlCompilation(XamlCompilationOptions.Compile)]
         public partial class HistoryView : ContentView ,INotifyPropertyChanged
         {
             #region Constructor
-
-            public HistoryView()
-            {
-                // An empty back-button title shows no text on the back button of the next page.
-                NavigationPage.SetBackButtonTitle(this, string.Empty);
-                InitializeComponent();
-            }
-
-            public event PropertyChangedEventHandler PropertyChanged;
 
             private IList<AccountHistory> _ordersResponse;
 

@@ -21,7 +21,10 @@ namespace SyneTro
         bool selectedAccountChanged;
         public HistoryView()
         {
+            // An empty back-button title shows no text on the back button of the next page.
+            NavigationPage.SetBackButtonTitle(this, string.Empty);
             InitializeComponent();
+            HistoryList.ItemTemplate = new DataTemplate(LoadHistoryItemTemplate);
             // BindingContext must be assigned before the next line, because HistoryPageViewModel
             // reads it back with "as" and would be null before this.
             BindingContext = VertexAppManager.Instance.HistoryPageViewModel;

@@ -1,9 +1,5 @@
 using Syncfusion.ListView.XForms;
-using SyneTro.InteractionServices.PopUpServices;
-using SyneTro.LazyViews.EditPositionView;
 using SyneTro.Responses;
-using SyneTro.Services.CommandService;
-using SyneTro.Services.Dependency.IToastMessage;
 using SyneTro.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -11,17 +7,12 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NetTradeView : ContentView
     {
-        public NetTradeView()
-        {
-            InitializeComponent();
-            // Must run after InitializeComponent, since searchBar and TradesView are created there
-            // and would still be null before it.
-            ApplyBindings();
-        }
-
+        /// <summary>
+        /// Called by the constructor after InitializeComponent, since searchBar and TradesView are
+        /// created there and would still be null before it.
+        /// </summary>
         private void ApplyBindings()
         {
             // Bindings use property names only, so they resolve against whatever BindingContext

@@ -6,10 +6,17 @@ namespace SyneTro
 {
     public partial class NetTradeView : ContentView
     {
+        /// <summary>
+        /// Body of each net-trade card's expander (NetTradeView.xaml binds ContentTemplate to it).
+        /// </summary>
+        public DataTemplate DetailsTemplate => new DataTemplate(new OpenPositionTemplate.OpenPositionDetailsTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
+
         private sealed partial class OpenPositionTemplate
         {
             internal sealed partial class OpenPositionDetailsTemplate
             {
+                internal object[] parentValues;
+
                 internal object LoadDataTemplate()
                 {
                     var detailsView = new SfEffectsView

@@ -7,8 +7,6 @@ using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using RestSharp;
 using Syncfusion.SfDataGrid.XForms;
-using SyneTro.Renderers.DrawerRenderer;
-using SyneTro.Requests;
 using SyneTro.Responses;
 using SyneTro.ViewModels;
 using SyneTro.Views;
@@ -19,7 +17,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NetTradeView : ContentView
     {
     }

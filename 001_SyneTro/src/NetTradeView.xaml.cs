@@ -3,7 +3,6 @@ using SyneTro.ViewModels;
 using Syncfusion.ListView.XForms;
 using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.XForms.ComboBox;
-using SyneTro.ExtensionMethods;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Syncfusion.DataSource;
@@ -18,6 +17,7 @@ namespace SyneTro
             // InitializeComponent must run first so TradesView exists before TradeListDataSource
             // is read.
             InitializeComponent();
+            ApplyBindings();
 
             VertexAppManager.Instance.NetTradePage = this;
 

@@ -6,10 +6,9 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuoteView : Xamarin.Forms.ContentView
     {
-        internal static readonly DataTemplate SymbolGroupTemplate = new DataTemplate(CreateSymbolGroupView);
+        public static readonly DataTemplate SymbolGroupTemplate = new DataTemplate(CreateSymbolGroupView);
 
         /// <summary>
         /// The template calls this factory for every symbol group, so each tab gets its own

@@ -62,6 +62,7 @@ namespace SyneTro
             // it is null until this line runs.
             this.BindingContext = VertexAppManager.Instance.QuoteViewModel;
             this.InitializeComponent();
+            headerWatchALLView.ItemTemplate = SymbolGroupTemplate;
 
             QuoteViewModel.QuotePage = this;
             VertexAppManager.Instance.QuotePage = this;

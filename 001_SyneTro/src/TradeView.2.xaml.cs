@@ -10,6 +10,8 @@ namespace SyneTro
     {
         private sealed partial class aq
         {
+            internal TradeView root;
+
             /// <summary>
             /// Builds one trade card: a frame wrapping an expander whose header is a two-row grid.
             /// Returns the frame as the template root.
@@ -248,26 +250,9 @@ namespace SyneTro
                 // Because the grid becomes the header, it stays visible while the body collapses.
                 expander.Header = headerGrid;
 
-                var contentTemplate = new DataTemplate();
-                // The child loader gets a value array three slots longer than this one: slot 0
-                // holds the content template, slot 1 the expander and slot 2 the frame, and the
-                // parent values follow from slot 3. With two parent values, for example, the new
-                // array has five entries and the parents sit at 3 and 4. Keep this layout if the
-                // loader ar reads by index.
-                var contentValues = new object[parentValues.Length + 3];
-                System.Array.Copy(parentValues, 0, contentValues, 3, parentValues.Length);
-                contentValues[0] = contentTemplate;
-                contentValues[1] = expander;
-                contentValues[2] = frame;
-                var contentLoader = new ar();
-                contentLoader.parentValues = contentValues;
-                // The child loader shares this root, so it can also look up named elements such as
-                // orderList.
-                contentLoader.root = root;
-                ((IDataTemplate)contentTemplate).LoadTemplate = new System.Func<object>(contentLoader.LoadDataTemplate);
-                // Only a template is assigned here, so the expander's body is built by the ar
-                // loader, not inside this method.
-                expander.ContentTemplate = contentTemplate;
+                // Only a template is assigned here, so the expander's body is built by
+                // CreateOrderDetailsView, not inside this method.
+                expander.ContentTemplate = new DataTemplate(CreateOrderDetailsView);
 
                 // The expander fills the frame, so the frame's padding and border surround both
                 // the header and the expanded body.

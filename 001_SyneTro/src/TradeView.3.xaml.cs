@@ -1,12 +1,5 @@
 using SyneTro.CustomControls;
 using SyneTro.Helpers;
-using SyneTro.Localization;
-using SyneTro.Model;
-using SyneTro.Model.Request;
-using SyneTro.Model.Response;
-using SyneTro.Model.SearchHistory;
-using SyneTro.Services;
-using SyneTro.Statics;
 using SyneTro.ViewModels;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
@@ -14,16 +7,19 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TradeView : ContentView
 	{
 		public TradeView()
 		{
 			InitializeComponent();
+			VertexAppManager.Instance.TradePage = this;
+			tradeList.ItemTemplate = new DataTemplate(LoadTradeItem);
+			orderList.ItemTemplate = new DataTemplate(new aq { root = this }.LoadDataTemplate);
+			fixedList.ItemTemplate = CreateFixedTradeTemplate();
 		}
 
 		/// <summary>
-		/// Builds the order details grid in code; it is never attached by this class.
+		/// Builds the details grid that the trade and order cards show when expanded.
 		/// </summary>
 		private static Grid CreateOrderDetailsView()
 		{

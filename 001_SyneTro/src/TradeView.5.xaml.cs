@@ -4,26 +4,17 @@ using Xamarin.Forms.Xaml;
 
 using SyneTro.CustomControls;
 using SyneTro.Models;
-using SyneTro.Data;
 using Syncfusion.XForms.PopupLayout;
-using SyneTro.CustPopup;
 using SyneTro.Responses;
 using SyneTro.ViewModels;
 using SyneTro.Converters;
-using SyneTro.Exceptions;
 using Xamarin.CommunityToolkit.Extensions;
 using ToolkitExpander = Xamarin.CommunityToolkit.UI.Views.Expander;
 
 namespace SyneTro
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class TradeView : ContentView
 	{
-		public TradeView ()
-		{
-			InitializeComponent ();
-		}
-
 		// Item layout of the fixed trades list: a collapsible card per trade.
 		private DataTemplate CreateFixedTradeTemplate ()
 		{
@@ -249,20 +240,6 @@ namespace SyneTro
 			label.SetBinding (Label.TextProperty, new Binding (path));
 			label.SetDynamicResource (Label.TextColorProperty, "TrdContentTextColor");
 			return label;
-		}
-
-		/// <summary>
-		/// Looks in this view's resources first, then in the application's. Returns null when the
-		/// key is missing or the value is not an IValueConverter, and the binding then runs without
-		/// a converter.
-		/// </summary>
-		private IValueConverter FindConverter (string key)
-		{
-			if (Resources != null && Resources.TryGetValue (key, out object value))
-				return value as IValueConverter;
-			if (Application.Current != null && Application.Current.Resources.TryGetValue (key, out value))
-				return value as IValueConverter;
-			return null;
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using SyneTro.Helpers;
-using SyneTro.Resources;
 using SyneTro.Responses;
 using SyneTro.ViewModels;
 using Xamarin.CommunityToolkit.Extensions;
@@ -16,7 +15,7 @@ namespace SyneTro
         /// <summary>
         /// Builds one position card in code: an Expander whose header holds checkbox, instrument
         /// info, side/result and an expand arrow, and whose body is produced on demand by
-        /// LoadTradeDetails. Bindings on the card resolve against the position item, so the caller
+        /// CreateOrderDetailsView. Bindings on the card resolve against the position item, so the caller
         /// must set each card's BindingContext to one position.
         /// </summary>
         private View LoadTradeItem()
@@ -244,7 +243,7 @@ namespace SyneTro
             expander.Header = header;
             // Using a ContentTemplate means the detail view is built only when the card is first
             // expanded, keeping long lists cheaper to render.
-            expander.ContentTemplate = new DataTemplate(LoadTradeDetails);
+            expander.ContentTemplate = new DataTemplate(CreateOrderDetailsView);
 
             card.Content = expander;
             // The card is wrapped in a StackLayout so the returned view can be used as a template
@@ -252,6 +251,12 @@ namespace SyneTro
             root.Children.Add(card);
             return root;
         }
+
+        public Syncfusion.DataSource.DataSource TradeListDataSource => tradeList.DataSource;
+
+        public Syncfusion.DataSource.DataSource OrderListDataSource => orderList.DataSource;
+
+        public Syncfusion.DataSource.DataSource FixedOrderListDataSource => fixedList.DataSource;
 
         /// <summary>
         /// Looks up a converter by key, preferring this view's own resources over the

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.CommunityToolkit.Helpers;
-using CSharp.OperationResult;
 
 namespace SyneTro
 {
@@ -8,7 +7,7 @@ namespace SyneTro
     /// Static formatting and conversion helpers. Each method catches its own errors, reports them
     /// through TrackError and returns a fallback string instead of throwing.
     /// </summary>
-    public sealed class VFXUtils
+    public class VFXUtils
     {
         /// <summary>
         /// Uses the absolute value of decimals as the number of places, and 10 or more gives 8

@@ -71,9 +71,16 @@ namespace Android.Net
     }
 }
 
-namespace Android.Hardware.Lights { }
+namespace Android.Hardware.Lights
+{
+    // Only imported by the app; a type makes the namespace exist.
+    static class LightsNamespace { }
+}
 
-namespace Android.Widget { }
+namespace Android.Widget
+{
+    static class WidgetNamespace { }
+}
 
 namespace Android.Content
 {

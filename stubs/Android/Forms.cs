@@ -288,6 +288,8 @@ namespace Xamarin.Forms.Platform.Android
             var root = app?.MainPage;
             if (root != null)
                 AddVisible(root.Navigation.ModalStack.LastOrDefault() ?? root, now);
+            foreach (var page in now)
+                page.IsPlatformEnabled = true;
             foreach (var page in visible.Except(now).ToList())
                 page.SendDisappearing();
             foreach (var page in now.Except(visible).ToList())

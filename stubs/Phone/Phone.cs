@@ -103,7 +103,7 @@ namespace SyneTro.Phone
                     "type" => OnMain(() => Type(rest)),
                     "pick" => OnMain(() => Pick(rest)),
                     "toggle" => OnMain(() => Toggle(rest)),
-                    "back" => OnMain(() => { activity.OnBackPressed(); return null; }),
+                    "back" => OnMain(Back),
                     "menu" => OnMain(Menu),
                     "answer" => OnMain(() => Answer(rest)),
                     "js" => Js(rest),
@@ -454,9 +454,6 @@ namespace SyneTro.Phone
                 case InputView input:
                     input.Text = text;
                     return null;
-                case SearchBar search:
-                    search.Text = text;
-                    return null;
             }
             foreach (var name in new[] { "Text", "Value" })
             {
@@ -496,7 +493,7 @@ namespace SyneTro.Phone
             if (source != null)
             {
                 var display = type.GetProperty("DisplayMemberPath")?.GetValue(element) as string;
-                var item = source.FirstOrDefault(i => Shown(i, display) == choice);
+                var item = source.FirstOrDefault(i => DisplayOf(i, display) == choice);
                 if (item == null)
                     return choice + " is not in " + parts[0];
                 var selectedIndex = type.GetProperty("SelectedIndex");
@@ -509,7 +506,7 @@ namespace SyneTro.Phone
             return parts[0] + " has nothing to pick";
         }
 
-        static string Shown(object item, string display)
+        static string DisplayOf(object item, string display)
         {
             if (item == null)
                 return null;
@@ -535,6 +532,16 @@ namespace SyneTro.Phone
                     return null;
             }
             return what + " is not a switch";
+        }
+
+        string Back()
+        {
+            var popups = Rg.Plugins.Popup.Services.PopupNavigation.Instance;
+            if (popups.PopupStack.Count > 0)
+                popups.PopAsync();
+            else
+                activity.OnBackPressed();
+            return null;
         }
 
         string Menu()

@@ -4,6 +4,7 @@ using Syncfusion.DataSource;
 using Syncfusion.ListView.XForms;
 using SyneTro.Converters;
 using SyneTro.ViewModels;
+using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
@@ -66,7 +67,7 @@ namespace SyneTro.CustomControls
             Resources = resources;
 
             oneClickTradingQuoteList = new SfListView { StyleId = "oneClickTradingQuoteList" };
-            oneClickTradingQuoteList.SetValue(Layout.PaddingProperty, new Thickness(0));
+            oneClickTradingQuoteList.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0));
             oneClickTradingQuoteList.SetValue(AndroidListView.IsFastScrollEnabledProperty, false);
             oneClickTradingQuoteList.SetValue(SfListView.AutoFitModeProperty, AutoFitMode.None);
             oneClickTradingQuoteList.SwipeReset += oneClickTradingQuoteList_SwipeReset;
@@ -79,7 +80,7 @@ namespace SyneTro.CustomControls
             oneClickTradingQuoteList.ScrollStateChanged += oneClickTradingQuoteList_ScrollStateChanged;
             oneClickTradingQuoteList.SetValue(SfListView.IsScrollBarVisibleProperty, false);
             oneClickTradingQuoteList.SetValue(SfListView.IsScrollingEnabledProperty, true);
-            oneClickTradingQuoteList.SetValue(SfListView.ListViewCachingStrategyProperty, ListViewCachingStrategy.CreateNewTemplate);
+            oneClickTradingQuoteList.SetValue(SfListView.ListViewCachingStrategyProperty, Syncfusion.ListView.XForms.ListViewCachingStrategy.CreateNewTemplate);
             oneClickTradingQuoteList.SetValue(SfListView.ItemsSourceChangeCachingStrategyProperty, ItemsSourceChangeCachingStrategy.ClearItems);
             oneClickTradingQuoteList.BackgroundColor = Color.FromHex("#33808080");
             oneClickTradingQuoteList.HorizontalOptions = LayoutOptions.FillAndExpand;
@@ -124,6 +125,58 @@ namespace SyneTro.CustomControls
             // ProvideValue needs a service provider exposing IProvideValueTarget for the setter;
             // without it the extension cannot build the theme binding.
             return ((IMarkupExtension<BindingBase>)themeBinding).ProvideValue(new SetterValueTarget(setter));
+        }
+
+        private sealed class QuoteItemTemplate
+        {
+            internal object[] parentValues;
+            internal OneClickQuotesListView root;
+
+            // One quote card: favourite star and name, bid and ask, then the one-click SELL and BUY buttons.
+            internal object LoadDataTemplate()
+            {
+                var grid = new Grid { Padding = new Thickness(10, 5), ColumnSpacing = 5, RowSpacing = 5 };
+                grid.SetDynamicResource(VisualElement.BackgroundColorProperty, "AdvFrmBgColor");
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+                // The page's handlers read the symbol from CommandParameter, so it carries Value.
+                var favorite = new Button { BackgroundColor = Color.Transparent, ImageSource = "ic_star_transparant", WidthRequest = 40 };
+                favorite.SetBinding(Button.CommandParameterProperty, "Value");
+                favorite.Clicked += root.Button_Clicked;
+                grid.Children.Add(favorite, 0, 0);
+
+                var name = new Label { FontAttributes = FontAttributes.Bold, FontSize = 16, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center };
+                name.SetBinding(Label.TextProperty, "Value.Name");
+                name.SetDynamicResource(Label.TextColorProperty, "AdvCuruncyTextColor");
+                grid.Children.Add(name, 1, 3, 0, 1);
+
+                grid.Children.Add(CreatePriceLabel("Value.FormattedBidWithSpread", "Value.BidProMWBgColor"), 1, 1);
+                grid.Children.Add(CreatePriceLabel("Value.FormattedAskWithSpread", "Value.AskProMWBgColor"), 2, 1);
+
+                var sell = new Button { CornerRadius = 7 };
+                sell.SetBinding(Button.CommandParameterProperty, "Value");
+                sell.SetBinding(VisualElement.IsEnabledProperty, new Binding("Value.SellButtonDisabled", converter: (IValueConverter)root.Resources["boolConverter"]));
+                sell.SetBinding(Button.TextProperty, ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "SELL" }).ProvideValue(null));
+                sell.Clicked += root.sellButton_Clicked;
+                grid.Children.Add(sell, 1, 2);
+
+                var buy = new Button { CornerRadius = 7 };
+                buy.SetBinding(Button.CommandProperty, new Binding("BindingContext.BuyButtonCommand", source: parentValues[1]));
+                buy.SetBinding(Button.CommandParameterProperty, ".");
+                buy.SetBinding(Button.TextProperty, ((IMarkupExtension<BindingBase>)new TranslateExtension { Text = "BUY" }).ProvideValue(null));
+                grid.Children.Add(buy, 2, 2);
+                return grid;
+            }
+
+            private static Label CreatePriceLabel(string textPath, string colorPath)
+            {
+                var label = new Label { FontAttributes = FontAttributes.Bold, FontSize = 16, HorizontalTextAlignment = TextAlignment.Center };
+                label.SetBinding(Label.TextProperty, textPath);
+                label.SetBinding(Label.TextColorProperty, colorPath);
+                return label;
+            }
         }
 
         private sealed class SetterValueTarget : IServiceProvider, IProvideValueTarget

@@ -9,6 +9,8 @@ using Xamarin.Forms.Xaml.Internals;
 
 namespace SyneTro.CustomControls {
     public partial class OneClickSimpleQuotesListView : ContentView {
+        private SfListView oneClickTradingQuoteList;
+
         /// <summary>
         /// Builds the view in code: resources and button style must be set before the list binds
         /// QuotesTapCommand to the new QuoteViewModel.
@@ -63,7 +65,7 @@ namespace SyneTro.CustomControls {
 
             var quoteList = new SfListView {
                 Margin = new Thickness(0d),
-                ListViewCachingStrategy = ListViewCachingStrategy.CreateNewTemplate,
+                ListViewCachingStrategy = Syncfusion.ListView.XForms.ListViewCachingStrategy.CreateNewTemplate,
                 ItemsSourceChangeCachingStrategy = ItemsSourceChangeCachingStrategy.ClearItems,
                 AllowSwiping = false,
                 SwipeOffset = 270d,
@@ -77,7 +79,7 @@ namespace SyneTro.CustomControls {
                 SelectionMode = Syncfusion.ListView.XForms.SelectionMode.Multiple,
                 VerticalOptions = LayoutOptions.FillAndExpand,
             };
-            quoteList.SetValue(Layout.PaddingProperty, new Thickness(0d));
+            quoteList.SetValue(Xamarin.Forms.Layout.PaddingProperty, new Thickness(0d));
             quoteList.SetValue(Xamarin.Forms.PlatformConfiguration.AndroidSpecific.ListView.IsFastScrollEnabledProperty, false);
             quoteList.SwipeReset += oneClickTradingQuoteList_SwipeReset;
             quoteList.SwipeStarted += oneClickTradingQuoteList_SwipeStarted;
@@ -85,10 +87,7 @@ namespace SyneTro.CustomControls {
             quoteList.ScrollStateChanged += oneClickTradingQuoteList_ScrollStateChanged;
             quoteList.SetBinding(SfListView.TapCommandProperty, "QuotesTapCommand");
 
-            var itemTemplateHolder = new QuoteItemTemplate();
-            var itemTemplate = new DataTemplate(itemTemplateHolder.LoadDataTemplate);
-            itemTemplateHolder.parentValues = new object[] { itemTemplate, quoteList, this };
-            itemTemplateHolder.root = this;
+            var itemTemplate = new DataTemplate(LoadQuoteItemTemplate);
             quoteList.SetValue(SfListView.ItemTemplateProperty, itemTemplate);
 
             var dataSource = new Syncfusion.DataSource.DataSource();

@@ -120,7 +120,7 @@ namespace SyneTro.CustomControls
         private void oneClickTradingQuoteList_Swiping(object sender, Syncfusion.ListView.XForms.SwipingEventArgs e)
         {
             // Left swipes open a wider panel and need a longer drag to trigger than right swipes.
-            if (e.SwipeDirection == SwipeDirection.Left)
+            if (e.SwipeDirection == Syncfusion.ListView.XForms.SwipeDirection.Left)
 
             {
                 this.QuoteList.SwipeOffset = 270;

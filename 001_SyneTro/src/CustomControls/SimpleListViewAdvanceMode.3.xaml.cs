@@ -13,6 +13,8 @@ namespace SyneTro.CustomControls
     {
         private sealed partial class pm
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 // The list view is found by name through the parent name scopes, not passed in. If

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SqliteDB;
 using Syncfusion.ListView.XForms;
 using SyneTro.Responses;
 using SyneTro.ViewModels;
@@ -38,6 +37,7 @@ namespace SyneTro.CustomControls
         public SimpleListViewAdvanceMode(QuoteViewModel quoteViewModel)
         {
             InitializeComponent();
+            quoteList.ItemTemplate = new DataTemplate(new pm { parentValues = new object[] { this } }.LoadDataTemplate);
             QuoteViewModel = quoteViewModel;
             this.BindingContext = QuoteViewModel;
             quoteList.ItemDragging += QuoteList_ItemDragging;
@@ -119,7 +119,7 @@ namespace SyneTro.CustomControls
         {
             // A left swipe opens a wider action area (270) than other directions (90); each
             // threshold is about half its offset, 140 and 45.
-            if (e.SwipeDirection == SwipeDirection.Left)
+            if (e.SwipeDirection == Syncfusion.ListView.XForms.SwipeDirection.Left)
             {
                 QuoteList.SwipeOffset = 270;
                 QuoteList.SwipeThreshold = 140;
@@ -131,7 +131,7 @@ namespace SyneTro.CustomControls
             }
         }
 
-        private void oneClickTradingQuoteList_SwipeStarted(object sender, SwipeStartedEventArgs e)
+        private void oneClickTradingQuoteList_SwipeStarted(object sender, Syncfusion.ListView.XForms.SwipeStartedEventArgs e)
         {
         }
 

@@ -14,6 +14,9 @@ namespace SyneTro.Models
         /// </summary>
         public static void FillLanguage(string SelectedLanguage, bool ChangeWithApp = false, bool IsRestart = false)
         {
+            // Arabic reads right to left, so it takes the RTL twin of the theme; merged first,
+            // because the ServerVersion line at the end reads AppName and Version from it.
+            App.MergeThemeDictionary(SelectedLanguage.Equals("AR"));
             // The match is exact and ordinal, so "ar" or "Ar" falls through to the code shared by
             // all languages.
             if (SelectedLanguage.Equals("AR"))

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using SyneTro.Pages.Trade;
 using SyneTro.Responses;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Essentials;

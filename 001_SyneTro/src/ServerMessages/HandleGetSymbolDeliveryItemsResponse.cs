@@ -75,7 +75,7 @@ namespace SyneTro.ServerMessages
                     {
                         if (VertexAppManager.Instance.DataBuffer.isFixing)
                         {
-                            DeliveryOrderSymbol item = VertexAppManager.Instance.DataBuffer.DeliveryFixedOrder;
+                            var item = VertexAppManager.Instance.DataBuffer.DeliveryFixedOrder;
                         // The cart also requires an enabled item whose weight and NOP are both
                         // nonzero.
                         if (item.OrderSymbol.DeliveryItems.Where(a => a.ItemEnabled && a.ItemWeight!=0 && a.NOP!=0).FirstOrDefault() != null)
@@ -89,7 +89,7 @@ namespace SyneTro.ServerMessages
                     }
                     else
                         {
-                            DeliveryOrderSymbol item = VertexAppManager.Instance.DataBuffer.DeliveryOrder;
+                            var item = VertexAppManager.Instance.DataBuffer.DeliveryOrder;
                             if (VertexAppManager.Instance.DataBuffer.DeliveryOrder.PosSymbol.DeliveryItems.Where(a => a.ItemEnabled && a.ItemWeight != 0 && a.NOP != 0).FirstOrDefault() != null)
                             {
                                 

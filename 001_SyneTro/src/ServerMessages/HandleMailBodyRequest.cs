@@ -3,18 +3,11 @@ using Xamarin.Essentials;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using Xamarin.CommunityToolkit.Helpers;
-using static SyneTro.Responses.AccountHistory;
-using VFXConnections.Responses;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Acr.UserDialogs;
-using SyneTro.Hellpers;
 using SyneTro.Models.Responses;
-using SyneTro.Responses.GetDetails;
 using SyneTro.Models;
-using SyneTro.Models.Responses.GetDetails;
-using SyneTro.Models.Responses.GetHistoryPL;
-using static SyneTro.Models.Responses.ChannelTitlesModel;
 using Newtonsoft.Json;
 using System.Net.Http;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using SyneTro.Hellpers;
 using SyneTro.Responses;
 using Xamarin.CommunityToolkit.Helpers;
 

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using SyneTro.Participant;
+using GeneralTypeEnum = SyneTro.Responses.AccountHistory.Types;
 using SyneTro.Responses;
 using VFXConnections;
 using System.Drawing;

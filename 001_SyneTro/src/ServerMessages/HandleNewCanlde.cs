@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using SyneTro.Responses;
-using SyneTro.Participant;
 using System.Globalization;
 
 namespace SyneTro.ServerMessages

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using SyneTro.ClientRequests;
+using SyneTro.Responses;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Essentials;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using SyneTro.ClientRequests;
 using SyneTro.Responses;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using SyneTro.ExceptionHandling;
 using SyneTro.Models;
 using Xamarin.Forms;
-using static SyneTro.CommonEnums;
 
 namespace SyneTro.ServerMessages
 {

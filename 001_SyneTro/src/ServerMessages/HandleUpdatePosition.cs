@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SyneTro.Responses;
-using SyneTroServerOperator;
 using Xamarin.Essentials;
 
 namespace SyneTro.ServerMessages

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using Acr.UserDialogs;
 using SyneTro.Responses;
-using SyneTroServerOperator;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 

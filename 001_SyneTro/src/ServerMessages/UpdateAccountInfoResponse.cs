@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using SyneTro.Views;
-using SyneTroServerOperator;
 using Xamarin.Forms;
 
 namespace SyneTro.ServerMessages

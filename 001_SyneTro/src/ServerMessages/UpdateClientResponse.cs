@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SyneTroServerOperator;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 

@@ -162,7 +162,7 @@ namespace SyneTro.ViewModels
 
             // Set before the server list page is pushed; that page receives this view model.
             FromLogin = true;
-            var page = new CreateDemoServerListView(this);
+            var page = new SelectServerPage(this);
             await VertexAppManager.Instance.Navigation.PushAsync(page, true);
         }
 

@@ -1,3 +1,4 @@
+using Syncfusion.DataSource;
 using Syncfusion.DataSource.Extensions;
 using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;

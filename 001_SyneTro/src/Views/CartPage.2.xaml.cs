@@ -2,7 +2,6 @@ using Syncfusion.SfNumericUpDown.XForms;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.TextInputLayout;
 using SyneTro.CustomControls;
-using SyneTro.Services;
 using SyneTro.ViewsModels;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
@@ -15,6 +14,8 @@ namespace SyneTro.Views
     {
         private sealed partial class ds
         {
+            internal CartPage root;
+
             /// <summary>
             /// Builds one cart row per call: a rounded frame around a six-row, three-column grid
             /// with picture, texts, weight and the quantity or add-to-cart control. Each call

@@ -6,7 +6,7 @@ using Xamarin.Forms;
 
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using SqliteDB;
+using static SyneTro.SqliteDB;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.SfNumericUpDown.XForms;
 
@@ -38,6 +38,7 @@ namespace SyneTro.Views
             CartViewModel.DeliveryTotal = decimal.Zero;
 
             list.ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Vertical) { ItemSpacing = 10 };
+            list.ItemTemplate = new DataTemplate(new ds { root = this }.LoadDataTemplate);
 
             // Items are copied into new DeliveryItem objects, so quantities and flags changed here
             // do not touch the symbol's own item list.

@@ -9,9 +9,21 @@ namespace SyneTro.Views
 {
     public partial class ChangePWpage : ContentPage
 	{
+		private SfTextInputLayout pwLayout;
+		private SfTextInputLayout Newpw;
+		private SfTextInputLayout ConfirmNewpw;
+
 		public ChangePWpage ()
 		{
 			InitializeComponent ();
+		}
+
+		private void Entry_focused(object sender, FocusEventArgs e)
+		{
+		}
+
+		private void Entry_Unfocused(object sender, FocusEventArgs e)
+		{
 		}
 
 		/// <summary>

@@ -202,7 +202,7 @@ namespace SyneTro.Views
                 AllowGroupExpandCollapse = true,
                 AutoFitMode = Syncfusion.ListView.XForms.AutoFitMode.None,
                 ItemSize = 50,
-                ItemsSourceChangeCachingStrategy = Syncfusion.ListView.XForms.ItemsSourceChangeCachingStrategy.CacheItems,
+                ItemsSourceChangeCachingStrategy = Syncfusion.ListView.XForms.ItemsSourceChangeCachingStrategy.RecycleItems,
                 SelectionMode = Syncfusion.ListView.XForms.SelectionMode.None,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
@@ -210,15 +210,12 @@ namespace SyneTro.Views
             listView.SetBinding(IsVisibleProperty, new Binding("IsListEmpty", converter: (IValueConverter)Resources["BoolConverter"]));
             listView.SetBinding(Syncfusion.ListView.XForms.SfListView.ItemsSourceProperty, new Binding("Symbols"));
 
-            var groupHeaderLoader = new GroupHeaderTemplateLoader { root = this };
+            var groupHeaderLoader = new ea { root = this };
             var groupHeaderTemplate = new DataTemplate(groupHeaderLoader.LoadDataTemplate);
             groupHeaderLoader.parentValues = new object[] { groupHeaderTemplate, listView, listGrid, rootGrid, this };
             listView.GroupHeaderTemplate = groupHeaderTemplate;
 
-            var itemLoader = new ItemTemplateLoader { root = this };
-            var itemTemplate = new DataTemplate(itemLoader.LoadDataTemplate);
-            itemLoader.parentValues = new object[] { itemTemplate, listView, listGrid, rootGrid, this };
-            listView.ItemTemplate = itemTemplate;
+            listView.ItemTemplate = new DataTemplate(LoadWatchlistItemTemplate);
 
             listGrid.Children.Add(listView);
             rootGrid.Children.Add(listGrid);

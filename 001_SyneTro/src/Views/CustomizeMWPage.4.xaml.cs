@@ -7,6 +7,9 @@ namespace SyneTro.Views
     {
         private sealed partial class ea
         {
+            internal object[] parentValues;
+            internal CustomizeMWPage root;
+
             internal object LoadDataTemplate()
             {
                 var selectionGroupHeaderImage = new Image
@@ -26,7 +29,7 @@ namespace SyneTro.Views
                 selectionGroupHeaderImage.SetBinding(Image.SourceProperty, new Binding
                 {
                     Converter = (IValueConverter)FindResource("GroupingSelectionConverter"),
-                    ConverterParameter = root.FindByName("listView"),
+                    ConverterParameter = root.listView,
                     Path = "."
                 });
                 var headerTapGesture = new TapGestureRecognizer();

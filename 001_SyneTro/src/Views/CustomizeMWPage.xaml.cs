@@ -8,7 +8,6 @@ using Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms.Control.Helpers;
 using SyneTro.Responses;
 using SyneTro.ViewModels;
-using SyneTro.Views.User_Control_Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;

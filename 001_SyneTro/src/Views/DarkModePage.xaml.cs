@@ -2,7 +2,6 @@ using System;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SyneTro.Services;
 using SyneTro.ViewsModels;
 
 namespace SyneTro.Views {

@@ -13,6 +13,9 @@ namespace SyneTro.Views
 {
 	public partial class EditAlertPage : ContentPage
 	{
+		private SfComboBox ConditionTypes;
+		private SfTextInputLayout AlertValue;
+
 		/// <summary>
 		/// Builds the page in code. The submit button is enabled only while HasError is false,
 		/// through the inverse converter registered here. The combo box and input layout are

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro.Views
 {
-    [XamlFilePath("Views\\EditAlertPage.xaml")]
     public partial class EditAlertPage : ContentPage
     {
         public AlertViewModel alertsViewModel;

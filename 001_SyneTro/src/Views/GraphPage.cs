@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using SyneTro.Responses;
 using Syncfusion.SfChart.XForms;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.Helpers;

@@ -4,7 +4,6 @@ using Rg.Plugins.Popup.Extensions;
 using Syncfusion.XForms.ComboBox;
 using SyneTro.Responses;
 using SyneTro.ViewModels;
-using SyneTro.ViewModels.ResponseModels;
 using System.ComponentModel;
 
 using Xamarin.Forms;
@@ -16,6 +15,33 @@ namespace SyneTro.Views
     [DesignTimeVisible(false)]
     public partial class LoginPage : ContentPage
     {
+        public LoginViewModel LoginViewModel => BindingContext as LoginViewModel;
+
+        public LoginPage()
+        {
+            BindingContext = new LoginViewModel();
+            InitializeComponent();
+            LoginViewModel.page = this;
+            VertexAppManager.Instance.LoginViewModel = LoginViewModel;
+            // The page's navigation forwards to the NavigationPage that hosts it.
+            VertexAppManager.Instance.Navigation = Navigation;
+        }
+
+        /// <summary>
+        /// Picking a saved login fills its username, and its password when it was saved with
+        /// auto-login.
+        /// </summary>
+        private void SavedLogin_Clicked(object sender, EventArgs e)
+        {
+            if ((sender as BindableObject)?.BindingContext is UserInfo userInfo)
+            {
+                LoginViewModel.UserInfo = userInfo;
+                LoginViewModel.UsernameString = userInfo.Username;
+                LoginViewModel.AutoLogin = userInfo.AutoLogin;
+                LoginViewModel.PasswordString = userInfo.AutoLogin ? userInfo.Password : string.Empty;
+            }
+        }
+
         /// <summary>
         /// Runs when the page loads. Sets the active server in two places, the app manager and
         /// LoginViewModel, so both must receive the same Server object.
@@ -43,8 +69,8 @@ namespace SyneTro.Views
                     Server server = new Server()
                     {
                         CompanyName = "Sample Brokers DEMO",
-                        ip = "203.0.113.10",
-                        port = "4401",
+                        ip = "127.0.0.1",
+                        port = "7000",
                         WLID = "1,2,3,4",
                         Address1 = "1 Example Street, Sampletown, Post Code 00000, Exampleland",
                         DomainHostedUrl = "https://webtrader.broker.example/BOWebService/",

@@ -3,7 +3,6 @@ using SyneTro.Responses;
 using Xamarin.Forms;
 
 using Acr.UserDialogs;
-using SyneTro.Resources;
 using Xamarin.CommunityToolkit.Extensions;
 
 namespace SyneTro.Views

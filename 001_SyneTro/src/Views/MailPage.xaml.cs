@@ -4,10 +4,6 @@ namespace SyneTro.Views
 	#region Namespaces
 	// Importing necessary namespaces for functionality.
 
-	using SyneTro.Data;
-	using SyneTro.Controls;
-	using SyneTro.Services;
-	using SyneTro.Resources;
 	using SyneTro.Responses;
 	using SyneTro.ViewsModels;
 	using Xamarin.Forms;

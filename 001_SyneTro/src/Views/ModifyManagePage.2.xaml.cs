@@ -6,16 +6,19 @@ using Syncfusion.XForms.TextInputLayout;
 using SyneTro.CustomControls;
 using SyneTro.Models;
 using SyneTro.ViewModels;
-using SyneTro.Sevices;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace SyneTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ModifyManagePage : ContentPage
     {
+        private new Label Title;
+        private SfNumericUpDown txtAmount;
+        private SfNumericUpDown txtSL;
+        private CustomNumericUpDown txtTP;
+
         /// <summary>
         /// The visual tree is built here. Bindings resolve once BindingContext is set.
         /// </summary>
@@ -409,6 +412,8 @@ namespace SyneTro.Views
             };
         }
 
+#if FOREIGN_CODE
+        // Pasted from another app (ModifyManageViewModel, Constants.truck, InitTextBox*); the page's handlers are in ModifyManagePage.xaml.cs.
         protected override void OnAppearing()
         {
             try
@@ -603,6 +608,7 @@ namespace SyneTro.Views
             {
             }
         }
+#endif
 
     }
 }

@@ -64,7 +64,7 @@ namespace SyneTro.Views
         }
 
        
-        private void txtTP_Focused(object sender, FocusEventArgs e)
+        private void txtTP_Focused(object sender, Syncfusion.SfNumericUpDown.XForms.FocusEventArgs e)
         {
             // An empty take-profit field is given a starting value when focused, so the user does
             // not begin from nothing.
@@ -74,12 +74,12 @@ namespace SyneTro.Views
             }
         }
 
-        private void txtAtPrice_Focused(object sender, FocusEventArgs e)
+        private void txtAtPrice_Focused(object sender, Syncfusion.SfNumericUpDown.XForms.FocusEventArgs e)
         {
             var value = txtTP.Value;
         }
 
-        private void txtSL_Focused(object sender, FocusEventArgs e)
+        private void txtSL_Focused(object sender, Syncfusion.SfNumericUpDown.XForms.FocusEventArgs e)
         {
             if (txtSL.Value == null)
             {
@@ -87,7 +87,7 @@ namespace SyneTro.Views
             }
         }
 
-        private void txtAmount_Focused(object sender, FocusEventArgs e)
+        private void txtAmount_Focused(object sender, Syncfusion.SfNumericUpDown.XForms.FocusEventArgs e)
         {
             var value = txtAmount.Value;
         }

@@ -1,18 +1,12 @@
-using SyneTro.Services;
 using SyneTro.ViewsModels;
 using Xamarin.Forms;
 using Syncfusion.DataSource;
 using static Xamarin.Forms.ResourceDictionary;
-using static SyneTro.Constants.AppConstants;
 using SyneTro.Responses;
-using SyneTro.Views.SubViews;
 using static SyneTro.VertexAppManager;
 using Acr.UserDialogs;
-using SyneTro.Utility;
 using Syncfusion.XForms.PopupLayout;
 using Syncfusion.XForms.TextInputLayout;
-using static SyneTro.MVVMHelper.AsyncCommand;
-using SyneTro.Constants;
 
 namespace SyneTro.Views
 {

@@ -13,23 +13,16 @@ namespace SyneTro.Views
 {
     public partial class SelectServerPage : ContentPage
     {
-        #region Constructors
-        public SelectServerPage()
-        {
-            InitializeComponent();
-       }
-        #endregion
-
         #region Layout
         /// <summary>
         /// Builds the whole layout in code; the content grid's -190 top margin pulls the list card
-        /// up over the 270-high banner.
+        /// up over the 270-high banner. The constructors call it right after InitializeComponent,
+        /// which loads SelectServerPage.xaml and its ServerItemTemplate.
         /// </summary>
-        private void InitializeComponent()
+        private void BuildLayout()
         {
             var appResources = Application.Current.Resources;
 
-            Resources = new ResourceDictionary();
             Resources.Add("converter", new InverseBoolConverter());
             NavigationPage.SetHasNavigationBar(this, false);
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
@@ -230,15 +223,15 @@ namespace SyneTro.Views
                 IsStickyHeader = true,
                 ItemSpacing = new Thickness(6),
                 SelectionGesture = TouchGesture.Tap,
-                SelectionMode = Syncfusion.ListView.XForms.SelectionMode.None,
+                SelectionMode = Syncfusion.ListView.XForms.SelectionMode.Single,
                 VerticalOptions = LayoutOptions.StartAndExpand
             };
             Grid.SetRow(list, 2);
             list.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsListEmpty", converter: (IValueConverter)Resources["converter"]));
             list.SetBinding(SfListView.ItemsSourceProperty, "Servers");
             list.SelectionChanged += list_SelectionChanged;
-            list.GroupHeaderTemplate = new DataTemplate(new GroupHeaderTemplateLoader { root = this }.LoadDataTemplate);
-            list.ItemTemplate = new DataTemplate(new ItemTemplateLoader { root = this }.LoadDataTemplate);
+            list.GroupHeaderTemplate = new DataTemplate(new ServerItemTemplate { root = this }.LoadDataTemplate);
+            list.ItemTemplate = (DataTemplate)Resources["ServerItemTemplate"];
             listGrid.Children.Add(list);
 
             listFrame.Content = listGrid;
@@ -276,6 +269,8 @@ namespace SyneTro.Views
         #endregion
 
         #region Event Handlers
+#if FOREIGN_CODE
+        // Pasted from another app (App.selectedServer, BrokerResultList); the page's handlers are in SelectServerPage.xaml.cs.
         private void list_SelectionChanged(object sender, Syncfusion.ListView.XForms.ItemSelectionChangedEventArgs e)
         {
             var app = Xamarin.Forms.Application.Current as App;
@@ -291,6 +286,7 @@ namespace SyneTro.Views
         {
             Navigation.PopAsync();
         }
+#endif
 
         #endregion
     }

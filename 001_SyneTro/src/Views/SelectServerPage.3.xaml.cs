@@ -1,23 +1,12 @@
 using Syncfusion.ListView.XForms;
-using DALTETIXConnections.Models;
 using SyneTro.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace SyneTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SelectServerPage : ContentPage
     {
-        private void __InitComponentRuntime() {
-          // The XAML must be loaded before the lookups below, because FindByName only finds
-          // elements that already exist.
-          Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::SyneTro.Views.SelectServerPage));
-          // These names must match the x:Name values in the XAML. A mismatch leaves the field
-          // null.
-          searchBar = this.FindByName<global::Xamarin.Forms.SearchBar> ("searchBar");
-          list = this.FindByName<global::Syncfusion.ListView.XForms.SfListView> ("list");
-        }
         global::Xamarin.Forms.SearchBar searchBar;
         global::Syncfusion.ListView.XForms.SfListView list;
 

@@ -39,6 +39,7 @@ namespace SyneTro.Views
         public SelectServerPage(LoginViewModel LoginViewModel)
         {
             InitializeComponent();
+            BuildLayout();
             SelectServerViewModel.SelectServerPage = this;
             SelectServerViewModel.LoginViewModel = LoginViewModel;
             SelectServerViewModel.ExecuteSearch("");
@@ -46,6 +47,7 @@ namespace SyneTro.Views
         public SelectServerPage(CreateDemoViewModel CreateDemoViewModel)
         {
             InitializeComponent();
+            BuildLayout();
             SelectServerViewModel.SelectServerPage = this;
             SelectServerViewModel.CreateDemoViewModel = CreateDemoViewModel;
             SelectServerViewModel.LoginViewModel = VertexAppManager.Instance.LoginViewModel;
@@ -54,6 +56,7 @@ namespace SyneTro.Views
         public SelectServerPage(AddUserViewModel AddClientViewModel)
         {
             InitializeComponent();
+            BuildLayout();
             SelectServerViewModel.SelectServerPage = this;
             SelectServerViewModel.AddClientViewModel = AddClientViewModel;
             SelectServerViewModel.LoginViewModel = VertexAppManager.Instance.LoginViewModel;
@@ -62,6 +65,7 @@ namespace SyneTro.Views
         public SelectServerPage()
         {
             InitializeComponent();
+            BuildLayout();
             SelectServerViewModel.SelectServerPage = this;
             SelectServerViewModel.LoginViewModel = VertexAppManager.Instance.LoginViewModel;
             SelectServerViewModel.ExecuteSearch("");

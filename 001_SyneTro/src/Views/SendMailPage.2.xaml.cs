@@ -10,26 +10,10 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SendMailPage : ContentPage
     {
         private CustomEntry recievers;
         private SfPopupLayout Filterpopup;
-
-        public SendMailPage()
-        {
-            InitializeComponent();
-            NavigationPage.SetHasNavigationBar(this, false);
-        }
-
-        /// <summary>
-        /// Also attached to the sender type button's Clicked event, so tapping that button sets
-        /// popupView.IsOpen to false.
-        /// </summary>
-        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
-        {
-            popupView.IsOpen = false;
-        }
 
         private static BindingBase Translate(string key)
         {
@@ -305,7 +289,7 @@ namespace SyneTro.Views
             ((IDynamicResourceHandler)popupStyle).SetDynamicResource(PopupStyle.HeaderBackgroundColorProperty, "PageBackgroundColor1");
             filterPopupView.PopupStyle = popupStyle;
 
-            filterPopupView.ContentTemplate = new DataTemplate(LoadPopupContent);
+            filterPopupView.ContentTemplate = CreateDepartmentListTemplate();
             Filterpopup.PopupView = filterPopupView;
             root.Children.Add(Filterpopup);
 

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SendMailPage : ContentPage
     {
         /// <summary>
@@ -26,7 +25,7 @@ namespace SyneTro.Views
                     ItemSpacing = new Thickness(4),
                     SelectionMode = Syncfusion.ListView.XForms.SelectionMode.SingleDeselect,
                     VerticalOptions = LayoutOptions.Fill,
-                    ItemTemplate = CreateDepartmentItemTemplate()
+                    ItemTemplate = CreateSelectableItemTemplate()
                 };
                 Grid.SetRow(tradeList, 2);
                 tradeList.SetDynamicResource(VisualElement.BackgroundColorProperty, "PageBackgroundColor1");

@@ -3,10 +3,12 @@ namespace SyneTro.Views
     using System;
     using System.Linq;
     using Acr.UserDialogs;
+#if FOREIGN_CODE
     using DALTETIXConnections;
     using SyneTro.Interfaces;
     using SyneTro.Resources;
     using SyneTro.Services;
+#endif
 
     using Xamarin.Forms;
 
@@ -15,6 +17,8 @@ namespace SyneTro.Views
     /// </summary>
     public partial class SendMailPage : ContentPage
     {
+#if FOREIGN_CODE
+        // Mail client pasted from another app (AccountManager, DataManager, mail server fields); only the department row below is this page's.
         /// <summary>
         ///     send mail flag.
         /// </summary>
@@ -341,6 +345,7 @@ namespace SyneTro.Views
                 DataManager.TmEmail[0].EMRecnum);
         }
 
+#endif
         /// <summary>
         ///     Creates the item template showing a check box and a name for each selectable entry.
         /// </summary>

@@ -4,8 +4,6 @@ using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using System;
 using System.Threading.Tasks;
-using VFXConnections.RequestManager.RequestModels;
-using SyneTro.Translation;
 using SyneTro.ViewModels;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Essentials;

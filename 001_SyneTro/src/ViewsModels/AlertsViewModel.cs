@@ -1,9 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using VFXConnections;
-using SyneTro.Repository;
 using SyneTro.Responses;
-using SyneTro.Services;
 using SyneTro.Views;
 using MvvmHelpers.Commands;
 using System.Windows.Input;

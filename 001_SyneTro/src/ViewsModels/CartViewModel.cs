@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
-using SyneTro.Requests;
 using SyneTro.Responses;
 using SyneTro.ViewModels;
 using SyneTro.Views;

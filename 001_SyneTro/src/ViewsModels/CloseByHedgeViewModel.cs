@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows.Input;
-using SyneTro.Requests;
 using SyneTro.Responses;
 using SyneTro.ViewModels;
 using Xamarin.CommunityToolkit.Helpers;

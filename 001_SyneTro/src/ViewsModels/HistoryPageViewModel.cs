@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using SyneTro.Services;
 using SyneTro.ViewModels;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Essentials;

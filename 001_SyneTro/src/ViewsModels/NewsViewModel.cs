@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using VFXConnections.Interfaces;
 using SyneTro.Responses;
 using SyneTro.Views;
 using Xamarin.Forms;

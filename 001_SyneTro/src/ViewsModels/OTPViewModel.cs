@@ -5,14 +5,11 @@ using System.Drawing;
 using System.Resources;
 using System.Timers;
 
-using VFXConnections.Interfaces;
 using SyneTro.Responses;
-using SyneTro.Resx;
 using SyneTro.Views;
 
 using Xamarin.Forms;
 
-using static SyneTro.Resx.AppResources;
 
 using Color = Xamarin.Forms.Color;
 

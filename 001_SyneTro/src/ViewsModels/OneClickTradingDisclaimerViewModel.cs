@@ -1,7 +1,6 @@
 using MvvmHelpers.Commands;
 using MvvmHelpers.Interfaces;
 using System.Windows.Input;
-using SyneTro.Providers;
 using Xamarin.Forms;
 
 namespace SyneTro.ViewsModels

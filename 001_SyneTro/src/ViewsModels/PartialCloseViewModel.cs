@@ -1,12 +1,9 @@
 using MvvmHelpers.Commands;
 using System.Windows.Input;
-using VFXConnections.Interfaces;
 using Xamarin.Forms;
-using static SyneTro.Resx.AppResources;
 using SyneTro.Responses;
 using Color = Xamarin.Forms.Color;
 using System.ComponentModel;
-using SyneTro.Interface;
 using Xamarin.CommunityToolkit.Helpers;
 
 namespace SyneTro.ViewsModels

@@ -2,13 +2,10 @@ using System;
 using System.Collections.ObjectModel;
 using System.Timers;
 using System.Windows.Input;
-using VFXConnections.Interfaces;
 using SyneTro.Responses;
-using SyneTro.Resx;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using System.Linq;
-using static SyneTro.Resx.AppResources;
 using MvvmHelpers.Commands;
 using Button = Xamarin.Forms.Button;
 using Xamarin.CommunityToolkit.Helpers;
@@ -171,7 +168,7 @@ namespace SyneTro.ViewsModels
             }
 
             // The confirmation toast follows the send call, and the page is popped afterwards.
-            App.ToastMSG(message: $"{LocalizationResourceManager.Current.GetValue("EmailSent")}", isError: false, isSuccess: false);
+            App.ToastMSG(message: $"{LocalizationResourceManager.Current.GetValue("EmailSent")}", Iswarning: false);
             App.SaveInJournal("Mail Sent for " + VertexAppManager.Instance.LoginViewModel.UserInfo.Username + ": " + VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID);
             await VertexAppManager.Instance.Navigation.PopAsync();
         }

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Timers;
-using VFXConnections.Interfaces;
 using SyneTro.Responses;
 using Xamarin.Forms;
-using static SyneTro.Resx.AppResources;
 
 namespace SyneTro.ViewsModels
 {

@@ -603,15 +603,14 @@ namespace SyneTro.style
             this.Add("AddtoCartButtonDisabled", AddtoCartButtonDisabled);
 
 
-            ControlTemplate TabItemTemplate = new ControlTemplate();
-            TabItemTemplateContent tabItemContent = new TabItemTemplateContent();
-            tabItemContent.parentValues = new object[] { TabItemTemplate, this };
-            tabItemContent.root = this;
-            ((IDataTemplate)TabItemTemplate).LoadTemplate = new Func<object>(tabItemContent.LoadDataTemplate);
+            ControlTemplate TabItemTemplate = new ControlTemplate(CreateIconTextItemTemplateContent);
 
             this.Add("TabItemTemplate", TabItemTemplate);
 
 
+            this.Add("FlowDirction", FlowDirection.LeftToRight);
+            this.Add("AppName", "SyneTro");
+            this.Add("Version", "Version");
             this.Add("OK", "OK");
             this.Add("FullNameError", "Full name cannot be empty");
             this.Add("AddressError", "Address cannot be empty");

@@ -7,11 +7,6 @@ namespace SyneTro.style
     /// </summary>
     public partial class DarkTheme : ResourceDictionary
     {
-        public DarkTheme()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the content of the item template: an icon in the upper row and a caption in the lower row.
         /// </summary>

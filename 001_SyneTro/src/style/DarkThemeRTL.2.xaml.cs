@@ -7,22 +7,19 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro.style
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DarkThemeRTL : ResourceDictionary
     {
-        public DarkThemeRTL()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Wraps AppThemeBindingExtension so styles built in code follow the system light/dark
-        /// switch; no service provider is passed, so values must be concrete colours.
+        /// switch. The extension takes the value type from its target, so the target given is a
+        /// colour property: values must be concrete colours.
         /// </summary>
         private static BindingBase ThemeBinding(object light, object dark)
         {
             var extension = new AppThemeBindingExtension { Light = light, Dark = dark };
-            return ((IMarkupExtension<BindingBase>)extension).ProvideValue(null);
+            var serviceProvider = new Xamarin.Forms.Xaml.Internals.XamlServiceProvider();
+            serviceProvider.Add(typeof(IProvideValueTarget), new Xamarin.Forms.Xaml.Internals.SimpleValueTargetProvider(new object[] { null }, VisualElement.BackgroundColorProperty, null));
+            return ((IMarkupExtension<BindingBase>)extension).ProvideValue(serviceProvider);
         }
 
         /// <summary>
@@ -412,8 +409,11 @@ namespace SyneTro.style
                 }
             });
 
-            Add("TabItemTemplate", new ControlTemplate(LoadTabItemTemplate));
+            Add("TabItemTemplate", new ControlTemplate(CreateIconTabTemplate));
 
+            Add("FlowDirction", FlowDirection.RightToLeft);
+            Add("AppName", "SyneTro");
+            Add("Version", "Version");
             Add("OK", "OK");
             Add("FullNameError", "Full name cannot be empty");
             Add("AddressError", "Address cannot be empty");

@@ -3,11 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro.style {
     public partial class DarkThemeRTL : global::Xamarin.Forms.ResourceDictionary {
-        private void __InitComponentRuntime () {
-            // Style definitions are read from the XAML resource at runtime.
-            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml (this, typeof (global::SyneTro.style.DarkThemeRTL));
-        }
-
         private static View CreateIconTabTemplate () {
             var grid = new Grid { RowSpacing = 0 };
             // The star row comes first and the auto row second, so the caption keeps its measured

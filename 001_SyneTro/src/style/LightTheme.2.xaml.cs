@@ -392,12 +392,11 @@ namespace SyneTro.style
             addToCartDisabledStyle.Setters.Add(new global::Xamarin.Forms.Setter { Property = global::Xamarin.Forms.View.VerticalOptionsProperty, Value = global::Xamarin.Forms.LayoutOptions.Center });
             addToCartDisabledStyle.Setters.Add(new global::Xamarin.Forms.Setter { Property = global::Xamarin.Forms.View.HorizontalOptionsProperty, Value = global::Xamarin.Forms.LayoutOptions.Center });
             this.Add("AddtoCartButtonDisabled", addToCartDisabledStyle);
-            global::Xamarin.Forms.ControlTemplate tabItemTemplate = new global::Xamarin.Forms.ControlTemplate();
-            LightTheme.kw tabItemTemplateLoader = new LightTheme.kw();
-            tabItemTemplateLoader.parentValues = new object[] { tabItemTemplate, this };
-            tabItemTemplateLoader.root = this;
-            ((global::Xamarin.Forms.Internals.IDataTemplate)tabItemTemplate).LoadTemplate = new global::System.Func<object>(tabItemTemplateLoader.LoadDataTemplate);
+            global::Xamarin.Forms.ControlTemplate tabItemTemplate = new global::Xamarin.Forms.ControlTemplate(LoadTabItemTemplate);
             this.Add("TabItemTemplate", tabItemTemplate);
+            this.Add("FlowDirction", global::Xamarin.Forms.FlowDirection.LeftToRight);
+            this.Add("AppName", "SyneTro");
+            this.Add("Version", "Version");
             this.Add("OK", "OK");
             this.Add("FullNameError", "Full name cannot be empty");
             this.Add("AddressError", "Address cannot be empty");

@@ -3,11 +3,6 @@ namespace SyneTro.style
 {
     public partial class LightTheme
     {
-        void __InitComponentRuntime()
-        {
-            Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(LightTheme));
-        }
-
         object LoadTabItemTemplate()
         {
             // Zero spacing keeps the caption directly under the icon.

@@ -5,33 +5,11 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro.style
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("style\\LightThemeRTL.xaml")]
 	public partial class LightThemeRTL : ResourceDictionary
 	{
 		[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
 		private void InitializeComponent()
 		{
-			if (ResourceLoader.IsEnabled)
-			{
-				var resourceLocator = new ResourceLoader.ResourceLoadingQuery
-				{
-					AssemblyName = typeof(LightThemeRTL).Assembly.GetName(),
-					ResourcePath = "style/LightThemeRTL.xaml",
-					Instance = this
-				};
-				if (ResourceLoader.CanProvideContentFor(resourceLocator))
-				{
-					__InitComponentRuntime();
-					return;
-				}
-			}
-			if (Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null && Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider(GetType()) != null)
-			{
-				__InitComponentRuntime();
-				return;
-			}
-
 			Add("defaultFontSize", 14d);
 
 			var labelStyle = new Style(typeof(Label));
@@ -409,15 +387,11 @@ namespace SyneTro.style
 			addToCartButtonDisabledStyle.Setters.Add(CreateSetter(View.HorizontalOptionsProperty, LayoutOptions.Center));
 			Add("AddtoCartButtonDisabled", addToCartButtonDisabledStyle);
 
-			var tabItemTemplate = new ControlTemplate();
-			var tabItemTemplateLoader = new TabItemTemplateLoader
-			{
-				parentValues = new object[] { tabItemTemplate, this },
-				root = this
-			};
-			((IDataTemplate)tabItemTemplate).LoadTemplate = new Func<object>(tabItemTemplateLoader.LoadDataTemplate);
-			Add("TabItemTemplate", tabItemTemplate);
+			Add("TabItemTemplate", new ControlTemplate(LoadIconTextTemplate));
 
+			Add("FlowDirction", FlowDirection.RightToLeft);
+			Add("AppName", "SyneTro");
+			Add("Version", "Version");
 			Add("OK", "OK");
 			Add("FullNameError", "Full name cannot be empty");
 			Add("AddressError", "Address cannot be empty");
@@ -443,7 +417,10 @@ namespace SyneTro.style
 				Light = this[lightKey],
 				Dark = this[darkKey]
 			};
-			return ((IMarkupExtension<BindingBase>)themeBinding).ProvideValue(null);
+			// The extension takes the value type from its target; every theme binding here is a colour.
+			var serviceProvider = new Xamarin.Forms.Xaml.Internals.XamlServiceProvider();
+			serviceProvider.Add(typeof(IProvideValueTarget), new Xamarin.Forms.Xaml.Internals.SimpleValueTargetProvider(new object[] { null }, VisualElement.BackgroundColorProperty, null));
+			return ((IMarkupExtension<BindingBase>)themeBinding).ProvideValue(serviceProvider);
 		}
 	}
 }

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SyneTro.style
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LightThemeRTL : ResourceDictionary
     {
         /// <summary>

@@ -7,7 +7,6 @@ using Xamarin.CommunityToolkit.ObjectModel;
 
 namespace SyneTro.Views.AddTradesPage
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MarketView : ContentView
     {
         /// <summary>

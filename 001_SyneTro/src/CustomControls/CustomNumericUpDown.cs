@@ -1,0 +1,11 @@
+using Syncfusion.SfNumericUpDown.XForms;
+
+namespace SyneTro.CustomControls
+{
+    /// <summary>
+    /// Adds no behaviour to SfNumericUpDown, giving renderers a distinct type to target.
+    /// </summary>
+    public class CustomNumericUpDown : SfNumericUpDown
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SyneTro.Helper
+{
+    public interface IEnvironment
+    {
+        void SetStatusBarColor(System.Drawing.Color color, bool darkStatusBarTint);
+    }
+}

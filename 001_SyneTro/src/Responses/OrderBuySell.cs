@@ -1,0 +1,7 @@
+namespace SyneTro.Responses
+{
+    public enum OrderBuySell
+    {
+        BUY = 1
+    }
+}

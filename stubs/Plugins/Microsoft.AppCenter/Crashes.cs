@@ -1,0 +1,13 @@
+// Stand-in for Microsoft.AppCenter.Crashes.Crashes: errors are not recorded.
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.AppCenter.Crashes
+{
+    public static class Crashes
+    {
+        public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in plumbing for the plugins: sends a line to the phone stand-in's screen ("Phone.Show").
+using Xamarin.Forms;
+
+namespace Plugin
+{
+    internal static class PhoneScreen
+    {
+        private static readonly object Sender = new object();
+
+        public static void Show(string text)
+        {
+            MessagingCenter.Send<object, string>(Sender, "Phone.Show", text);
+        }
+    }
+}

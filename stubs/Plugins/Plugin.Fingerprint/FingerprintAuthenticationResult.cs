@@ -1,0 +1,8 @@
+// Stand-in for Plugin.Fingerprint.Abstractions.FingerprintAuthenticationResult.
+namespace Plugin.Fingerprint.Abstractions
+{
+    public class FingerprintAuthenticationResult
+    {
+        public bool Authenticated { get; set; }
+    }
+}

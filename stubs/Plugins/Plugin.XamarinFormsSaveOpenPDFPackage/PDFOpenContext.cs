@@ -1,0 +1,9 @@
+// Stand-in for Plugin.XamarinFormsSaveOpenPDFPackage.PDFOpenContext.
+namespace Plugin.XamarinFormsSaveOpenPDFPackage
+{
+    public enum PDFOpenContext
+    {
+        InApp,
+        ChooseApp
+    }
+}

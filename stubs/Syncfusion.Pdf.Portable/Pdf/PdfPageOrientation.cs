@@ -1,0 +1,8 @@
+// Stand-in for Syncfusion.Pdf.PdfPageOrientation.
+namespace Syncfusion.Pdf
+{
+    public enum PdfPageOrientation
+    {
+        Portrait
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Syncfusion.SfChart.XForms.ChartLegendOverflowMode.
+namespace Syncfusion.SfChart.XForms
+{
+    public enum ChartLegendOverflowMode
+    {
+        Wrap,
+        Scroll
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Syncfusion.ListView.XForms.AutoFitMode.
+namespace Syncfusion.ListView.XForms
+{
+    public enum AutoFitMode
+    {
+        None,
+        Height,
+        DynamicHeight
+    }
+}

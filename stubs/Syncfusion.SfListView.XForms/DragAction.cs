@@ -1,0 +1,9 @@
+// Stand-in for Syncfusion.ListView.XForms.DragAction.
+namespace Syncfusion.ListView.XForms
+{
+    public enum DragAction
+    {
+        Start,
+        Drop
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Syncfusion.ListView.XForms.ItemsSourceChangeCachingStrategy.
+namespace Syncfusion.ListView.XForms
+{
+    public enum ItemsSourceChangeCachingStrategy
+    {
+        ClearItems,
+        RecycleItems
+    }
+}

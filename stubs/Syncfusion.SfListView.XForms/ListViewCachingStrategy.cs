@@ -1,0 +1,9 @@
+// Stand-in for Syncfusion.ListView.XForms.ListViewCachingStrategy.
+namespace Syncfusion.ListView.XForms
+{
+    public enum ListViewCachingStrategy
+    {
+        RecycleTemplate,
+        CreateNewTemplate
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Syncfusion.ListView.XForms.ScrollState.
+namespace Syncfusion.ListView.XForms
+{
+    public enum ScrollState
+    {
+        Idle,
+        Dragging
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Syncfusion.ListView.XForms.SwipeDirection.
+namespace Syncfusion.ListView.XForms
+{
+    public enum SwipeDirection
+    {
+        Left,
+        Right
+    }
+}

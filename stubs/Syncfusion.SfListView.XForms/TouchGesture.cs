@@ -1,0 +1,8 @@
+// Stand-in for Syncfusion.ListView.XForms.TouchGesture.
+namespace Syncfusion.ListView.XForms
+{
+    public enum TouchGesture
+    {
+        Tap
+    }
+}

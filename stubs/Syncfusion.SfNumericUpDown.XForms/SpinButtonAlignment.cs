@@ -1,0 +1,10 @@
+// Stand-in for Syncfusion.SfNumericUpDown.XForms.SpinButtonAlignment: where the up and down buttons sit.
+namespace Syncfusion.SfNumericUpDown.XForms
+{
+    public enum SpinButtonAlignment
+    {
+        Right,
+        Left,
+        Both
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Xamarin.Essentials.AppTheme.
+namespace Xamarin.Essentials
+{
+    public enum AppTheme
+    {
+        Unspecified,
+        Light,
+        Dark
+    }
+}
