@@ -173,6 +173,8 @@ namespace SyneTro.Phone
             if (flyout != null && flyout.IsPresented)
                 top = flyout.Flyout;
             text.AppendLine("== " + (top.Title ?? top.GetType().Name) + " ==");
+            if (top == flyout?.Flyout)
+                text.AppendLine("(menu open)");
             foreach (var tabs in pages.OfType<TabbedPage>())
                 text.AppendLine("tabs: " + string.Join(" ", tabs.Children.Select(c => c == tabs.CurrentPage ? "[" + c.Title + "]*" : "[" + c.Title + "]")));
             var toolbar = pages.SelectMany(p => p.ToolbarItems).ToList();
@@ -346,6 +348,9 @@ namespace SyneTro.Phone
             var toolbar = pages.SelectMany(p => p.ToolbarItems).FirstOrDefault(t => t.Text == what);
             if (toolbar != null)
                 return toolbar;
+            var tab = pages.OfType<TabbedPage>().SelectMany(t => t.Children).FirstOrDefault(c => c.Title == what);
+            if (tab != null)
+                return tab;
             foreach (var element in All())
             {
                 var text = element.GetType().GetProperty("Text", typeof(string))?.GetValue(element) as string;
@@ -383,6 +388,9 @@ namespace SyneTro.Phone
                 return TapItem(items[index - 1]);
             switch (element)
             {
+                case Page tab when tab.Parent is TabbedPage tabs:
+                    tabs.CurrentPage = tab;
+                    return null;
                 case ToolbarItem tool:
                     ((IMenuItemController)tool).Activate();
                     return null;

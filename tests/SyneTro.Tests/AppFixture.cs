@@ -52,6 +52,27 @@ namespace SyneTro.Tests
             Assert.True(Phone.WaitFor("EUR/USD"), Phone.Screen());
         }
 
+        /// <summary>Logged in, on the Quotes tab of the main page, with no page, popup, menu or dialog over it.</summary>
+        public void Home()
+        {
+            LogIn();
+            for (int i = 0; i < 6; i++)
+            {
+                var screen = Phone.Screen();
+                if (screen.Contains("tabs: [Quotes]*") && !screen.Contains("-- ") && !screen.Contains("(menu open)"))
+                    return;
+                if (screen.Contains("(menu open)"))
+                    Phone.Execute("menu");
+                else if (screen.Contains("-- alert") || screen.Contains("-- choose") || screen.Contains("-- prompt"))
+                    Phone.Execute("answer Cancel");
+                else if (screen.Contains("tabs: [Quotes]"))
+                    Phone.Execute(screen.Contains("tabs: [Quotes]*") ? "back" : "tap Quotes");
+                else
+                    Phone.Execute("back");
+            }
+            Assert.Contains("tabs: [Quotes]*", Phone.Screen());
+        }
+
         /// <summary>Back to the login page, through the flyout's log out item, if a user is logged in.</summary>
         public void LogOutIfNeeded()
         {

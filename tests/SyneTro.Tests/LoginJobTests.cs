@@ -1,3 +1,4 @@
+using System.Threading;
 using Xunit;
 
 namespace SyneTro.Tests
@@ -28,6 +29,16 @@ namespace SyneTro.Tests
                 phone.Execute("answer Not now");
             Assert.True(phone.WaitFor("EUR/USD"), phone.Screen());
             Assert.Contains("BalanceValue: \"", phone.Screen());
+            // The server's price ticks reach the market watch: EUR/USD's quote line changes.
+            var first = QuoteOf(phone.Screen(), "EUR/USD");
+            Assert.True(SpinWait.SpinUntil(() => QuoteOf(phone.Screen(), "EUR/USD") != first, 10000), first);
+        }
+
+        static string QuoteOf(string screen, string symbol)
+        {
+            var lines = screen.Split('\n');
+            int at = System.Array.FindIndex(lines, l => l.Contains("\"" + symbol + "\""));
+            return at < 0 ? null : lines[at + 1] + lines[at + 2];
         }
     }
 }
