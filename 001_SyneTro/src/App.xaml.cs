@@ -227,6 +227,7 @@ namespace SyneTro
             {
                 while (true)
                 {
+                    await Task.Delay(1000);
                     if (AppOnBackground)
                     {
                         continue;
@@ -417,6 +418,7 @@ namespace SyneTro
                     VertexAppManager.Instance.MainPage.UnselectedTabColor = Color.LightGray;
                     VertexAppManager.Instance.MainPage.SelectedTabColor = Color.White;
                 }
+                DependencyService.Get<Helper.IEnvironment>()?.SetStatusBarColor(System.Drawing.Color.Black, false);
                 NavigationPage darkNavigationPage = Application.Current.MainPage as NavigationPage;
                 darkNavigationPage.BarBackgroundColor = Color.FromHex("#20387B");
                 darkNavigationPage.BarTextColor = Color.White;
@@ -429,6 +431,7 @@ namespace SyneTro
                 VertexAppManager.Instance.MainPage.UnselectedTabColor = Color.Gray;
                 VertexAppManager.Instance.MainPage.SelectedTabColor = Color.FromHex("#171E26");
             }
+            DependencyService.Get<Helper.IEnvironment>()?.SetStatusBarColor(System.Drawing.Color.White, true);
             NavigationPage navigationPage = Application.Current.MainPage as NavigationPage;
             navigationPage.BarBackgroundColor = Color.FromHex("#20387B");
             navigationPage.BarTextColor = Color.White;

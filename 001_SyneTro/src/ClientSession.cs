@@ -426,9 +426,9 @@ namespace SyneTro
             if (!string.IsNullOrEmpty(VertexAppManager.Instance.DataBuffer.CurrentAccount.LastName))
                 VertexAppManager.Instance.LoginViewModel.UserInfo.FullName += " " + VertexAppManager.Instance.DataBuffer.CurrentAccount.LastName;
 
-            // Buffers bound to the UI are cleared on the main thread. This is queued, so it may
-            // run after the requests below have been queued.
-            Device.BeginInvokeOnMainThread(() =>
+            // Buffers bound to the UI are cleared on the main thread: at once when called there,
+            // so the replies to the requests below are not cleared away.
+            MainThread.BeginInvokeOnMainThread(() =>
             {
                 VertexAppManager.Instance.DataBuffer.PendingOrdersBuffer.Clear();
                 VertexAppManager.Instance.DataBuffer.ProvidersBuffer.Clear();
@@ -1553,13 +1553,15 @@ namespace SyneTro
                 CurrentClientRequest = Queue.Dequeue();
                 if (CurrentClientRequest == null)
                     return;
+                // Waiting is set before sending: the reply can arrive on the reader thread first.
+                IsWaiting = true;
                 if (CurrentClientRequest.Send())
                 {
-                    IsWaiting = true;
                     CurrentClientRequest.WaitingResult = true;
                 }
                 else
                 {
+                    IsWaiting = false;
                     App.ToastMSG(LocalizationResourceManager.Current.GetValue("YouAreCurrentlyOffline"), true, true);
                     App.SaveInJournal($"You are currently offline for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
                     UserDialogs.Instance.HideLoading();
@@ -1589,13 +1591,15 @@ namespace SyneTro
             if (Queue.Count == 0 && !IsWaiting)
             {
                 CurrentClientRequest = ClientRequest;
+                // Waiting is set before sending: the reply can arrive on the reader thread first.
+                IsWaiting = true;
                 if (ClientRequest.Send())
                 {
-                    IsWaiting = true;
                     ClientRequest.WaitingResult = true;
                 }
                 else
                 {
+                    IsWaiting = false;
                     App.ToastMSG(LocalizationResourceManager.Current.GetValue("YouAreCurrentlyOffline"), true, true);
                     App.SaveInJournal($"You are currently offline for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
                     UserDialogs.Instance.HideLoading();

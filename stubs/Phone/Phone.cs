@@ -2,7 +2,7 @@
 // launcher activity as Android does, prints the current page as text (title, toolbar, each visible element
 // with its x:Name or text, entries' values, list items with their index, open dialogs and popups) and
 // carries out the user's commands: show, tap, type, pick, toggle, back, menu, answer, js, finger, push,
-// offline, online. Everything that touches the app runs on the app's main thread.
+// offline, online, restart, drag. Everything that touches the app runs on the app's main thread.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -111,6 +111,8 @@ namespace SyneTro.Phone
                     "push" => Send("Phone.Push", SplitTwo(rest)),
                     "offline" => Send("Phone.Online", false),
                     "online" => Send("Phone.Online", true),
+                    "restart" => OnMain(Restart),
+                    "drag" => OnMain(() => Drag(rest)),
                     _ => "unknown command: " + words[0]
                 };
             }
@@ -182,6 +184,11 @@ namespace SyneTro.Phone
                 text.AppendLine("toolbar: " + string.Join(" ", toolbar.Select(t => "[" + t.Text + "]")));
             if (AndroidScreen.IsBusy)
                 text.AppendLine("(busy)");
+            var bar = activity?.Window?.StatusBarColor;
+            if (bar.HasValue && bar.Value.A != 0)
+                text.AppendLine($"status bar: #{bar.Value.R:X2}{bar.Value.G:X2}{bar.Value.B:X2}");
+            if (top is VisualElement flow && ((IVisualElementController)flow).EffectiveFlowDirection.IsRightToLeft())
+                text.AppendLine("(right to left)");
             Name(top);
             RenderElement(text, top, 0);
             foreach (var popup in Popups())
@@ -288,7 +295,7 @@ namespace SyneTro.Phone
                 case TimePicker time:
                     return "time " + time.Time;
                 case Xamarin.Forms.WebView web:
-                    return "web " + (web.Source as UrlWebViewSource)?.Url;
+                    return "web " + ((web.Source as UrlWebViewSource)?.Url ?? (web.Source as HtmlWebViewSource)?.Html);
                 case ActivityIndicator busy:
                     return busy.IsRunning ? "(busy)" : null;
             }
@@ -341,6 +348,11 @@ namespace SyneTro.Phone
             var key = what.TrimStart('#');
             if (int.TryParse(key, out int index) && index >= 1 && index <= items.Count)
                 return items[index - 1].view ?? items[index - 1].owner;
+            // "#k/text": the element showing that text inside list item k.
+            int slash = what.IndexOf('/');
+            if (what.StartsWith("#") && slash > 1 && int.TryParse(what.Substring(1, slash - 1), out int at) && at >= 1 && at <= items.Count && items[at - 1].view != null)
+                return Tree(items[at - 1].view).FirstOrDefault(e => string.Equals((e.GetType().GetProperty("Text", typeof(string))?.GetValue(e) as string)?.Trim(),
+                    what.Substring(slash + 1), StringComparison.OrdinalIgnoreCase)) ?? throw new InvalidOperationException("item " + at + " shows no " + what.Substring(slash + 1));
             var named = names.FirstOrDefault(n => n.Value == what).Key;
             if (named != null)
                 return named;
@@ -349,15 +361,22 @@ namespace SyneTro.Phone
             if (toolbar != null)
                 return toolbar;
             var tab = pages.OfType<TabbedPage>().SelectMany(t => t.Children).FirstOrDefault(c => c.Title == what);
-            if (tab != null)
+            // The open menu covers the tabs: its items are what a finger reaches.
+            if (tab != null && pages.OfType<FlyoutPage>().FirstOrDefault()?.IsPresented != true)
                 return tab;
+            // A button wins over a label of the same text (a page titled like its button).
+            Element match = null;
             foreach (var element in All())
             {
                 var text = element.GetType().GetProperty("Text", typeof(string))?.GetValue(element) as string;
                 if (text != null && string.Equals(text.Trim(), what, StringComparison.OrdinalIgnoreCase))
-                    return element;
+                {
+                    if (element is Button)
+                        return element;
+                    match = match ?? element;
+                }
             }
-            throw new InvalidOperationException("nothing on screen is called " + what);
+            return match ?? throw new InvalidOperationException("nothing on screen is called " + what);
         }
 
         IEnumerable<Element> All()
@@ -365,7 +384,9 @@ namespace SyneTro.Phone
             foreach (var entry in items.Where(i => i.view != null))
                 foreach (var e in Tree(entry.view))
                     yield return e;
-            foreach (var page in Popups().Concat(AndroidScreen.VisiblePages.Where(p => p is ContentPage).Reverse()))
+            var flyout = AndroidScreen.VisiblePages.OfType<FlyoutPage>().FirstOrDefault(f => f.IsPresented);
+            var pages = flyout != null ? new Page[] { flyout.Flyout } : AndroidScreen.VisiblePages.Where(p => p is ContentPage).Reverse();
+            foreach (var page in Popups().Concat(pages))
                 foreach (var e in Tree(page))
                     yield return e;
         }
@@ -452,6 +473,20 @@ namespace SyneTro.Phone
             return "the list does not react to a tap";
         }
 
+        /// <summary>Drags list item #a and drops it at the place of item #b of the same list.</summary>
+        string Drag(string rest)
+        {
+            Screen();
+            var ends = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => int.Parse(w.TrimStart('#')) - 1).ToArray();
+            var from = items[ends[0]];
+            var to = items[ends[1]];
+            var source = from.owner.GetType().GetProperty("DataSource")?.GetValue(from.owner);
+            var shown = (source?.GetType().GetProperty("DisplayItems")?.GetValue(source) as IEnumerable)?.Cast<object>().ToList();
+            if (from.owner != to.owner || shown == null || !Invoke(from.owner, "SendDrop", shown.IndexOf(from.item), shown.IndexOf(to.item)))
+                return "the list does not drag";
+            return null;
+        }
+
         string Type(string rest)
         {
             var parts = rest.Split(' ', 2);
@@ -472,6 +507,15 @@ namespace SyneTro.Phone
                     property.SetValue(element, type == typeof(object) ? double.Parse(text) : Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture));
                     return null;
                 }
+            }
+            if (Tree(element).OfType<InputView>().FirstOrDefault() is InputView inner)
+            {
+                // The user taps into the layout's entry, types and moves on.
+                var focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+                inner.SetValue(focused, true);
+                inner.Text = text;
+                inner.SetValue(focused, false);
+                return null;
             }
             return parts[0] + " takes no text";
         }
@@ -538,6 +582,9 @@ namespace SyneTro.Phone
                     var current = property.GetValue(other) as bool?;
                     property.SetValue(other, !(current ?? false));
                     return null;
+                case Element row when Tree(row).OfType<CheckBox>().FirstOrDefault() is CheckBox inner:
+                    inner.IsChecked = !inner.IsChecked;
+                    return null;
             }
             return what + " is not a switch";
         }
@@ -549,6 +596,15 @@ namespace SyneTro.Phone
                 popups.PopAsync();
             else
                 activity.OnBackPressed();
+            return null;
+        }
+
+        /// <summary>The user closes the app and opens it again from the launcher: a new activity in the same process.</summary>
+        string Restart()
+        {
+            activity.PerformStop();
+            activity = (Activity)Activator.CreateInstance(activity.GetType());
+            activity.PerformLaunch(null);
             return null;
         }
 

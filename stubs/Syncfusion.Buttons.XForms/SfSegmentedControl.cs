@@ -1,5 +1,6 @@
 // Stand-in for Syncfusion.XForms.Buttons.SfSegmentedControl: a row of buttons, one per item of ItemsSource
-// (SfSegmentItem or text); tapping one (or setting SelectedIndex) selects it and raises SelectionChanged.
+// (SfSegmentItem or text); tapping one (or setting SelectedIndex) selects it and raises SelectionChanged
+// (on a tap, before SelectedIndex moves).
 using System;
 using System.Collections;
 using System.Collections.Specialized;
@@ -15,6 +16,7 @@ namespace Syncfusion.XForms.Buttons
             propertyChanged: (b, o, n) => ((SfSegmentedControl)b).OnSelectedIndexChanged());
 
         private readonly StackLayout segments = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 0 };
+        private bool tapping;
 
         public SfSegmentedControl()
         {
@@ -43,7 +45,25 @@ namespace Syncfusion.XForms.Buttons
         private void OnSelectedIndexChanged()
         {
             ShowSegments();
-            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(SelectedIndex));
+            if (!tapping)
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(SelectedIndex));
+        }
+
+        // A tap raises SelectionChanged while SelectedIndex still holds the previous segment, then moves it.
+        private void Tap(int index)
+        {
+            if (index == SelectedIndex)
+                return;
+            tapping = true;
+            try
+            {
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(index));
+                SelectedIndex = index;
+            }
+            finally
+            {
+                tapping = false;
+            }
         }
 
         private void ShowSegments()
@@ -55,7 +75,7 @@ namespace Syncfusion.XForms.Buttons
                 int itemIndex = index++;
                 var text = (item as SfSegmentItem)?.Text ?? item?.ToString();
                 var button = new Button { Text = itemIndex == SelectedIndex ? "[" + text + "]" : text, HorizontalOptions = LayoutOptions.FillAndExpand };
-                button.Clicked += (s, e) => SelectedIndex = itemIndex;
+                button.Clicked += (s, e) => Tap(itemIndex);
                 segments.Children.Add(button);
             }
         }

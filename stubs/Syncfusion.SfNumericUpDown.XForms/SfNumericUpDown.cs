@@ -182,7 +182,7 @@ namespace Syncfusion.SfNumericUpDown.XForms
             base.OnPropertyChanged(propertyName);
             if (propertyName == nameof(Minimum) || propertyName == nameof(Maximum) || propertyName == nameof(ParsingMode))
             {
-                if (Value != null)
+                if (Value != null && !Equals(Coerce(Value), Value))
                     Value = Coerce(Value);
             }
             else if (propertyName == nameof(MaximumDecimalDigits) && entry != null)

@@ -8,6 +8,7 @@ namespace TradingServer
     public static class Handlers
     {
         private static readonly Random rnd = new Random();
+        private static readonly Dictionary<string, (Account A, Symbol S, int Side, decimal Lots, decimal Price, string Note)> requotes = new();
         private static readonly string[] dateFormats = { "dd/MM/yyyy HH:mm:ss", "dd/MM/yyyy HH:mm", "dd/MM/yyyy", "yyyy/MM/dd HH:mm:ss", "yyyy/MM/dd HH:mm", "yyyy/MM/dd", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" };
         private static readonly Dictionary<string, Action<Session, List<string>>> map = new Dictionary<string, Action<Session, List<string>>>
         {
@@ -53,8 +54,12 @@ namespace TradingServer
             [Tk.NEW_SL_TP] = NewManage,
             [Tk.UPDATE_SL_TP_ORDER] = UpdateManage,
             [Tk.DELETE_SL_TP_ORDER] = (s, p) => DeleteOrders(s, p, "ST", "-4"),
-            [Tk.ACCEPT_ORDER] = (s, p) => s.Result(At(p, 2), "-7"),
-            [Tk.REJECT_ORDER] = (s, p) => s.Result(At(p, 2)),
+            [Tk.ACCEPT_ORDER] = AcceptRequote,
+            [Tk.REJECT_ORDER] = (s, p) =>
+            {
+                requotes.Remove(At(p, 2));
+                s.Result(At(p, 2));
+            },
             [Tk.GET_ACCOUNT_HISTORY] = History,
             [Tk.GET_STMT_ACCOUNTS] = Statement,
             [Tk.GET_STMT_ACC_TRANS] = (s, p) => s.Table(Acc(s, p).History.Where(d => d.Time >= Date(At(p, 2), DateTime.MinValue) && d.Time <= Date(At(p, 3), DateTime.MaxValue)).Select(DealRow)),
@@ -234,11 +239,39 @@ namespace TradingServer
             string tag = At(p, 10);
             long id;
             decimal price = sym == null ? 0 : side > 0 ? sym.Ask : sym.Bid;
+            if (tag == "" && sym != null && sym.RequoteLots > 0 && lots >= sym.RequoteLots)
+            {
+                Requote(s, a, sym, side, lots, Dec(At(p, 5)), At(p, 11));
+                return;
+            }
             if (tag == "DeliveryFromMobileLite")
                 id = Delivery(a, sym, lots, At(p, 13), At(p, 12), false, "");
             else
                 id = Open(a, sym, side, lots, At(p, 11), out _);
             s.Result(id.ToString(), id > 0 ? "1" : "0", T(Now), N(id > 0 ? lots : 0), side.ToString(), sym == null ? "0" : P(sym, price), At(p, 2), tag);
+        }
+
+        // The dealer takes market orders of RequoteLots or more as pending and requotes them one spread wider; the client accepts or rejects.
+        private static void Requote(Session s, Account a, Symbol sym, int side, decimal lots, decimal asked, string note)
+        {
+            string id = NextId().ToString();
+            decimal price = side > 0 ? sym.Ask + sym.Spread : sym.Bid - sym.Spread;
+            requotes[id] = (a, sym, side, lots, price, note);
+            s.Result(id, "2", T(Now), N(lots), side.ToString(), P(sym, asked), sym.Id.ToString(), "");
+            string oldPx = P(sym, asked), newPx = P(sym, price);
+            s.Push(Tk.ORDER_AUDIT, Row(id, s.User.ClientId, s.Sid, id, "30", "", "", "", side > 0 ? newPx : "", side > 0 ? "" : newPx, "0", "",
+                side > 0 ? oldPx : "", side > 0 ? "" : oldPx, side, T(Now)));
+        }
+
+        private static void AcceptRequote(Session s, List<string> p)
+        {
+            if (!requotes.Remove(At(p, 2), out var q))
+            {
+                s.Result(At(p, 2), "-7");
+                return;
+            }
+            long id = Open(q.A, q.S, q.Side, q.Lots, q.Note, out _, q.Price);
+            s.Result(At(p, 2), id > 0 ? id.ToString() : "0");
         }
 
         private static long Delivery(Account a, Symbol sym, decimal lots, string ticket, string items, bool isFixed, string mainTicket)
@@ -250,7 +283,7 @@ namespace TradingServer
             FixedOrder f = null;
             if (isFixed)
             {
-                f = a.Fixed.FirstOrDefault(x => x.Id.ToString() == mainTicket || x.MainTicket.ToString() == mainTicket);
+                f = a.Fixed.FirstOrDefault(x => x.Id.ToString() == ticket || x.Id.ToString() == mainTicket || x.MainTicket.ToString() == mainTicket);
                 if (f == null)
                     return -31;
                 if (lots > f.Amount - f.Delivered)
@@ -258,6 +291,20 @@ namespace TradingServer
                 ticket = f.MainTicket.ToString();
             }
             var pos = a.Positions.FirstOrDefault(x => x.Id.ToString() == ticket);
+            if (pos == null && !isFixed && ticket == "0")
+            {
+                // Ticket 0 is a net-trade row: the symbol's buys deliver together, oldest first.
+                var held = a.Positions.Where(x => x.Sym == sym && x.Side > 0).ToList();
+                if (held.Sum(x => x.Amount) < lots)
+                    return -33;
+                foreach (var h in held.TakeWhile(h => lots > 0))
+                {
+                    decimal part = Math.Min(h.Amount, lots);
+                    Close(a, h, part, ClosePx(h), "Delivery " + items);
+                    lots -= part;
+                }
+                return NextId();
+            }
             if (pos == null && !isFixed)
                 return -10;
             if (pos != null && lots > pos.Amount)
@@ -373,7 +420,7 @@ namespace TradingServer
                 s.Result(code.ToString());
                 return;
             }
-            var o = new Order { Id = NextId(), Sym = sym, Side = side, Amount = lots, Price = price, Type = "LO", SL = At(p, 6), TP = At(p, 7), Note = At(p, 14), Time = Now };
+            var o = new Order { Id = NextId(), Sym = sym, Side = side, Amount = lots, Price = price, Type = "LO", SL = Level(At(p, 6)), TP = Level(At(p, 7)), Note = At(p, 14), Time = Now };
             o.Up = price > (side > 0 ? sym.Ask : sym.Bid);
             a.Orders.Add(o);
             s.Result(o.Id.ToString());
@@ -393,8 +440,8 @@ namespace TradingServer
             }
             o.Price = price;
             o.Amount = lots > 0 ? lots : o.Amount;
-            o.SL = At(p, 6);
-            o.TP = At(p, 7);
+            o.SL = Level(At(p, 6));
+            o.TP = Level(At(p, 7));
             o.Note = At(p, 14);
             o.Up = price > (o.Side > 0 ? o.Sym.Ask : o.Sym.Bid);
             s.Result(o.Id.ToString(), "");
@@ -421,7 +468,7 @@ namespace TradingServer
             var pos = a.Positions.FirstOrDefault(x => x.Id.ToString() == At(p, 2));
             decimal lots = Dec(At(p, 4));
             decimal managed = pos == null ? 0 : a.Orders.Where(o => o.Type == "ST" && o.PositionId == pos.Id).Sum(o => o.Amount);
-            string code = pos == null ? "-2" : managed >= pos.Amount ? "-4" : lots <= 0 || managed + lots > pos.Amount || (At(p, 5) == "" && At(p, 6) == "") ? "-3" : null;
+            string code = pos == null ? "-2" : managed >= pos.Amount ? "-4" : lots <= 0 || managed + lots > pos.Amount || (Level(At(p, 5)) == "" && Level(At(p, 6)) == "") ? "-3" : null;
             if (code != null)
             {
                 s.Result(code, "0");
@@ -444,8 +491,8 @@ namespace TradingServer
                 return;
             }
             o.Amount = lots;
-            o.SL = At(p, 6);
-            o.TP = At(p, 7);
+            o.SL = Level(At(p, 6));
+            o.TP = Level(At(p, 7));
             s.Result(o.Id.ToString(), "1");
             Hub.ToAccount(a, Tk.NEW_PENDING_ORDER, s.User.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
         }

@@ -102,6 +102,8 @@ namespace TradingServer
                 string F(string k) => j.TryGetProperty(k, out var v) ? v.ToString() : "";
                 return ("200 OK", "application/json", DemoJson(Handlers.CreateDemo(F("fname"), F("tel"), F("email"), F("deposit"))));
             }
+            if (method == "GET" && path.EndsWith("/backoffice", StringComparison.OrdinalIgnoreCase) && BackOffice.Apply(q) is string sent)
+                return ("200 OK", "text/plain", sent);
             return ("404 Not Found", "text/plain", "not found");
         }
 
@@ -123,8 +125,8 @@ namespace TradingServer
                 X("CompanyLogo", "");
                 X("CompanyLogoBackup", "");
                 X("CreateDemo", "true");
-                X("CanCreateRealAccount", "false");
-                X("CreateRealAccountURL", "");
+                X("CanCreateRealAccount", e.RealAccount ? "true" : "false");
+                X("CreateRealAccountURL", e.RealAccountPath == "" ? "" : $"http://127.0.0.1:{HttpPort}/{e.RealAccountPath}");
                 X("DomainHostedUrl", $"http://127.0.0.1:{HttpPort}/");
                 X("DemoNodeID", 1);
                 X("isNewDelivery", e.NewDelivery ? "true" : "false");

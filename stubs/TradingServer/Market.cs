@@ -169,7 +169,7 @@ namespace TradingServer
         }
 
         // Opens a position at the current price; the result is the position id or an error code of the client's list.
-        public static long Open(Account a, Symbol s, int side, decimal amount, string note, out Position pos)
+        public static long Open(Account a, Symbol s, int side, decimal amount, string note, out Position pos, decimal price = 0)
         {
             pos = null;
             if (s == null || s.Type != 1 || s.Id == 1)
@@ -184,7 +184,7 @@ namespace TradingServer
                 return -4;
             if (Equity(a) - Used(a) < amount * s.Margin)
                 return -2;
-            pos = new Position { Id = NextId(), Sym = s, Side = side, Amount = amount, OpenPrice = side > 0 ? s.Ask : s.Bid, OpenTime = Now, Note = note ?? "" };
+            pos = new Position { Id = NextId(), Sym = s, Side = side, Amount = amount, OpenPrice = price > 0 ? price : side > 0 ? s.Ask : s.Bid, OpenTime = Now, Note = note ?? "" };
             a.Positions.Add(pos);
             Hub.ToAccount(a, Tk.NEW_OPEN_POSITION, a.AccountId.ToString(), PositionRow(a, pos));
             PushSummary(a);
@@ -352,9 +352,12 @@ namespace TradingServer
             }
         }
 
+        // An SL or TP of 0 (or none) is no level.
+        public static string Level(string v) => Dec(v) == 0 ? "" : v.Trim();
+
         public static Order AddManage(Account a, Position p, decimal amount, string sl, string tp)
         {
-            var o = new Order { Id = NextId(), Sym = p.Sym, Side = -p.Side, Amount = amount, Type = "ST", PositionId = p.Id, SL = sl ?? "", TP = tp ?? "", Time = Now };
+            var o = new Order { Id = NextId(), Sym = p.Sym, Side = -p.Side, Amount = amount, Type = "ST", PositionId = p.Id, SL = Level(sl), TP = Level(tp), Time = Now };
             a.Orders.Add(o);
             Hub.ToAccount(a, Tk.NEW_PENDING_ORDER, a.Owner.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
             return o;

@@ -22,6 +22,8 @@ namespace TradingServer
         public string Name;
         public string Wlid = "1";
         public bool NewDelivery;
+        public bool RealAccount;
+        public string RealAccountPath = "";
     }
 
     public class User
@@ -76,6 +78,7 @@ namespace TradingServer
         public bool Delivery;
         public bool JustClose;
         public int TradingType;
+        public decimal RequoteLots;
         [JsonIgnore] public decimal Bid;
         [JsonIgnore] public decimal Ask => Bid + Spread;
         [JsonIgnore] public decimal High;

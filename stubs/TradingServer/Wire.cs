@@ -39,6 +39,7 @@ namespace TradingServer
         public const string UPDATE_SL_TP_ORDER = "AJ'5#8aOi&^]2JejoH7?dl0E<@";
         public const string ACCEPT_ORDER = "wcTV8Mfl)PE'H^LDtwUOW(19).";
         public const string REJECT_ORDER = "EQRe$D&<VNU>qdSFa/&6ct?]f$";
+        public const string ORDER_AUDIT = "':tMoMR)&Cr72IN9p4r9Lw-)s4";
         public const string UPDATE_LIMIT_ORDER = "aci3JmiEI?shPPX(77&9u=Y@A=";
         public const string DELETE_LIMIT_ORDER = "23FW6]TV'$.6DT:jpOC!7/Yw<6";
         public const string DELETE_SL_TP_ORDER = "&E+-<xV9EJ&IGt90M?NC7&YAQn";
@@ -159,6 +160,14 @@ namespace TradingServer
 
         public void Close()
         {
+            // Shut down first: closing while Run is still receiving would reset the connection.
+            try
+            {
+                socket.Shutdown(SocketShutdown.Both);
+            }
+            catch (Exception)
+            {
+            }
             try
             {
                 socket.Close();

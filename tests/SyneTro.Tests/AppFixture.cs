@@ -55,18 +55,19 @@ namespace SyneTro.Tests
         /// <summary>Logged in, on the Quotes tab of the main page, with no page, popup, menu or dialog over it.</summary>
         public void Home()
         {
-            LogIn();
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < 10; i++)
             {
                 var screen = Phone.Screen();
-                if (screen.Contains("tabs: [Quotes]*") && !screen.Contains("-- ") && !screen.Contains("(menu open)"))
-                    return;
-                if (screen.Contains("(menu open)"))
-                    Phone.Execute("menu");
-                else if (screen.Contains("-- alert") || screen.Contains("-- choose") || screen.Contains("-- prompt"))
+                if (screen.Contains("-- alert") || screen.Contains("-- choose") || screen.Contains("-- prompt"))
                     Phone.Execute("answer Cancel");
-                else if (screen.Contains("tabs: [Quotes]"))
-                    Phone.Execute(screen.Contains("tabs: [Quotes]*") ? "back" : "tap Quotes");
+                else if (screen.Contains("LoginButton"))
+                    LogIn();
+                else if (screen.Contains("(menu open)"))
+                    Phone.Execute("menu");
+                else if (screen.Contains("tabs: [Quotes]*") && !screen.Contains("-- popup"))
+                    return;
+                else if (screen.Contains("tabs: [Quotes]") && !screen.Contains("-- popup"))
+                    Phone.Execute("tap Quotes");
                 else
                     Phone.Execute("back");
             }
@@ -76,8 +77,9 @@ namespace SyneTro.Tests
         /// <summary>Back to the login page, through the flyout's log out item, if a user is logged in.</summary>
         public void LogOutIfNeeded()
         {
-            if (!Phone.Screen().Contains("tabs: [Quotes]"))
+            if (Phone.Screen().Contains("LoginButton"))
                 return;
+            Home();
             Phone.Execute("menu");
             Phone.Execute("tap Logout");
             if (Phone.WaitFor("-- alert", 3))

@@ -14,6 +14,7 @@ namespace SyneTro.Models
         /// </summary>
         public static void FillLanguage(string SelectedLanguage, bool ChangeWithApp = false, bool IsRestart = false)
         {
+            VertexAppManager.Instance.SelectedLanguage = SelectedLanguage;
             // Arabic reads right to left, so it takes the RTL twin of the theme; merged first,
             // because the ServerVersion line at the end reads AppName and Version from it.
             App.MergeThemeDictionary(SelectedLanguage.Equals("AR"));

@@ -371,7 +371,11 @@ namespace SyneTro.Responses
         public bool IsDisplay
         {
             get { return _isDisplay; }
-            set { SetProperty(ref _isDisplay, value); }
+            set
+            {
+                SetProperty(ref _isDisplay, value);
+                TempIsDisplay = value;
+            }
         }
         private bool _tempIsDisplay;
         public bool TempIsDisplay

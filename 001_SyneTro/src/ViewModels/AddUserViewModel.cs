@@ -72,12 +72,12 @@ namespace SyneTro.ViewModels
                 tempUser.Password = PasswordString;
                 tempUser.ServerName = SelectedServer.CompanyName;
 
-                // The session is switched before the stored list is rewritten, so the database
-                // gets the IsCurrentLogin flags set during the switch.
+                // The stored list is rewritten before the session is switched: the login reply
+                // rewrites the table too, marking the new user as the current login.
                 VertexAppManager.Instance.ClientService.LoginViewModel.AllUsersInfoList.Add(tempUser);
-                RefreshingAndLogout(tempUser);
                 RefreshUserInfoDatabase();
-
+                RefreshingAndLogout(tempUser);
+                _ = LoginButtonClicked();
             }
             else
             {
@@ -91,13 +91,14 @@ namespace SyneTro.ViewModels
         /// The order matters: IsLogining is set and the old session is logged out before
         /// ChangeLogin runs with the new user and server.
         /// </summary>
-        private void RefreshingAndLogout(UserInfo selectedUser)
+        internal static void RefreshingAndLogout(UserInfo selectedUser)
         {
             Acr.UserDialogs.UserDialogs.Instance.ShowLoading("");
 
             var selectedServer = VertexAppManager.Instance.Servers.ServersList.FirstOrDefault(a => a.CompanyName == selectedUser.ServerName);
             VertexAppManager.Instance.ClientService.IsLogining = true;
             VertexAppManager.Instance.ClientService.Logout();
+            VertexAppManager.Instance.LoginViewModel.UserInfo = selectedUser;
             VertexAppManager.Instance.ClientService.ChangeLogin(selectedUser, selectedServer);
             VertexAppManager.Instance.ClientService.AccountSwitched = true;
             VertexAppManager.Instance.LoginViewModel.UsernameString = selectedUser.Username;
@@ -129,7 +130,7 @@ namespace SyneTro.ViewModels
         /// Replaces the whole UserInfo table with the in-memory list: delete everything, insert the
         /// list, then commit. An empty list leaves the table empty.
         /// </summary>
-        private void RefreshUserInfoDatabase()
+        internal static void RefreshUserInfoDatabase()
         {
             VertexAppManager.Instance.DBConn.db.DeleteAll<UserInfo>();
             VertexAppManager.Instance.DBConn.db.InsertAll(VertexAppManager.Instance.ClientService.LoginViewModel.AllUsersInfoList, typeof(UserInfo));
@@ -255,6 +256,7 @@ namespace SyneTro.ViewModels
 
         private async void SelectServerClicked()
         {
+            await VertexAppManager.Instance.Navigation.PushAsync(new Views.SelectServerPage(this));
         }
 
         private bool IsValidEmail(string email)

@@ -292,6 +292,7 @@ namespace SyneTro.ViewModels
 
         private async void LoginButtonClicked()
         {
+            LoginClicked = true;
             if (await Plugin.Fingerprint.CrossFingerprint.Current.IsAvailableAsync())
             {
                 if (AutoLogin && string.Equals(App.ReadPreferences("IsFingerprintEnabled"), "true", System.StringComparison.OrdinalIgnoreCase))

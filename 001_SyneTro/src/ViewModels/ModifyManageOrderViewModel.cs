@@ -181,7 +181,7 @@ namespace SyneTro.ViewModels
 
         static string ToText(double? value)
         {
-            return ((decimal)(value ?? 0)).ToString(CultureInfo.InvariantCulture);
+            return value == null ? "" : ((decimal)value.Value).ToString(CultureInfo.InvariantCulture);
         }
 
         public override void OnCallBack()

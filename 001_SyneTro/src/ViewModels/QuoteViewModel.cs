@@ -234,7 +234,11 @@ namespace SyneTro.ViewModels
         public bool IsGroupingListExist
         {
             get => _isGroupingListExist;
-            set => SetProperty(ref _isGroupingListExist, value);
+            set
+            {
+                SetProperty(ref _isGroupingListExist, value);
+                IsHeaderListExist = value && string.IsNullOrEmpty(SymbolSearchText);
+            }
         }
         bool _isHeaderListExist;
         public bool IsHeaderListExist

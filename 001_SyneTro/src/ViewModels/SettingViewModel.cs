@@ -69,6 +69,7 @@ namespace SyneTro.ViewModels
         public void translateTo(string languageCode)
         {
             App.SavePreferences("SelectedLanguage", languageCode);
+            Xamarin.CommunityToolkit.Helpers.LocalizationResourceManager.Current.CurrentCulture = new System.Globalization.CultureInfo(languageCode);
             Models.Languages.FillLanguage(languageCode);
             VertexAppManager.Instance.LangChanged = true;
             Language = languageCode;

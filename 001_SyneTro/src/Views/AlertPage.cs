@@ -13,6 +13,8 @@ namespace SyneTro.Views
     {
         public AlertViewModel alertViewModel;
         private readonly SfNumericUpDown AlertValue = new SfNumericUpDown();
+        private readonly Picker SymbolPicker;
+        private readonly Picker ConditionPicker;
 
         public AlertPage() : this(null)
         {
@@ -27,9 +29,9 @@ namespace SyneTro.Views
             SetDynamicResource(BackgroundColorProperty, "PageBackgroundColor1");
             SetDynamicResource(FlowDirectionProperty, "FlowDirction");
 
-            var symbols = new Picker { Title = "Symbol", ItemsSource = alertViewModel.Symbols, ItemDisplayBinding = new Binding("Name") };
+            var symbols = SymbolPicker = new Picker { Title = "Symbol", ItemsSource = alertViewModel.Symbols, ItemDisplayBinding = new Binding("Name") };
             symbols.SetBinding(Picker.SelectedItemProperty, nameof(AlertViewModel.Symbol), BindingMode.TwoWay);
-            var conditions = new Picker { Title = "Condition", ItemsSource = alertViewModel.Collection };
+            var conditions = ConditionPicker = new Picker { Title = "Condition", ItemsSource = alertViewModel.Collection };
             conditions.SetBinding(Picker.SelectedIndexProperty, nameof(AlertViewModel.SelectedIndex), BindingMode.TwoWay);
             var price = AlertValue;
             price.SetBinding(SfNumericUpDown.MaximumDecimalDigitsProperty, nameof(AlertViewModel.PipLocation));

@@ -71,7 +71,7 @@ namespace SyneTro.Views
 
             // The saved cart is stored as JSON on the symbol row; when it is empty the BucketList
             // keeps whatever the view model already holds.
-            if (!string.IsNullOrEmpty (DBsymbol.Cart))
+            if (!string.IsNullOrEmpty (DBsymbol?.Cart))
                 CartViewModel.BucketList = new List<DeliveryItem> (JsonConvert.DeserializeObject<List<DeliveryItem>> (DBsymbol.Cart));
             
             // Restores saved quantities by matching ItemID. A zero quantity keeps one unit of

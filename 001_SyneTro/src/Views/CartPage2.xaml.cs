@@ -63,15 +63,13 @@ namespace SyneTro.Views
 
             DBsymbol = VertexAppManager.Instance.DBConn.SelectSymbol(position.SymbolName);
             CartViewModel.DBsymbol = DBsymbol;
-            // This constructor dereferences DBsymbol without the null check the order constructor
-            // has, so a symbol missing from the database throws here.
-            if (!string.IsNullOrEmpty(DBsymbol.Cart))
+            if (!string.IsNullOrEmpty(DBsymbol?.Cart))
             {
                 CartViewModel.BucketList = new List<DeliveryItem>(JsonConvert.DeserializeObject<List<DeliveryItem>>(DBsymbol.Cart));
             }
             // The stored cart is per symbol. A cart saved for another position of the same symbol
             // is discarded.
-            if (DBsymbol.Id != position.Id)
+            if (DBsymbol != null && DBsymbol.Id != position.Id)
             {
                 //This is a different coin, to clear the bucket list
                 CartViewModel.BucketList.Clear();

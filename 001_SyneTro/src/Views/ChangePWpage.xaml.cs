@@ -24,6 +24,7 @@ namespace SyneTro.Views
 
 		private void Entry_Unfocused(object sender, FocusEventArgs e)
 		{
+			((ChangePWViewmodel)BindingContext).checkPW();
 		}
 
 		/// <summary>

@@ -48,6 +48,7 @@ namespace SyneTro.Views
         /// </summary>
         private async void Page_Loaded(object sender, EventArgs e)
         {
+            Appearing -= Page_Loaded;
             try
             {
                 string ServerName = App.ReadPreferences("SelectedServer");
@@ -69,8 +70,8 @@ namespace SyneTro.Views
                     Server server = new Server()
                     {
                         CompanyName = "Sample Brokers DEMO",
-                        ip = "127.0.0.1",
-                        port = "7000",
+                        ip = "203.0.113.10",
+                        port = "4401",
                         WLID = "1,2,3,4",
                         Address1 = "1 Example Street, Sampletown, Post Code 00000, Exampleland",
                         DomainHostedUrl = "https://webtrader.broker.example/BOWebService/",

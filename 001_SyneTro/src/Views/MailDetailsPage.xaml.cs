@@ -73,6 +73,12 @@ namespace SyneTro.Views
         }
         public Mail Mail { get => mail; }
 
+        private async void deleteButton_Clicked(object sender, EventArgs e)
+        {
+            VertexAppManager.Instance.ClientService.DeleteMail(Mail.ID.ToString());
+            await VertexAppManager.Instance.Navigation.PopAsync();
+        }
+
         private async void replyButton_Clicked(object sender, EventArgs e)
         {
             await VertexAppManager.Instance.Navigation.PushAsync(new SendMailPage(Mail.SenderName, "RE: " + Mail.Subject));

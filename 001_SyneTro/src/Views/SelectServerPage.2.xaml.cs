@@ -229,6 +229,7 @@ namespace SyneTro.Views
             Grid.SetRow(list, 2);
             list.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsListEmpty", converter: (IValueConverter)Resources["converter"]));
             list.SetBinding(SfListView.ItemsSourceProperty, "Servers");
+            list.DataSource.GroupDescriptors.Add(new Syncfusion.DataSource.GroupDescriptor { PropertyName = "HeaderTitle" });
             list.SelectionChanged += list_SelectionChanged;
             list.GroupHeaderTemplate = new DataTemplate(new ServerItemTemplate { root = this }.LoadDataTemplate);
             list.ItemTemplate = (DataTemplate)Resources["ServerItemTemplate"];

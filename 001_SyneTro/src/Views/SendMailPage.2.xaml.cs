@@ -13,6 +13,8 @@ namespace SyneTro.Views
     public partial class SendMailPage : ContentPage
     {
         private CustomEntry recievers;
+        private CustomEntry subjectEntry;
+        private CustomEditor messageEditor;
         private SfPopupLayout Filterpopup;
 
         private static BindingBase Translate(string key)
@@ -196,7 +198,7 @@ namespace SyneTro.Views
             subjectLabel.SetDynamicResource(Label.TextColorProperty, "PageTitleColor");
             subjectLayout.Children.Add(subjectLabel);
 
-            var subjectEntry = new CustomEntry
+            subjectEntry = new CustomEntry
             {
                 FontSize = 14,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -226,7 +228,7 @@ namespace SyneTro.Views
             };
             messageFrame.SetDynamicResource(Frame.BorderColorProperty, "AlrtContentBorderColor");
 
-            var messageEditor = new CustomEditor
+            messageEditor = new CustomEditor
             {
                 AutoSize = EditorAutoSizeOption.TextChanges,
                 BackgroundColor = Color.Transparent,

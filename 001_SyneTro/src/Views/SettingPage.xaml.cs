@@ -117,6 +117,14 @@ namespace SyneTro.Views
 				}
 			}
 
+			if (VertexAppManager.Instance.LangChanged)
+			{
+				VertexAppManager.Instance.LangChanged = false;
+				VertexAppManager.Instance.FlyoutPage1FlyoutViewModel?.SetFlyoutItems();
+				if (VertexAppManager.Instance.WebChartPage != null)
+					VertexAppManager.Instance.MainPage.Children[1] = new WebChartPage();
+			}
+
 			base.OnDisappearing();
 		}
 
@@ -199,6 +207,26 @@ namespace SyneTro.Views
 					break;
 			}
 
+		}
+
+		private void ThemeRow_Tapped(object sender, EventArgs e)
+		{
+			VertexAppManager.Instance.Navigation.PushAsync(new DarkModePage());
+		}
+
+		private void ChangePasswordRow_Tapped(object sender, EventArgs e)
+		{
+			VertexAppManager.Instance.Navigation.PushAsync(new ChangePWpage());
+		}
+
+		private void HelpRow_Tapped(object sender, EventArgs e)
+		{
+			VertexAppManager.Instance.Navigation.PushAsync(new HelpPage(VertexAppManager.Instance.SelectedServer?.svrDomain));
+		}
+
+		private void PrivacyRow_Tapped(object sender, EventArgs e)
+		{
+			VertexAppManager.Instance.Navigation.PushAsync(new PrivacyPage(VertexAppManager.Instance.SelectedServer?.svrDomain));
 		}
 
 		private void navigationDrawer_Closing(object sender, Syncfusion.SfNavigationDrawer.XForms.CancelEventArgs e)

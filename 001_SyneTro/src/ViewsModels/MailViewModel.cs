@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Input;
 using SyneTro.Responses;
 using SyneTro.Views;
@@ -36,10 +37,22 @@ namespace SyneTro.ViewsModels
             {
                 if (query?.ItemData is Mail mail)
                 {
+                    mail.MailStatus = true;
+                    CountUnread();
                     VertexAppManager.Instance.Navigation.PushAsync(new MailDetailsPage(mail));
                 }
             });
             IsListEmpty = Mails.Count == 0;
+        }
+
+        // The flyout's mail entry shows the number of unread mails, or nothing.
+        void CountUnread()
+        {
+            var flyout = VertexAppManager.Instance.FlyoutPage1FlyoutViewModel;
+            int unread = Mails.Count(m => !m.MailStatus);
+            flyout.MailBadge = unread == 0 ? "" : unread.ToString();
+            foreach (var item in flyout.MenuItems.Where(i => i.Index == 8))
+                item.Badge = flyout.MailBadge;
         }
 
         void ExecuteMailSearch(string query)

@@ -26,6 +26,33 @@ namespace SyneTro.ViewsModels
             set => SetProperty(ref enableDrawing, value);
         }
 
+        string amount = "1";
+        public string Amount
+        {
+            get => amount;
+            set => SetProperty(ref amount, value);
+        }
+
+        public long ValidLotsLocation => VertexAppManager.Instance.DataBuffer.GlobalsBuffer.ValidLotsLocation;
+
+        public System.Windows.Input.ICommand BuyCommand => new Xamarin.Forms.Command(() => PlaceOrder(1));
+
+        public System.Windows.Input.ICommand SellCommand => new Xamarin.Forms.Command(() => PlaceOrder(-1));
+
+        void PlaceOrder(int buySell)
+        {
+            if (Symbol == null || !decimal.TryParse(Amount, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out decimal lots))
+                return;
+            var buffer = VertexAppManager.Instance.DataBuffer;
+            decimal freeMargin = buffer.CurrentAccount.MarginAccount
+                ? buffer.AccountSummary.FreeMargin + buffer.AccountSummary.FloatingPL
+                : buffer.AccountSummary.Balance + buffer.AccountSummary.Credit - buffer.AccountSummary.NetProfit;
+            if (buySell == 1)
+                VertexAppManager.Instance.ClientService.NewBuyOrder(Symbol.Id, 1, lots, Symbol.AskWithSpread, freeMargin, buffer.LastTickTime, Symbol.LastQuoteTime, "", "", "", 0, -1, "", "");
+            else
+                VertexAppManager.Instance.ClientService.newSellOrder(Symbol.Id, -1, lots, Symbol.BidWithSpread, freeMargin, buffer.LastTickTime, Symbol.LastQuoteTime, "", "", "", 0, -1, "", "");
+        }
+
         public void LoadData(MWSymbol symbol, int interval, string endDate, string startDate, bool getHalfTick)
         {
             loadingSymbol = symbol;

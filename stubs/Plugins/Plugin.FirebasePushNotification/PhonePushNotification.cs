@@ -1,7 +1,7 @@
 // Stand-in for Plugin.FirebasePushNotification's implementation: the device token is made the first
 // time someone listens for it, kept in a file of the app's data folder and announced then by
-// OnTokenRefresh; a "Phone.Push" message {title, body} from the phone stand-in arrives as a
-// notification with "title" and "body" data.
+// OnTokenRefresh; a "Phone.Push" message {title, body} from the phone stand-in is shown as a
+// notification and arrives with "title" and "body" data.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,11 +18,14 @@ namespace Plugin.FirebasePushNotification
         public PhonePushNotification()
         {
             MessagingCenter.Subscribe<object, string[]>(this, "Phone.Push", (sender, message) =>
+            {
+                PhoneScreen.Show("Notification: " + string.Join(": ", message));
                 OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(new Dictionary<string, object>
                 {
                     { "title", message.Length > 0 ? message[0] : string.Empty },
                     { "body", message.Length > 1 ? message[1] : string.Empty }
-                })));
+                }));
+            });
         }
 
         public event FirebasePushNotificationTokenEventHandler OnTokenRefresh

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.CommunityToolkit.Helpers.LocalizationResourceManager: strings of a
-// ResourceManager for the current culture, or the value that SetValue put there for a key.
+// ResourceManager for the current culture, or the value that SetValue put there for a key under that culture.
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
@@ -45,7 +45,7 @@ namespace Xamarin.CommunityToolkit.Helpers
         {
             lock (gate)
             {
-                if (values.TryGetValue(text, out var value))
+                if (values.TryGetValue(currentCulture.Name + "|" + text, out var value))
                     return value;
             }
             return resourceManager?.GetString(text, currentCulture);
@@ -55,7 +55,7 @@ namespace Xamarin.CommunityToolkit.Helpers
         {
             lock (gate)
             {
-                values[text] = value;
+                values[currentCulture.Name + "|" + text] = value;
             }
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[" + text + "]"));
         }

@@ -1,6 +1,7 @@
 using System.Linq;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.ComboBox;
+using Syncfusion.SfNumericUpDown.XForms;
 using SyneTro.Converters;
 using SyneTro.CustomControls;
 using SyneTro.Responses;
@@ -16,6 +17,8 @@ namespace SyneTro.Views.AddTradesPage
     {
         public readonly SfComboBox SymbolsCombo;
         public readonly AddTradesViewModel tradesViewModel;
+        readonly Picker orderType;
+        readonly SfNumericUpDown txtAmount;
 
         public AddTradePage(MWSymbol symbol)
         {
@@ -44,9 +47,17 @@ namespace SyneTro.Views.AddTradesPage
             tabs.SetBinding(SfSegmentedControl.SelectedIndexProperty, nameof(AddTradesViewModel.HistorySegmentIndex));
 
             var inverse = new InverseBoolConverter();
-            var orderType = new Picker { Title = "Order type", ItemsSource = AddTradesViewModel.OrderTypes };
+            orderType = new Picker { Title = "Order type", ItemsSource = AddTradesViewModel.OrderTypes };
             orderType.SetBinding(Picker.SelectedIndexProperty, nameof(AddTradesViewModel.OrderTypeIndex));
             orderType.SetBinding(IsVisibleProperty, nameof(AddTradesViewModel.MarketViewVisible), converter: inverse);
+
+            // The entry ticket's amount; the market ticket has its own in MarketView.
+            txtAmount = new SfNumericUpDown { AllowNull = false, Minimum = 0 };
+            txtAmount.SetBinding(SfNumericUpDown.ValueProperty, nameof(AddTradesViewModel.Amount), BindingMode.TwoWay);
+            txtAmount.SetBinding(SfNumericUpDown.MaximumProperty, "TradeSymbol.MaxAmountPerDeal");
+            txtAmount.SetBinding(SfNumericUpDown.StepValueProperty, "TradeSymbol.MinAmountPerDeal");
+            txtAmount.SetBinding(SfNumericUpDown.MaximumDecimalDigitsProperty, nameof(AddTradesViewModel.ValidLotsLocation));
+            txtAmount.SetBinding(IsVisibleProperty, nameof(AddTradesViewModel.MarketViewVisible), converter: inverse);
 
             var entries = new TradeEntiesView(tradesViewModel);
             entries.SetBinding(IsVisibleProperty, nameof(AddTradesViewModel.MarketViewVisible), converter: inverse);
@@ -56,7 +67,7 @@ namespace SyneTro.Views.AddTradesPage
                 Content = new StackLayout
                 {
                     Padding = 10,
-                    Children = { SymbolsCombo, tabs, orderType, new MarketView(tradesViewModel), entries }
+                    Children = { SymbolsCombo, tabs, orderType, txtAmount, new MarketView(tradesViewModel), entries }
                 }
             };
         }

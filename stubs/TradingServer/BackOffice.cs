@@ -1,0 +1,83 @@
+// Stand-in for the broker's back office: a manager's change to a client, made through
+// GET http://127.0.0.1:<http port>/backoffice?user=<name>&notice=<what>[&text=..&subject=..&readonly=1&amount=..],
+// is applied to the user and pushed to the user's sessions, as the real back office does.
+using System.Web;
+using static TradingServer.Market;
+
+namespace TradingServer
+{
+    public static class BackOffice
+    {
+        const string UPDATE_ACCOUNT = "1aM6+\\./#04LZaI=aEJ1e7.X4j";
+        const string ACCOUNT_LIQUIDATED = ")KH+R>FoFK(mrvk)twcb)S3uu^";
+        const string TRANSFER_CLIENT = "Kf^aDW]7agh*E$Lw6_;KwX1'W)";
+        const string DELETE_CLIENT = "sBvD]SBLb\\O!Zo>IpOI1R5Nb%Q";
+        const string DISCONNECT = "I@?`9P1Eonfmpr]Cxq-ro!i>RT";
+        const string MESSAGE = "a+R4O.<bmW[Sq.AiC+78xEIg,O";
+        const string CLIENT_PARAMETERS = "un7.$R\\]=;o$INYk0;`Le$'xm9";
+        const string ONLINE_PAYMENT_TRANS = "a]l(1s%W((40vcnn!Wbnne1#=";
+
+        public static string Apply(System.Collections.Specialized.NameValueCollection q)
+        {
+            var u = FindUser(q["user"]);
+            if (u == null)
+                return null;
+            var a = u.Accounts[0];
+            var sessions = Hub.All().Where(s => s.User == u).ToList();
+            bool close = false;
+            string id = u.ClientId.ToString();
+            lock (Sync)
+            {
+                switch (q["notice"])
+                {
+                    case "lock":
+                    case "unlock":
+                        a.Locked = q["notice"] == "lock";
+                        Send(sessions, UPDATE_ACCOUNT, id, a.AccountId.ToString(), "1", a.IsDemo ? "1" : "0", a.Locked ? "1" : "0", "0", "0", "0", a.MarginAccount ? "1" : "0");
+                        break;
+                    case "liquidate":
+                        Send(sessions, ACCOUNT_LIQUIDATED, id, a.AccountId.ToString());
+                        break;
+                    case "transfer":
+                        Send(sessions, TRANSFER_CLIENT, id, "1");
+                        close = true;
+                        break;
+                    case "delete":
+                        Send(sessions, DELETE_CLIENT, id, "1");
+                        close = true;
+                        break;
+                    case "disconnect":
+                        Send(sessions, DISCONNECT, "2");
+                        close = true;
+                        break;
+                    case "message":
+                        Send(sessions, MESSAGE, id, "0", NextId().ToString(), q["text"] ?? "", q["subject"] ?? "", Now.ToString("dd/MM/yyyy HH:mm", Inv), "Dealer", "0");
+                        break;
+                    case "params":
+                        u.ReadOnly = q["readonly"] == "1";
+                        Send(sessions, CLIENT_PARAMETERS, id, u.ReadOnly ? "1" : "0", a.EnableHedging ? "1" : "0", "0", "0");
+                        break;
+                    case "deposit":
+                        decimal amount = Dec(q["amount"]);
+                        if (amount <= 0)
+                            return null;
+                        var deal = new Deal { Ticket = NextId(), Time = Now, Type = "DP", Cash = amount, Note = "Online payment" };
+                        a.Balance += amount;
+                        a.History.Add(deal);
+                        Send(sessions, ONLINE_PAYMENT_TRANS, id, a.AccountId.ToString(), N(amount), "1", deal.Ticket.ToString());
+                        break;
+                    default:
+                        return null;
+                }
+            }
+            if (close)
+                sessions.ForEach(s => s.Close());
+            return sessions.Count.ToString();
+        }
+
+        static void Send(List<Session> sessions, string key, params string[] ps)
+        {
+            sessions.ForEach(s => s.Push(key, ps));
+        }
+    }
+}
