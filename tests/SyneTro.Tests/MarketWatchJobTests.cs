@@ -1,0 +1,390 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+namespace SyneTro.Tests
+{
+    /// <summary>The flyout menu, the market watch (lists, search, groups, favourites, customizing), symbol details and one-click trading.</summary>
+    [Collection("app")]
+    public class MarketWatchJobTests
+    {
+        readonly AppFixture app;
+
+        public MarketWatchJobTests(AppFixture app)
+        {
+            this.app = app;
+        }
+
+        Phone.Phone Phone => app.Phone;
+
+        [Fact]
+        public void EachMenuItemOpensItsPage()
+        {
+            var items = new (string Item, string Shows)[]
+            {
+                ("Accounts", "== Accounts =="), ("Net trade", "[Net trade]*"), ("Chart", "[Chart]*"), ("Statement report", "== StatementPage =="),
+                ("Analytics", "== VertexAnalytics =="), ("Journal", "== JournalPage =="), ("Mails", "== Mails =="), ("News", "News"),
+                ("Alerts", "== AlertsPage =="), ("Open demo account", "== Open demo account =="), ("Open live account", "== CreateAccountPage =="),
+                ("Settings", "== Settings =="), ("About", "== AboutPage =="), ("Manage users", "== Manage users =="),
+                ("Logout", "Are you sure you want to log out?"), ("Quotes", "[Quotes]*")
+            };
+            foreach (var (item, shows) in items)
+            {
+                Home();
+                if (item == "Quotes")
+                    Phone.Execute("tap Chart");
+                Phone.Execute("menu");
+                Assert.Contains("(menu open)", Phone.Screen());
+                Phone.Execute("tap " + item);
+                Assert.True(Until(s => s.Contains(shows) && (item == "Logout" || !s.Contains("(menu open)")), 10), item + ":\n" + Phone.Screen());
+                if (item == "Logout")
+                    Phone.Execute("answer No");
+            }
+            Home();
+        }
+
+        [Fact]
+        public void TheMailItemOfTheMenuCountsANewUnreadMail()
+        {
+            Home();
+            int before = MailBadge();
+            Phone.Execute("menu");
+            Phone.Execute("tap Mails");
+            Assert.True(Phone.WaitFor("== Mails ==", 10), Phone.Screen());
+            Phone.Execute("tap #1");
+            Assert.True(Phone.WaitFor("replyButton", 10), Phone.Screen());
+            Phone.Execute("tap replyButton");
+            Assert.True(Phone.WaitFor("messageEditor", 10), Phone.Screen());
+            Phone.Execute("type recievers demo");
+            Phone.Execute("type messageEditor badge check");
+            int received = Phone.ShownLines.Count(l => l.Contains("New mail received"));
+            Phone.Execute("tap Send mail");
+            Assert.True(SpinWait.SpinUntil(() => Phone.ShownLines.Count(l => l.Contains("New mail received")) > received, 10000), Phone.Screen());
+            Home();
+            Assert.True(MailBadge() > before, Phone.Screen());
+        }
+
+        /// <summary>The number beside the menu's mail item, 0 when there is none.</summary>
+        int MailBadge()
+        {
+            Phone.Execute("menu");
+            var lines = Phone.Screen().Split('\n').Select(l => l.Trim()).ToList();
+            Home();
+            int at = lines.IndexOf("\"Mails\"");
+            Assert.True(at >= 0);
+            return at + 1 < lines.Count && int.TryParse(lines[at + 1].Trim('"'), out int count) ? count : 0;
+        }
+
+        [Fact]
+        public void TheMarketWatchShowsLiveQuotesInEachOfItsFourLists()
+        {
+            Home();
+            bool oneClick = IsOneClick(), advanced = IsAdvanced();
+            try
+            {
+                foreach (var (click, adv, marks) in new[]
+                {
+                    (true, true, new[] { "oneClickTradingQuoteList:", "[BUY]" }),
+                    (true, false, new[] { "oneClickTradingQuoteList:", "label: \"BUY\"" }),
+                    (false, false, new[] { "quoteList:", "\"BID\"" }),
+                    (false, true, new[] { "quoteList:", "\"Spread:12\"", "\"High" })
+                })
+                {
+                    SetMode(click, adv);
+                    Assert.True(Until(s => marks.All(s.Contains) && (click || !s.Contains("label: \"BUY\"")) && (adv || !s.Contains("\"Spread:")), 10), Phone.Screen());
+                    var first = QuoteOf("EUR/USD");
+                    Assert.NotNull(first);
+                    Assert.True(Until(s => QuoteOf("EUR/USD") != first, 10), "no tick: " + first);
+                    Assert.DoesNotContain("\"No data\"", Phone.Screen());
+                }
+            }
+            finally
+            {
+                Home();
+                SetMode(oneClick, advanced);
+            }
+        }
+
+        [Fact]
+        public void SearchGroupsAndFavouritesNarrowTheMarketWatch()
+        {
+            Home();
+            Phone.Execute("type searchBar xau");
+            Assert.True(Until(s => s.Contains("\"XAU/USD\"") && !s.Contains("\"EUR/USD\""), 10), Phone.Screen());
+            Phone.Execute("type searchBar");
+            Assert.True(Until(s => s.Contains("\"XAU/USD\"") && s.Contains("\"EUR/USD\""), 10), Phone.Screen());
+
+            Phone.Execute("tap GroupingButton");
+            try
+            {
+                Assert.True(Until(s => s.Contains("headerWatchALLView:") && s.Contains("\"Metals\"") && s.Contains("\"Forex\""), 10), Phone.Screen());
+                Phone.Execute("tap Metals");
+                Assert.True(Until(s => s.Contains("\"XAU/USD\"") && !s.Contains("\"EUR/USD\"") && !s.Contains("\"BTC/USD\""), 10), Phone.Screen());
+                Phone.Execute("tap Forex");
+                Assert.True(Until(s => s.Contains("\"EUR/USD\"") && s.Contains("\"GBP/USD\"") && !s.Contains("\"XAU/USD\""), 10), Phone.Screen());
+            }
+            finally
+            {
+                Phone.Execute("tap GroupingButton");
+            }
+            Assert.True(Until(s => !s.Contains("headerWatchALLView:") && s.Contains("\"XAU/USD\"") && s.Contains("\"EUR/USD\""), 10), Phone.Screen());
+
+            OpenDrawer("EUR/USD");
+            Phone.Execute("tap DrawerFavoriteButton");
+            try
+            {
+                Assert.True(Until(s => s.Contains("\"Watchlist\"") && s.Contains("\"All\"") && s.Contains("\"EUR/USD\"") && !s.Contains("\"XAU/USD\""), 10), Phone.Screen());
+                Phone.Execute("tap All");
+                Assert.True(Until(s => s.Contains("\"EUR/USD\"") && s.Contains("\"XAU/USD\""), 10), Phone.Screen());
+                Phone.Execute("tap Watchlist");
+                Assert.True(Until(s => s.Contains("\"EUR/USD\"") && !s.Contains("\"XAU/USD\""), 10), Phone.Screen());
+            }
+            finally
+            {
+                OpenDrawer("EUR/USD");
+                Phone.Execute("tap DrawerFavoriteButton");
+            }
+            Assert.True(Until(s => !s.Contains("\"Watchlist\"") && s.Contains("\"XAU/USD\"") && s.Contains("\"EUR/USD\""), 10), Phone.Screen());
+        }
+
+        [Fact]
+        public void HiddenAndReorderedSymbolsStaySoAfterLoggingInAgain()
+        {
+            Home();
+            ToggleShown("GBP/USD");
+            var order = Symbols();
+            string first = order.First(), last = order.Last();
+            try
+            {
+                Assert.DoesNotContain("GBP/USD", order);
+                Assert.Contains("EUR/USD", order);
+                Phone.Execute($"drag {ItemOf(last)} {ItemOf(first)}");
+                Assert.True(Until(s => Symbols().FirstOrDefault() == last, 10), Phone.Screen());
+                app.LogOutIfNeeded();
+                Home();
+                Assert.True(Until(s => s.Contains("\"EUR/USD\""), 10), Phone.Screen());
+                Assert.Equal(new[] { last }.Concat(order.Take(order.Count - 1)), Symbols());
+            }
+            finally
+            {
+                Home();
+                if (Symbols().First() == last)
+                    Phone.Execute($"drag {ItemOf(last)} {ItemOf(Symbols().Last())}");
+                if (!Phone.Screen().Contains("\"GBP/USD\""))
+                    ToggleShown("GBP/USD");
+            }
+            Assert.True(Until(s => s.Contains("\"GBP/USD\"") && Symbols().LastOrDefault() == last, 10), Phone.Screen());
+        }
+
+        [Fact]
+        public void SymbolDetailsShowTheSpecificationOfTheSymbol()
+        {
+            Home();
+            OpenDrawer("EUR/USD");
+            Phone.Execute("tap DrawerDetailsButton");
+            Assert.True(Phone.WaitFor("== EUR/USD ==", 10), Phone.Screen());
+            var screen = Phone.Screen();
+            Assert.Contains("\"Euro vs US Dollar\"", screen);
+            Assert.Equal("\"12\"", After(screen, "\"Spread\""));
+            Assert.Equal("\"0.01 Lot\"", After(screen, "\"Min amount\""));
+            Assert.Equal("\"100000\"", After(screen, "\"Contract size\""));
+            Assert.Matches("^\"1\\.0[0-9]{4}\"$", After(screen, "\"Bid\""));
+            Home();
+        }
+
+        [Fact]
+        public void OneClickTradingTakesTheDisclaimerThenBuysAndSellsTheSetAmountAtOnce()
+        {
+            Home();
+            bool oneClick = IsOneClick();
+            string amount = Amount();
+            try
+            {
+                SetAmount("0.07");
+                Search("EUR");
+                int executed = Executed();
+                bool buying = IsOneClick();
+                Phone.Execute(buying ? "tap BUY" : "tap OneClickButton");
+                if (Phone.WaitFor(Disclaimer, 3))
+                {
+                    // Not accepted yet: the disclaimer comes instead of an order; Cancel leaves one-click off.
+                    Phone.Execute("tap Cancel");
+                    Assert.True(Until(s => s.Contains("quoteList:") && !s.Contains("oneClickTradingQuoteList:"), 10), Phone.Screen());
+                    Assert.Equal(executed, Executed());
+                    Phone.Execute("tap OneClickButton");
+                    Assert.True(Phone.WaitFor(Disclaimer, 10), Phone.Screen());
+                    Phone.Execute("toggle checkBox");
+                    Phone.Execute("tap OK");
+                    buying = false;
+                }
+                Assert.True(Until(s => s.Contains("oneClickTradingQuoteList:") && s.Contains("[BUY]"), 10), Phone.Screen());
+                if (!buying)
+                    Phone.Execute("tap BUY");
+                Assert.True(SpinWait.SpinUntil(() => Executed() == executed + 1, 10000), string.Join("\n", Phone.ShownLines.TakeLast(5)));
+                Phone.Execute("tap SELL");
+                Assert.True(SpinWait.SpinUntil(() => Executed() == executed + 2, 10000), string.Join("\n", Phone.ShownLines.TakeLast(5)));
+                Search("");
+                Phone.Execute("tap Trades");
+                Phone.Execute("tap Trade");
+                Assert.True(Until(s => s.Split('\n').Count(l => l.Trim() == "\"0.07\"") >= 2, 10), Phone.Screen());
+            }
+            finally
+            {
+                Home();
+                Search("");
+                SetAmount(amount);
+                SetMode(oneClick, IsAdvanced());
+            }
+        }
+
+        [Fact]
+        public void OneClickOrdersOutsideTheSymbolsAmountRulesAreRefused()
+        {
+            Home();
+            bool oneClick = IsOneClick();
+            string amount = Amount();
+            try
+            {
+                SetMode(true, IsAdvanced());
+                Search("BTC");
+                foreach (var wrong in new[] { "20", "0.015" })
+                {
+                    SetAmount(wrong);
+                    Search("BTC");
+                    int refused = Phone.ShownLines.Count(l => l.Contains("Invalid amount")), executed = Executed();
+                    Phone.Execute("tap BUY");
+                    if (Phone.WaitFor(Disclaimer, 1))
+                    {
+                        Phone.Execute("toggle checkBox");
+                        Phone.Execute("tap OK");
+                        Assert.True(Phone.WaitFor("oneClickTradingQuoteList:", 10), Phone.Screen());
+                        Phone.Execute("tap BUY");
+                    }
+                    Assert.True(SpinWait.SpinUntil(() => Phone.ShownLines.Count(l => l.Contains("Invalid amount")) == refused + 1, 5000), wrong);
+                    Assert.Equal(executed, Executed());
+                }
+            }
+            finally
+            {
+                Home();
+                Search("");
+                SetAmount(amount);
+                SetMode(oneClick, IsAdvanced());
+            }
+        }
+
+        // ---- helpers ----
+
+        /// <summary>Back to the main page first: the fixture's Home logs in again unless the tabs show.</summary>
+        void Home()
+        {
+            for (int i = 0; i < 6 && !Phone.Screen().Contains("tabs: [Quotes]") && !Phone.Screen().Contains("LoginButton"); i++)
+                Phone.Execute(Phone.Screen().Contains("-- alert") ? "answer Cancel" : "back");
+            app.Home();
+        }
+
+        bool Until(Func<string, bool> seen, int seconds)
+        {
+            return SpinWait.SpinUntil(() => seen(Phone.Screen()), seconds * 1000);
+        }
+
+        bool IsOneClick() => Phone.Screen().Contains("oneClickTradingQuoteList:");
+
+        bool IsAdvanced() => Phone.Screen().Contains("[[Advanced]]");
+
+        int Executed() => Phone.ShownLines.Count(l => l.Contains("was executed"));
+
+        const string Disclaimer = "I accept the terms and conditions";
+
+        /// <summary>Sets the one-click and Simple/Advanced modes of the market watch, accepting the one-click disclaimer if it comes.</summary>
+        void SetMode(bool oneClick, bool advanced)
+        {
+            if (IsAdvanced() != advanced)
+                Phone.Execute("tap " + (advanced ? "Advanced" : "Simple"));
+            Assert.True(Until(s => s.Contains(advanced ? "[[Advanced]]" : "[[Simple]]"), 10), Phone.Screen());
+            if (IsOneClick() != oneClick)
+            {
+                Phone.Execute("tap OneClickButton");
+                if (oneClick && Phone.WaitFor(Disclaimer, 2))
+                {
+                    Phone.Execute("toggle checkBox");
+                    Phone.Execute("tap OK");
+                }
+            }
+            Assert.True(Until(s => s.Contains(oneClick ? "oneClickTradingQuoteList:" : "  quoteList:"), 10), Phone.Screen());
+        }
+
+        void Search(string text)
+        {
+            Phone.Execute(("type searchBar " + text).Trim());
+            Assert.True(Until(s => s.Contains("searchBar: search \"" + text + "\"") && (text == "" ? s.Contains("\"EUR/USD\"") && s.Contains("\"XAU/USD\"") : !s.Contains("\"XAU/USD\"")), 10), Phone.Screen());
+        }
+
+        string Amount()
+        {
+            Phone.Execute("menu");
+            Phone.Execute("tap Settings");
+            Assert.True(Phone.WaitFor("== Settings ==", 10), Phone.Screen());
+            var amount = After(Phone.Screen(), "\"One-click amount\"").Trim().Replace("entry: entry ", "").Trim('"');
+            Home();
+            return amount;
+        }
+
+        void SetAmount(string amount)
+        {
+            Phone.Execute("menu");
+            Phone.Execute("tap Settings");
+            Assert.True(Phone.WaitFor("== Settings ==", 10), Phone.Screen());
+            Phone.Execute("type numericUpDown " + amount);
+            Home();
+        }
+
+        void OpenDrawer(string symbol)
+        {
+            Phone.Execute("tap " + symbol);
+            Assert.True(Phone.WaitFor("DrawerDetailsButton", 10), Phone.Screen());
+        }
+
+        /// <summary>Ticks or unticks a symbol on the customize page and saves.</summary>
+        void ToggleShown(string symbol)
+        {
+            Phone.Execute("tap CustomizeButton");
+            Assert.True(Phone.WaitFor("\"Show/hide symbols\"", 10), Phone.Screen());
+            Assert.Contains("\"Forex\"", Phone.Screen());
+            Phone.Execute("tap " + symbol);
+            Phone.Execute("tap Save");
+            Assert.True(Phone.WaitFor("tabs: [Quotes]*", 10), Phone.Screen());
+        }
+
+        /// <summary>The symbols of the market watch list, in the order shown.</summary>
+        List<string> Symbols()
+        {
+            return Phone.Screen().Split('\n').Select(l => l.Trim()).Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, "^\"[A-Z]{3}/[A-Z]{3}\"$")).Select(l => l.Trim('"')).ToList();
+        }
+
+        /// <summary>The list item number (#n) of a symbol's row.</summary>
+        string ItemOf(string symbol)
+        {
+            var lines = Phone.Screen().Split('\n').Select(l => l.Trim()).ToList();
+            int at = lines.IndexOf("\"" + symbol + "\"");
+            Assert.True(at >= 0, symbol);
+            return lines.Take(at).Last(l => l.StartsWith("#")).Split(' ')[0];
+        }
+
+        string QuoteOf(string symbol)
+        {
+            var lines = Phone.Screen().Split('\n');
+            int at = Array.FindIndex(lines, l => l.Trim() == "\"" + symbol + "\"");
+            return at < 0 || at + 2 >= lines.Length ? null : string.Join("|", lines.Skip(at + 1).Take(4));
+        }
+
+        static string After(string screen, string line)
+        {
+            var lines = screen.Split('\n').Select(l => l.Trim()).ToList();
+            int at = lines.IndexOf(line);
+            return at < 0 || at + 1 >= lines.Count ? null : lines[at + 1];
+        }
+    }
+}
