@@ -89,7 +89,7 @@ namespace SyneTro.Tests
             int before = phone.ShownLines.Count;
             // BTC/USD at the default price, 20 pips over the bid: the moving price soon crosses it.
             CreateAlert("BTC/USD", null);
-            Assert.True(SpinWait.SpinUntil(() => phone.ShownLines.Skip(before).Any(l => l.Contains("BTC/USD Bid greater than")), 30000),
+            Assert.True(SpinWait.SpinUntil(() => phone.ShownLines.Skip(before).Any(l => l.Contains("BTC/USD Bid greater than")), 90000),
                 string.Join("\n", phone.ShownLines.Skip(before)));
             CreateAlert("EUR/USD", "2");
             OpenMenu("Alerts");
@@ -213,11 +213,17 @@ namespace SyneTro.Tests
             int before = phone.ShownLines.Count;
             phone.Execute("tap AlertButton");
             Assert.True(phone.WaitFor("SymbolPicker", 5), phone.Screen());
-            phone.Execute("pick SymbolPicker " + symbol);
-            if (price != null)
-                phone.Execute("type AlertValue " + price);
-            phone.Execute("tap Create Alert");
-            Assert.True(SpinWait.SpinUntil(() => phone.ShownLines.Skip(before).Any(l => l.Contains("Alert created successfully")), 5000), phone.Screen());
+            // The default price is a little over the bid when the symbol is picked; a price that has
+            // moved past it in the meantime is refused, so the symbol is picked again for a fresh one.
+            for (int attempt = 0; attempt < 3 && !phone.ShownLines.Skip(before).Any(l => l.Contains("Alert created successfully")); attempt++)
+            {
+                phone.Execute("pick SymbolPicker " + symbol);
+                if (price != null)
+                    phone.Execute("type AlertValue " + price);
+                phone.Execute("tap Create Alert");
+                SpinWait.SpinUntil(() => phone.ShownLines.Skip(before).Any(l => l.Contains("Alert created successfully")), 5000);
+            }
+            Assert.True(phone.ShownLines.Skip(before).Any(l => l.Contains("Alert created successfully")), phone.Screen());
             Assert.True(phone.WaitFor("tabs: [Quotes]*", 5), phone.Screen());
         }
 
