@@ -88,7 +88,10 @@ namespace SyneTro.Tests
             app.Home();
             int before = phone.ShownLines.Count;
             // BTC/USD at the default price, 20 pips over the bid: the moving price soon crosses it.
+            // The price walks at random: if it drifted away, a second alert starts from where it is now.
             CreateAlert("BTC/USD", null);
+            if (!SpinWait.SpinUntil(() => phone.ShownLines.Skip(before).Any(l => l.Contains("BTC/USD Bid greater than")), 60000))
+                CreateAlert("BTC/USD", null);
             Assert.True(SpinWait.SpinUntil(() => phone.ShownLines.Skip(before).Any(l => l.Contains("BTC/USD Bid greater than")), 90000),
                 string.Join("\n", phone.ShownLines.Skip(before)));
             CreateAlert("EUR/USD", "2");
