@@ -1470,6 +1470,12 @@ namespace SyneTro
         }
 
 
+        internal void OnlinePayment(string Amount)
+        {
+            List<string> pList = new List<string> { SelectedClientID.ToString(), SelectedAccountID.ToString(), Amount };
+            SendToServer(new ClientRequest(this, TokensEnum.ONLINE_PAYMENT_TRANS_TOKEN, pList, "Online Payment Transaction", LocalTokensDictionary, SID));
+        }
+
         internal void GetAccountSummary()
         {
             List<string> pList = new List<string> { SelectedClientID.ToString(), SelectedAccountID.ToString() };

@@ -117,7 +117,6 @@ namespace SyneTro
             {
                 if (VertexAppManager.Instance.SelectedServer.CanCreateRealAccount)
                 {
-                    if (!VertexAppManager.Instance.SelectedServer.CreateDemo)
                     {
                         // List position is not the same as Index. Statement report sits fifth with
                         // Index 15, so zero-based position 4 holds 15 and position 5 holds Index
@@ -135,7 +134,7 @@ namespace SyneTro
                         new FlyoutPage1FlyoutMenuItem { Name = LocalizationResourceManager.Current.GetValue("MenuAnalytics"),Index = 5,Image="analytics",Badge=""},
                         new FlyoutPage1FlyoutMenuItem { Name = LocalizationResourceManager.Current.GetValue("MenuJournal"),Index = 6,Image="journal",Badge="" },
                         new FlyoutPage1FlyoutMenuItem { Name = LocalizationResourceManager.Current.GetValue("MenuDeposit"),Index = 7,Image="deposit",Badge="" },
-                        new FlyoutPage1FlyoutMenuItem { Name = LocalizationResourceManager.Current.GetValue("MenuMails"),Index = 8,Image="mail",Badge=VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge },
+                        new FlyoutPage1FlyoutMenuItem { Name = LocalizationResourceManager.Current.GetValue("MenuMails"),Index = 8,Image="mail",Badge=VertexAppManager.Instance.FlyoutPage1FlyoutViewModel?.MailBadge },
                         new FlyoutPage1FlyoutMenuItem { Name = LocalizationResourceManager.Current.GetValue("MenuNews"),Index = 9,Image="news",Badge="" },
                         new FlyoutPage1FlyoutMenuItem { Name = LocalizationResourceManager.Current.GetValue("MenuAlerts"),Index = 10,Image="alert",Badge="" },
                         new FlyoutPage1FlyoutMenuItem { Name = LocalizationResourceManager.Current.GetValue("MenuOpenLiveAccount"),Index = 12,Image="realaccount",Badge="" },
@@ -143,6 +142,9 @@ namespace SyneTro
                         new FlyoutPage1FlyoutMenuItem { Name =LocalizationResourceManager.Current.GetValue("MenuAbout"),Index = 14,Image="abouticon",Badge="" }
                     });
                     }
+                    // With demo creation allowed as well, the demo entry goes before the live one.
+                    if (VertexAppManager.Instance.SelectedServer.CreateDemo)
+                        MenuItems.Insert(11, new FlyoutPage1FlyoutMenuItem { Index = 11, Name = LocalizationResourceManager.Current.GetValue("MenuOpenDemoAccount"), Image = "acc", Badge = "" });
                 }
                 else
                 {
@@ -160,7 +162,7 @@ namespace SyneTro
                         new FlyoutPage1FlyoutMenuItem { Index = 5,Name = LocalizationResourceManager.Current.GetValue("MenuAnalytics"),Image="analytics",Badge=""},
                         new FlyoutPage1FlyoutMenuItem { Index = 6,Name = LocalizationResourceManager.Current.GetValue("MenuJournal"),Image="journal",Badge="" },
                         new FlyoutPage1FlyoutMenuItem { Index = 7,Name = LocalizationResourceManager.Current.GetValue("MenuDeposit"),Image="deposit",Badge="" },
-                        new FlyoutPage1FlyoutMenuItem { Index = 8,Name = LocalizationResourceManager.Current.GetValue("MenuMails"),Image="mail",Badge=VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge },
+                        new FlyoutPage1FlyoutMenuItem { Index = 8,Name = LocalizationResourceManager.Current.GetValue("MenuMails"),Image="mail",Badge=VertexAppManager.Instance.FlyoutPage1FlyoutViewModel?.MailBadge },
                         new FlyoutPage1FlyoutMenuItem { Index = 9,Name = LocalizationResourceManager.Current.GetValue("MenuNews"),Image="news",Badge="" },
                         new FlyoutPage1FlyoutMenuItem { Index = 10,Name = LocalizationResourceManager.Current.GetValue("MenuAlerts"),Image="alert",Badge="" },
                         new FlyoutPage1FlyoutMenuItem { Index = 11,Name = LocalizationResourceManager.Current.GetValue("MenuOpenDemoAccount"),Image="acc",Badge="" },
@@ -181,7 +183,7 @@ namespace SyneTro
                         new FlyoutPage1FlyoutMenuItem { Index = 5,Name = LocalizationResourceManager.Current.GetValue("MenuAnalytics"),Image="analytics",Badge=""},
                         new FlyoutPage1FlyoutMenuItem { Index = 6,Name = LocalizationResourceManager.Current.GetValue("MenuJournal"),Image="journal",Badge="" },
                         new FlyoutPage1FlyoutMenuItem { Index = 7,Name = LocalizationResourceManager.Current.GetValue("MenuDeposit"),Image="deposit",Badge="" },
-                        new FlyoutPage1FlyoutMenuItem { Index = 8,Name = LocalizationResourceManager.Current.GetValue("MenuMails"),Image="mail",Badge=VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge },
+                        new FlyoutPage1FlyoutMenuItem { Index = 8,Name = LocalizationResourceManager.Current.GetValue("MenuMails"),Image="mail",Badge=VertexAppManager.Instance.FlyoutPage1FlyoutViewModel?.MailBadge },
                         new FlyoutPage1FlyoutMenuItem { Index = 9,Name = LocalizationResourceManager.Current.GetValue("MenuNews"),Image="news",Badge="" },
                         new FlyoutPage1FlyoutMenuItem { Index = 10,Name = LocalizationResourceManager.Current.GetValue("MenuAlerts"),Image="alert",Badge="" },
                         new FlyoutPage1FlyoutMenuItem { Index = 13,Name = LocalizationResourceManager.Current.GetValue("MenuSettings"),Image="settings",Badge=""},
@@ -286,6 +288,18 @@ namespace SyneTro
         /// Quotes, net trade and chart select a MainPage tab and set mainselectd true. Every other
         /// case sets it false, and most of them push a page.
         /// </summary>
+        /// <summary>
+        /// Asks for the amount and sends the payment request for the selected account; the reply
+        /// opens the payment page.
+        /// </summary>
+        private async void Deposit()
+        {
+            var amount = await VertexAppManager.Instance.FlyoutPage1.DisplayPromptAsync(LocalizationResourceManager.Current.GetValue("MenuDeposit"), LocalizationResourceManager.Current.GetValue("Amount"),
+                LocalizationResourceManager.Current.GetValue("OK"), LocalizationResourceManager.Current.GetValue("Cancel"), keyboard: Keyboard.Numeric);
+            if (amount != null)
+                VertexAppManager.Instance.ClientService.OnlinePayment(amount);
+        }
+
         public void NavigationAsync(int index)
         {
             // The flyout is closed first for every index, including one that no case matches. An
@@ -340,6 +354,7 @@ namespace SyneTro
                     mainselectd = false;
                     break;
                 case (int)FlyoutPage1FlyoutItemType.Deposit:
+                    Deposit();
                     mainselectd = false;
                     break;
                 case (int)FlyoutPage1FlyoutItemType.Mails:

@@ -1,6 +1,7 @@
 // Stand-in for the phone that runs the Android head (002_SyneTroDroid): it launches the application and the
 // launcher activity as Android does, prints the current page as text (title, toolbar, each visible element
-// with its x:Name or text, entries' values, list items with their index, open dialogs and popups) and
+// with its x:Name or text, entries' values, list items with their index and the images their data shows,
+// the colours that data bindings give labels, open dialogs and popups) and
 // carries out the user's commands: show, tap, type, pick, toggle, back, menu, answer, js, finger, push,
 // offline, online, restart, drag. Everything that touches the app runs on the app's main thread.
 using System;
@@ -232,7 +233,7 @@ namespace SyneTro.Phone
             }
         }
 
-        void RenderElement(StringBuilder text, Element element, int depth)
+        void RenderElement(StringBuilder text, Element element, int depth, bool inItem = false)
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 return;
@@ -240,11 +241,17 @@ namespace SyneTro.Phone
                 Name(element);
             string indent = new string(' ', 2 * depth);
             string describe = Describe(element);
+            // In list items an image that its data shows (a closed symbol's moon) prints its file: (ic_moon).
+            if (describe == null && inItem && element is Image image && image.Source is FileImageSource file && DataBinding(image, VisualElement.IsVisibleProperty) != null)
+                describe = "(" + file.File + ")";
             names.TryGetValue(element, out var name);
             if (describe != null)
                 text.AppendLine(indent + (name != null ? name + ": " : "") + describe);
             else if (name != null && IsList(element))
                 text.AppendLine(indent + name + ":");
+            // A label coloured by a binding to its data (tick, profit) prints the colour on a line of its own.
+            if (describe != null && element is Label && DataColor(element, Label.TextColorProperty) is string colour)
+                text.AppendLine(indent + "  (colour " + colour + ")");
             if (element is Page && !(element is ContentPage))
                 return;
             int childDepth = describe != null || name != null ? depth + 1 : depth;
@@ -253,13 +260,32 @@ namespace SyneTro.Phone
                 items.Add((element, item, view));
                 text.AppendLine(indent + "  #" + items.Count + (view == null ? " " + item : ""));
                 if (view != null)
-                    RenderElement(text, view, childDepth + 1);
+                    RenderElement(text, view, childDepth + 1, true);
             }
             if (element is ItemsView || element is ListView)
                 return;
             foreach (var child in ((IElementController)element).LogicalChildren)
                 if (!items.Any(i => i.view == child))
-                    RenderElement(text, child, childDepth);
+                    RenderElement(text, child, childDepth, inItem);
+        }
+
+        static readonly MethodInfo contextOf = typeof(BindableObject).GetMethod("GetContext", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        /// <summary>The binding of the property to the element's data; null when a literal, resource, style or other source sets it.</summary>
+        static Binding DataBinding(BindableObject element, BindableProperty property)
+        {
+            var context = contextOf.Invoke(element, new object[] { property });
+            var binding = context?.GetType().GetField("Binding", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(context) as Binding;
+            return binding?.Source == null ? binding : null;
+        }
+
+        /// <summary>The colour that a binding to the element's data gives the property, as #RRGGBB.</summary>
+        static string DataColor(BindableObject element, BindableProperty property)
+        {
+            var color = (Color)element.GetValue(property);
+            if (DataBinding(element, property) == null || color.IsDefault)
+                return null;
+            return "#" + string.Concat(new[] { color.R, color.G, color.B }.Select(c => ((int)Math.Round(c * 255)).ToString("X2")));
         }
 
         static bool IsList(Element element)

@@ -1,6 +1,8 @@
 // Stand-in for the broker's back office: a manager's change to a client, made through
-// GET http://127.0.0.1:<http port>/backoffice?user=<name>&notice=<what>[&text=..&subject=..&readonly=1&amount=..],
+// GET http://127.0.0.1:<http port>/backoffice?user=<name>&notice=<what>[&text=..&subject=..&readonly=1],
 // is applied to the user and pushed to the user's sessions, as the real back office does.
+// Online payments: the app's request gets a payment order whose page, GET /pay?order=<id>, books the
+// deposit when it is opened (the user has paid) and pushes the result to the user's sessions.
 using System.Web;
 using static TradingServer.Market;
 
@@ -15,7 +17,8 @@ namespace TradingServer
         const string DISCONNECT = "I@?`9P1Eonfmpr]Cxq-ro!i>RT";
         const string MESSAGE = "a+R4O.<bmW[Sq.AiC+78xEIg,O";
         const string CLIENT_PARAMETERS = "un7.$R\\]=;o$INYk0;`Le$'xm9";
-        const string ONLINE_PAYMENT_TRANS = "a]l(1s%W((40vcnn!Wbnne1#=";
+        public const string ONLINE_PAYMENT_TRANS = "a]l(1s%W((40vcnn!Wbnne1#=";
+        static readonly Dictionary<long, (User U, Account A, decimal Amount)> orders = new();
 
         public static string Apply(System.Collections.Specialized.NameValueCollection q)
         {
@@ -57,15 +60,6 @@ namespace TradingServer
                         u.ReadOnly = q["readonly"] == "1";
                         Send(sessions, CLIENT_PARAMETERS, id, u.ReadOnly ? "1" : "0", a.EnableHedging ? "1" : "0", "0", "0");
                         break;
-                    case "deposit":
-                        decimal amount = Dec(q["amount"]);
-                        if (amount <= 0)
-                            return null;
-                        var deal = new Deal { Ticket = NextId(), Time = Now, Type = "DP", Cash = amount, Note = "Online payment" };
-                        a.Balance += amount;
-                        a.History.Add(deal);
-                        Send(sessions, ONLINE_PAYMENT_TRANS, id, a.AccountId.ToString(), N(amount), "1", deal.Ticket.ToString());
-                        break;
                     default:
                         return null;
                 }
@@ -73,6 +67,33 @@ namespace TradingServer
             if (close)
                 sessions.ForEach(s => s.Close());
             return sessions.Count.ToString();
+        }
+
+        public static void Order(Session s, Account a, decimal amount)
+        {
+            if (amount <= 0)
+            {
+                s.Result(s.User.ClientId.ToString(), a.AccountId.ToString(), N(amount), "-226", "");
+                return;
+            }
+            long id = NextId();
+            orders[id] = (s.User, a, amount);
+            var order = System.Text.Json.JsonSerializer.Serialize(new { Links = new { Payment = new { Href = $"http://127.0.0.1:{Program.HttpPort}/pay?order={id}" } } });
+            s.Result(s.User.ClientId.ToString(), a.AccountId.ToString(), N(amount), "0", order);
+        }
+
+        public static bool Pay(string order)
+        {
+            lock (Sync)
+            {
+                if (!long.TryParse(order, out long id) || !orders.Remove(id, out var o))
+                    return false;
+                var deal = new Deal { Ticket = NextId(), Time = Now, Type = "DP", Cash = o.Amount, Note = "Online payment" };
+                o.A.Balance += o.Amount;
+                o.A.History.Add(deal);
+                Send(Hub.All().Where(s => s.User == o.U).ToList(), ONLINE_PAYMENT_TRANS, o.U.ClientId.ToString(), o.A.AccountId.ToString(), N(o.Amount), "1", deal.Ticket.ToString());
+                return true;
+            }
         }
 
         static void Send(List<Session> sessions, string key, params string[] ps)

@@ -75,6 +75,7 @@ namespace TradingServer
                 s.Result("1");
             },
             [Tk.CHANGE_PASSWORD] = ChangePassword,
+            [BackOffice.ONLINE_PAYMENT_TRANS] = (s, p) => BackOffice.Order(s, Acc(s, p), Dec(At(p, 2))),
             [Tk.SUBMIT_OTP] = (s, p) =>
             {
                 bool ok = At(p, 0).Trim() == s.User.Otp;
@@ -166,10 +167,11 @@ namespace TradingServer
             head.CopyTo(f, 0);
             f[38] = "False";
             f[39] = "0";
-            f[46] = "00:00";
-            f[47] = "00:00";
-            f[48] = "0";
-            f[49] = "0";
+            s.Breaks.Take(6).ToArray().CopyTo(f, 40);
+            f[46] = s.OpenTime;
+            f[47] = s.CloseTime;
+            f[48] = s.OpenDay;
+            f[49] = s.CloseDay;
             f[50] = string.Join(",", minis);
             f[51] = "1";
             return string.Join(Tk.RowSep, f);

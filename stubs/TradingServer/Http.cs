@@ -12,6 +12,23 @@ namespace TradingServer
     {
         public static int TcpPort = 7000;
         public static int HttpPort = 7080;
+        private static TimeSpan clockOffset;
+        private static bool tellTime;
+
+        // Added to the time that the TIME push tells the clients, which close and open symbols by it;
+        // setting it tells the time at the next tick instead of within the minute.
+        public static TimeSpan ClockOffset
+        {
+            get { return clockOffset; }
+            set
+            {
+                lock (Sync)
+                {
+                    clockOffset = value;
+                    tellTime = true;
+                }
+            }
+        }
 
         public static void Main(string[] args)
         {
@@ -40,12 +57,14 @@ namespace TradingServer
                 lock (Sync)
                 {
                     Tick();
+                    bool tell = n % 120 == 0 || tellTime;
+                    tellTime = false;
                     foreach (var s in Hub.All())
                     {
                         if (n % 10 == 0)
                             s.Push(Tk.CONNECT_HANDCHAKE, "1");
-                        if (s.Started && n % 120 == 0)
-                            s.Push(Tk.TIME, T(Now));
+                        if (s.Started && tell)
+                            s.Push(Tk.TIME, T(Now + ClockOffset));
                     }
                 }
             }
@@ -102,6 +121,8 @@ namespace TradingServer
                 string F(string k) => j.TryGetProperty(k, out var v) ? v.ToString() : "";
                 return ("200 OK", "application/json", DemoJson(Handlers.CreateDemo(F("fname"), F("tel"), F("email"), F("deposit"))));
             }
+            if (method == "GET" && path.EndsWith("/pay", StringComparison.OrdinalIgnoreCase) && BackOffice.Pay(q["order"]))
+                return ("200 OK", "text/html", "<html><body>Paid</body></html>");
             if (method == "GET" && path.EndsWith("/backoffice", StringComparison.OrdinalIgnoreCase) && BackOffice.Apply(q) is string sent)
                 return ("200 OK", "text/plain", sent);
             return ("404 Not Found", "text/plain", "not found");
@@ -131,7 +152,7 @@ namespace TradingServer
                 X("DemoNodeID", 1);
                 X("isNewDelivery", e.NewDelivery ? "true" : "false");
                 X("DisableCloseAll", "false");
-                X("OnlinePayment", "false");
+                X("OnlinePayment", e.OnlinePayment ? "true" : "false");
                 X("svrDomain", $"http://127.0.0.1:{HttpPort}/");
                 X("ForceUpgrade", "false");
                 X("CurrentBuild", 0);

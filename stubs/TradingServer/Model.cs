@@ -24,6 +24,7 @@ namespace TradingServer
         public bool NewDelivery;
         public bool RealAccount;
         public string RealAccountPath = "";
+        public bool OnlinePayment;
     }
 
     public class User
@@ -79,6 +80,10 @@ namespace TradingServer
         public bool JustClose;
         public int TradingType;
         public decimal RequoteLots;
+        // Sessions in UTC: weekly open and close day ("0" Sunday to "6" Saturday) and time, equal meaning
+        // always open, and up to three daily breaks as close/open time pairs.
+        public string OpenDay = "0", OpenTime = "00:00", CloseDay = "0", CloseTime = "00:00";
+        public string[] Breaks = new string[0];
         [JsonIgnore] public decimal Bid;
         [JsonIgnore] public decimal Ask => Bid + Spread;
         [JsonIgnore] public decimal High;

@@ -327,15 +327,26 @@ namespace SyneTro.Tests
         }
 
         [Fact]
-        public void OnlinePaymentReplyCreditsTheAccount()
+        public void DepositOpensThePaymentPageAndThePaidOrderCreditsTheAccount()
         {
             app.Home();
             Assert.True(app.Phone.WaitFor("BalanceValue", 5), app.Phone.Screen());
             decimal before = Balance();
             int shown = app.Phone.ShownLines.Count;
-            BackOffice("notice=deposit&amount=250");
+            foreach (var amount in new[] { "0", "250" })
+            {
+                Do("menu");
+                Do("tap Deposit");
+                Assert.True(app.Phone.WaitFor("-- prompt: Deposit", 5), app.Phone.Screen());
+                Do("answer " + amount);
+            }
+            Assert.True(Shown("Invalid deposit amount", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
+            Assert.True(app.Phone.WaitFor("== Charge Account 5001 ==", 5), app.Phone.Screen());
+            var link = Regex.Match(app.Phone.Screen(), @"web (\S+)").Groups[1].Value;
+            using (var http = new HttpClient(new HttpClientHandler { UseProxy = false }))
+                Assert.Contains("Paid", http.GetStringAsync(link).Result);
             Assert.True(Shown("Deposit 250 #", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
-            Assert.True(SpinWait.SpinUntil(() => Balance() == before + 250, 10000), app.Phone.Screen());
+            Assert.True(SpinWait.SpinUntil(() => !app.Phone.Screen().Contains("Charge Account") && Balance() == before + 250, 10000), app.Phone.Screen());
         }
 
         [Fact]

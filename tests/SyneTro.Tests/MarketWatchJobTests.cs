@@ -25,7 +25,7 @@ namespace SyneTro.Tests
             var items = new (string Item, string Shows)[]
             {
                 ("Accounts", "== Accounts =="), ("Net trade", "[Net trade]*"), ("Chart", "[Chart]*"), ("Statement report", "== StatementPage =="),
-                ("Analytics", "== VertexAnalytics =="), ("Journal", "== JournalPage =="), ("Mails", "== Mails =="), ("News", "News"),
+                ("Analytics", "== VertexAnalytics =="), ("Journal", "== JournalPage =="), ("Deposit", "-- prompt: Deposit"), ("Mails", "== Mails =="), ("News", "News"),
                 ("Alerts", "== AlertsPage =="), ("Open demo account", "== Open demo account =="), ("Open live account", "== CreateAccountPage =="),
                 ("Settings", "== Settings =="), ("About", "== AboutPage =="), ("Manage users", "== Manage users =="),
                 ("Logout", "Are you sure you want to log out?"), ("Quotes", "[Quotes]*")
@@ -275,6 +275,43 @@ namespace SyneTro.Tests
             }
         }
 
+        [Fact]
+        public void SymbolsShowClosedOutsideTheirSessionsAndTicksColourThePricesUpOrDown()
+        {
+            Home();
+            bool oneClick = IsOneClick(), advanced = IsAdvanced();
+            // Forex trades Monday 00:00 to Friday 23:59 (UTC), AUD/USD with a daily break 21:00-22:00; metals have no sessions.
+            var now = DateTime.UtcNow;
+            var saturday = now.Date.AddDays((DayOfWeek.Saturday - now.DayOfWeek + 7) % 7).AddHours(12);
+            var wednesday = now.Date.AddDays((DayOfWeek.Wednesday - now.DayOfWeek + 7) % 7).AddHours(12);
+            try
+            {
+                SetMode(false, false);
+                TradingServer.Program.ClockOffset = saturday - now;
+                Assert.True(Until(s => Closed("EUR/USD") && Closed("AUD/USD") && !Closed("XAU/USD"), 10), Phone.Screen());
+                TradingServer.Program.ClockOffset = wednesday - now;
+                Assert.True(Until(s => !Closed("EUR/USD") && !Closed("AUD/USD"), 10), Phone.Screen());
+                TradingServer.Program.ClockOffset = wednesday.AddHours(9.5) - now;
+                Assert.True(Until(s => Closed("AUD/USD") && !Closed("EUR/USD"), 10), Phone.Screen());
+
+                // Each tick colours the bid and the ask green (up) or red (down): both show within a few ticks.
+                string up = "(colour #66A659)", down = "(colour #C4453E)";
+                var seen = new HashSet<string>();
+                Assert.True(Until(s =>
+                {
+                    seen.UnionWith(Row("EUR/USD"));
+                    return seen.Contains(up) && seen.Contains(down);
+                }, 15), string.Join("\n", seen));
+                Assert.Equal(2, Row("EUR/USD").Count(l => l == up || l == down));
+            }
+            finally
+            {
+                TradingServer.Program.ClockOffset = TimeSpan.Zero;
+                Home();
+                SetMode(oneClick, advanced);
+            }
+        }
+
         // ---- helpers ----
 
         /// <summary>Back to the main page first: the fixture's Home logs in again unless the tabs show.</summary>
@@ -372,6 +409,19 @@ namespace SyneTro.Tests
             Assert.True(at >= 0, symbol);
             return lines.Take(at).Last(l => l.StartsWith("#")).Split(' ')[0];
         }
+
+        /// <summary>The lines of the market watch item that shows the symbol.</summary>
+        List<string> Row(string symbol)
+        {
+            var lines = Phone.Screen().Split('\n').Select(l => l.Trim()).ToList();
+            int at = lines.IndexOf("\"" + symbol + "\"");
+            if (at < 0)
+                return new List<string>();
+            int start = lines.FindLastIndex(at, l => l.StartsWith("#"));
+            return lines.Skip(start + 1).TakeWhile(l => !System.Text.RegularExpressions.Regex.IsMatch(l, "^#[0-9]+$")).ToList();
+        }
+
+        bool Closed(string symbol) => Row(symbol).Any(l => l.StartsWith("(ic_moon"));
 
         string QuoteOf(string symbol)
         {

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using SyneTro.Responses;
 
 namespace SyneTro.Models
@@ -9,7 +7,7 @@ namespace SyneTro.Models
     /// Account summary (the information box) or, for statements, the statement's totals. Money
     /// values raise PropertyChanged together with their "#,##0.00" text.
     /// </summary>
-    public class Summary : INotifyPropertyChanged
+    public class Summary : MvvmHelpers.ObservableObject
     {
         public event EventHandler SelectedAccountChanged;
 
@@ -170,26 +168,6 @@ namespace SyneTro.Models
             Cash = 0;
             AssetsValue = 0;
             MarginLevel = 0;
-        }
-
-        protected bool SetProperty<T>(ref T backingStore, T value,
-            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "",
-            Action onChanged = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(backingStore, value))
-                return false;
-
-            backingStore = value;
-            onChanged?.Invoke();
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Forms;
 
@@ -10,7 +8,7 @@ namespace SyneTro.Responses
     /// One history row: a money transaction, a closed position or an executed or cancelled entry
     /// order. Its general type follows from the server's type code.
     /// </summary>
-    public class AccountHistory : INotifyPropertyChanged
+    public class AccountHistory : MvvmHelpers.ObservableObject
     {
         /// <summary>
         /// History filter groups: 0 money transactions, 1 positions, 2 entry and SL/TP orders.
@@ -206,26 +204,6 @@ namespace SyneTro.Responses
         {
             get { return _note; }
             set { SetProperty(ref _note, value); }
-        }
-
-        protected bool SetProperty<T>(ref T backingStore, T value,
-            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "",
-            Action onChanged = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(backingStore, value))
-                return false;
-
-            backingStore = value;
-            onChanged?.Invoke();
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using Xamarin.CommunityToolkit.Helpers;
 
@@ -9,7 +7,7 @@ namespace SyneTro.Responses
     /// Price alert on a symbol. Condition 1..4 is bid above, bid below, ask above, ask below
     /// Value. CurrentPrice follows the watched side of the symbol's price.
     /// </summary>
-    public class Alert : INotifyPropertyChanged
+    public class Alert : MvvmHelpers.ObservableObject
     {
         private static readonly string[] ConditionKeys = { "", "BidGreaterThan", "BidLessThan", "AskGreaterThan", "AskLessThan" };
 
@@ -128,26 +126,6 @@ namespace SyneTro.Responses
         {
             if (e.PropertyName == nameof(MWSymbol.FormattedBidWithSpread) || e.PropertyName == nameof(MWSymbol.FormattedAskWithSpread))
                 OnPropertyChanged(nameof(CurrentPrice));
-        }
-
-        protected bool SetProperty<T>(ref T backingStore, T value,
-            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "",
-            Action onChanged = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(backingStore, value))
-                return false;
-
-            backingStore = value;
-            onChanged?.Invoke();
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

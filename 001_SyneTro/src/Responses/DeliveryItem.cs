@@ -1,14 +1,10 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-
 namespace SyneTro.Responses
 {
     /// <summary>
     /// Physical item a delivery symbol can be taken as. The cart edits Quantity, CurrentMarkup and
     /// the input state, so those raise PropertyChanged.
     /// </summary>
-    public class DeliveryItem : INotifyPropertyChanged
+    public class DeliveryItem : MvvmHelpers.ObservableObject
     {
         public long SymbolID { get; set; }
         public string ItemID { get; set; }
@@ -73,26 +69,6 @@ namespace SyneTro.Responses
         {
             get { return _hintText; }
             set { SetProperty(ref _hintText, value); }
-        }
-
-        protected bool SetProperty<T>(ref T backingStore, T value,
-            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "",
-            Action onChanged = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(backingStore, value))
-                return false;
-
-            backingStore = value;
-            onChanged?.Invoke();
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

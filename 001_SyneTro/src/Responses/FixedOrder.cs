@@ -1,13 +1,9 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
-
 namespace SyneTro.Responses
 {
     /// <summary>
     /// Fixing order whose amount is delivered in parts; RemainingAmount is what is left to deliver.
     /// </summary>
-    public class FixedOrder : INotifyPropertyChanged
+    public class FixedOrder : MvvmHelpers.ObservableObject
     {
         public long Id { get; set; }
         public long MainTicket { get; set; }
@@ -70,26 +66,6 @@ namespace SyneTro.Responses
             FormattedAmount = VFXUtils.SetAmmount(Amount, OrderSymbol);
             FormattedRemainingAmount = VFXUtils.SetAmmount(RemainingAmount, OrderSymbol);
             FormattedOpenPrice = VFXUtils.SetPrice(OpenPrice, OrderSymbol);
-        }
-
-        protected bool SetProperty<T>(ref T backingStore, T value,
-            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "",
-            Action onChanged = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(backingStore, value))
-                return false;
-
-            backingStore = value;
-            onChanged?.Invoke();
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

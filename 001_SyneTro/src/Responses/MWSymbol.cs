@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using Xamarin.Forms;
 
 namespace SyneTro.Responses
@@ -10,7 +9,7 @@ namespace SyneTro.Responses
     /// Market watch symbol. The spread prices raise PropertyChanged, colour the tick up or down and
     /// keep their formatted text in step; positions and view models follow them.
     /// </summary>
-    public class MWSymbol : INotifyPropertyChanged
+    public class MWSymbol : MvvmHelpers.ObservableObject
     {
         public enum CommissionTypeEnum
         {
@@ -508,25 +507,5 @@ namespace SyneTro.Responses
             return Math.Round(profit, 2, MidpointRounding.AwayFromZero);
         }
         #endregion
-
-        protected bool SetProperty<T>(ref T backingStore, T value,
-            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "",
-            Action onChanged = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(backingStore, value))
-                return false;
-
-            backingStore = value;
-            onChanged?.Invoke();
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using System.Globalization;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Forms;
@@ -11,7 +9,7 @@ namespace SyneTro.Responses
     /// Internal mail. The list shows unread mail (MailStatus false) in bold; the body is fetched
     /// on demand by LoadMailDetails and MailLoaded is raised when it arrives.
     /// </summary>
-    public class Mail : INotifyPropertyChanged
+    public class Mail : MvvmHelpers.ObservableObject
     {
         public long ID { get; set; }
         public string FullName { get; set; }
@@ -73,25 +71,5 @@ namespace SyneTro.Responses
         }
 
         public void LoadMailDetails() => VertexAppManager.Instance.ClientService.GetMailBody(ID.ToString());
-
-        protected bool SetProperty<T>(ref T backingStore, T value,
-            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "",
-            Action onChanged = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(backingStore, value))
-                return false;
-
-            backingStore = value;
-            onChanged?.Invoke();
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 }

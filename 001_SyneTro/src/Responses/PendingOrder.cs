@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Forms;
@@ -10,7 +8,7 @@ namespace SyneTro.Responses
     /// Limit, stop or SL/TP order. Setting Symbol finds the order's symbol; FormatValues builds the
     /// texts the order list shows.
     /// </summary>
-    public class PendingOrder : INotifyPropertyChanged
+    public class PendingOrder : MvvmHelpers.ObservableObject
     {
         public long Id { get; set; }
         public string Time { get; set; }
@@ -173,26 +171,6 @@ namespace SyneTro.Responses
             if (OrderSymbol != null)
                 FormattedCurrrentPrice = BuySell == 1 ? OrderSymbol.FormattedAskWithSpread : OrderSymbol.FormattedBidWithSpread;
             FormattedCurrentAndOpenPrice = FormattedCurrrentPrice + "-->" + FormattedOpenPrice;
-        }
-
-        protected bool SetProperty<T>(ref T backingStore, T value,
-            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "",
-            Action onChanged = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(backingStore, value))
-                return false;
-
-            backingStore = value;
-            onChanged?.Invoke();
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Globalization;
 using Xamarin.Forms;
 
@@ -10,7 +9,7 @@ namespace SyneTro.Responses
     /// Node of the accounts tree: a client (AccountID 0) with its sub-clients and accounts as
     /// Children, or an account leaf.
     /// </summary>
-    public class TreeNode : INotifyPropertyChanged
+    public class TreeNode : MvvmHelpers.ObservableObject
     {
         public TreeNode()
         {
@@ -69,26 +68,6 @@ namespace SyneTro.Responses
                 : int.TryParse(code, NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
             if (ok)
                 Icon = char.ConvertFromUtf32(value);
-        }
-
-        protected bool SetProperty<T>(ref T backingStore, T value,
-            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "",
-            Action onChanged = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(backingStore, value))
-                return false;
-
-            backingStore = value;
-            onChanged?.Invoke();
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

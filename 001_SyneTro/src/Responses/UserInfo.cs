@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.ComponentModel;
 using SQLite;
 
 namespace SyneTro
@@ -10,7 +7,7 @@ namespace SyneTro
     /// OTPEnabled describe the running session and are not stored.
     /// </summary>
     [Table("UsersInfoList")]
-    public class UserInfo : INotifyPropertyChanged
+    public class UserInfo : MvvmHelpers.ObservableObject
     {
         public long AccountID { get; set; }
         public string ServerName { get; set; }
@@ -43,25 +40,5 @@ namespace SyneTro
         public bool Connected { get; set; }
         [Ignore]
         public bool OTPEnabled { get; set; }
-
-        protected bool SetProperty<T>(ref T backingStore, T value,
-            [System.Runtime.CompilerServices.CallerMemberName] string propertyName = "",
-            Action onChanged = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(backingStore, value))
-                return false;
-
-            backingStore = value;
-            onChanged?.Invoke();
-            OnPropertyChanged(propertyName);
-            return true;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 }

@@ -66,9 +66,7 @@ namespace SyneTro.ServerMessages
                             // below runs.
                             await VertexAppManager.Instance.Navigation.PopAsync(true);
 
-                            // Starts empty. Every branch below assigns a new list, except the one
-                            // where online payment and real accounts are allowed and demo creation
-                            // is also allowed. In that case the menu ends up empty.
+                            // Starts empty; every branch below assigns a new list.
                             ObservableCollection<FlyoutPage1FlyoutMenuItem> MenuItems = new ObservableCollection<FlyoutPage1FlyoutMenuItem>();
                             // Menu layout depends on three server flags: OnlinePayment,
                             // CanCreateRealAccount and CreateDemo. Each combination has its own
@@ -79,11 +77,9 @@ namespace SyneTro.ServerMessages
                             {
                                 if (VertexAppManager.Instance.SelectedServer.CanCreateRealAccount)
                                 {
-                                    if (!VertexAppManager.Instance.SelectedServer.CreateDemo)
                                     {
-                                        // Online payment with real accounts only: the deposit
-                                        // entry (7) and the live-account entry (12) are shown,
-                                        // with no demo entry (11).
+                                        // Online payment with real accounts: the deposit entry (7)
+                                        // and the live-account entry (12) are shown.
                                         MenuItems = new ObservableCollection<FlyoutPage1FlyoutMenuItem>
                                     {
                                         new FlyoutPage1FlyoutMenuItem ()
@@ -191,6 +187,10 @@ namespace SyneTro.ServerMessages
 
                                 };
                                     }
+                                    // With demo creation allowed as well, the demo entry (11) goes
+                                    // before the live one.
+                                    if (VertexAppManager.Instance.SelectedServer.CreateDemo)
+                                        MenuItems.Insert(11, new FlyoutPage1FlyoutMenuItem { Index = 11, Name = LocalizationResourceManager.Current["MenuOpenDemoAccount"], Image = "acc", Badge = "" });
                                 }
                                 else if (VertexAppManager.Instance.SelectedServer.CreateDemo)
                                 {

@@ -36,12 +36,16 @@ namespace SyneTro.ServerMessages
                         }
                         else if (DayIsBetweenSymbolOpenCloseDay(time, symbol.Value))
                         {
-                            // When the time falls inside a daily break, neither flag is written,
-                            // so the symbol keeps its previous closed value.
+                            // Inside a daily break the symbol is closed; outside one the closed
+                            // state follows the lock flag.
                             if (TradeIsOpen(time, symbol.Value))
                             {
                                 symbol.Value.SymbolIsClosed = symbol.Value.SymbolIsLocked;
                                 // make sure that if the symbol is not locked then it will not be closed just because we calculate it to closed in the above statement. 
+                            }
+                            else
+                            {
+                                symbol.Value.SymbolIsClosed = true;
                             }
                         }
                         else
