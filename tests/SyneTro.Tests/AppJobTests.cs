@@ -78,8 +78,13 @@ namespace SyneTro.Tests
 
         string BackOffice(string query)
         {
+            return Get($"http://127.0.0.1:{app.HttpPort}/backoffice?user=demo&{query}");
+        }
+
+        static string Get(string url)
+        {
             using (var http = new HttpClient(new HttpClientHandler { UseProxy = false }))
-                return http.GetStringAsync($"http://127.0.0.1:{app.HttpPort}/backoffice?user=demo&{query}").Result;
+                return http.GetStringAsync(url).Result;
         }
 
         [Fact]
@@ -343,8 +348,7 @@ namespace SyneTro.Tests
             Assert.True(Shown("Invalid deposit amount", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
             Assert.True(app.Phone.WaitFor("== Charge Account 5001 ==", 5), app.Phone.Screen());
             var link = Regex.Match(app.Phone.Screen(), @"web (\S+)").Groups[1].Value;
-            using (var http = new HttpClient(new HttpClientHandler { UseProxy = false }))
-                Assert.Contains("Paid", http.GetStringAsync(link).Result);
+            Assert.Contains("Paid", Get(link));
             Assert.True(Shown("Deposit 250 #", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
             Assert.True(SpinWait.SpinUntil(() => !app.Phone.Screen().Contains("Charge Account") && Balance() == before + 250, 10000), app.Phone.Screen());
         }
