@@ -403,9 +403,9 @@ namespace SyneTro
             VertexAppManager.Instance.DataBuffer.CurrentAccount = VertexAppManager.Instance.DataBuffer.AccountsBuffer.Where(x => x.AccountId == accountId).FirstOrDefault();
             App.SaveInJournal($"Client {VertexAppManager.Instance.DataBuffer.CurrentAccount.username}: {VertexAppManager.Instance.DataBuffer.CurrentAccount.AccountId} is Selected Under {VertexAppManager.Instance.LoginViewModel.UserInfo.ServerName} Server.");
 
-            // The previous saved account for this client is removed before inserting, so each
-            // client keeps one stored selection.
-            VertexAppManager.Instance.DBConn.DeleteSelectedAccount(VertexAppManager.Instance.DataBuffer.CurrentAccount.ClientId.ToString());
+            // The previous saved account for this login is removed before inserting, so each
+            // login keeps one stored selection.
+            VertexAppManager.Instance.DBConn.DeleteSelectedAccount(VertexAppManager.Instance.DataBuffer.CurrentAccount.LoginId);
             VertexAppManager.Instance.DBConn.db.Insert(VertexAppManager.Instance.DataBuffer.CurrentAccount);
             VertexAppManager.Instance.DBConn.db.Commit();
 

@@ -27,7 +27,7 @@ namespace SyneTro.Tests
                 ("Accounts", "== Accounts =="), ("Net trade", "[Net trade]*"), ("Chart", "[Chart]*"), ("Statement report", "== StatementPage =="),
                 ("Analytics", "== VertexAnalytics =="), ("Journal", "== JournalPage =="), ("Deposit", "-- prompt: Deposit"), ("Mails", "== Mails =="), ("News", "News"),
                 ("Alerts", "== AlertsPage =="), ("Open demo account", "== Open demo account =="), ("Open live account", "== CreateAccountPage =="),
-                ("Settings", "== Settings =="), ("About", "== AboutPage =="), ("Manage users", "== Manage users =="),
+                ("Settings", "== Settings =="), ("About", "== AboutPage =="), ("companyName", "== AboutPage =="), ("Manage users", "== Manage users =="),
                 ("Logout", "Are you sure you want to log out?"), ("Quotes", "[Quotes]*")
             };
             foreach (var (item, shows) in items)

@@ -221,6 +221,15 @@ namespace SyneTro.Tests
             Phone.Execute("tap SubmitButton");
             Assert.True(Shown(shown, "The cart is empty"), Phone.Screen());
             Phone.Execute("tap Add to cart");
+            // Left with an item, the cart of this position opens again from the quotes' cart button.
+            Phone.Execute("back");
+            Phone.Execute("tap Quotes");
+            Phone.Execute("tap CartButton");
+            Assert.True(Phone.WaitFor("== Cart ==", 5), Phone.Screen());
+            Assert.Contains("\"Holdings 0.03\"", Phone.Screen());
+            // Its items come back only where the symbol has a stored row (a customized market watch).
+            if (!Phone.Screen().Contains("\"Delivery 0.01\""))
+                Phone.Execute("tap Add to cart");
             Assert.Contains("\"Delivery 0.01\"", Phone.Screen());
             shown = Phone.ShownLines.Count;
             Phone.Execute("tap SubmitButton");

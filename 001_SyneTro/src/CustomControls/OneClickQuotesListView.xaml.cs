@@ -169,7 +169,7 @@ namespace SyneTro.CustomControls
         private void Button_Clicked(object sender, EventArgs e)
         {
             var data = (MWSymbol)((Button)sender).CommandParameter;
-            QuoteViewModel.AddSymbolToFavoriteCommand1.Execute(data);
+            QuoteViewModel.AddSymbolToFavoriteCommand1.Execute(new KeyValuePair<long, MWSymbol>(data.Id, data));
 
         }
 

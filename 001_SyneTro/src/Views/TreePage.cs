@@ -60,7 +60,7 @@ namespace SyneTro.Views
             // Back from a client's children returns to the top of the tree first.
             if (list.ItemsSource != viewModel.DisplaySource && viewModel.DisplaySource?.Any() == true)
             {
-                list.ItemsSource = viewModel.DisplaySource;
+                list.SetBinding(ListView.ItemsSourceProperty, nameof(TreeViewModel.DisplaySource));
                 return true;
             }
             return base.OnBackButtonPressed();
