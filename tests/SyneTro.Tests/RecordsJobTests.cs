@@ -217,9 +217,12 @@ namespace SyneTro.Tests
             phone.Execute("tap AlertButton");
             Assert.True(phone.WaitFor("SymbolPicker", 5), phone.Screen());
             // The default price is a little over the bid when the symbol is picked; a price that has
-            // moved past it in the meantime is refused, so the symbol is picked again for a fresh one.
-            for (int attempt = 0; attempt < 3 && !phone.ShownLines.Skip(before).Any(l => l.Contains("Alert created successfully")); attempt++)
+            // moved past it in the meantime is refused, so the symbol is picked again (after another one,
+            // as picking the shown symbol changes nothing) for a fresh one.
+            for (int attempt = 0; attempt < 6 && !phone.ShownLines.Skip(before).Any(l => l.Contains("Alert created successfully")); attempt++)
             {
+                if (attempt > 0)
+                    phone.Execute("pick SymbolPicker " + (symbol == "AUD/USD" ? "EUR/USD" : "AUD/USD"));
                 phone.Execute("pick SymbolPicker " + symbol);
                 if (price != null)
                     phone.Execute("type AlertValue " + price);
