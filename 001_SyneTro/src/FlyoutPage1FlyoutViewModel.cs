@@ -367,7 +367,10 @@ namespace SyneTro
                     // saved value opens the news page directly. Only whether a value is present
                     // matters here; the object that is read is not passed on.
                     var newsdetail = JsonConvert.DeserializeObject<Views.NewNews.NewsDetail>(Preferences.Get("newsdetail", string.Empty));
-                    if (newsdetail != null)
+                    // A broker that gives its own news (EnableNews at login) shows them instead.
+                    if (VertexAppManager.Instance.DataBuffer.EnableNews)
+                        VertexAppManager.Instance.FlyoutPage1.Detail.Navigation.PushAsync(new Views.NewsPage());
+                    else if (newsdetail != null)
                     {
                         VertexAppManager.Instance.FlyoutPage1.Detail.Navigation.PushAsync(new Views.NewNews.BloomNewsPage());
                     }

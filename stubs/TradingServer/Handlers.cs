@@ -132,6 +132,7 @@ namespace TradingServer
             s.User = u;
             s.Sid = rnd.Next(1000, 999999);
             s.NewDelivery = wl.NewDelivery;
+            s.News = wl.News;
             s.OtpPending = u.Otp != "" && wl.NewDelivery;
             s.LoggedIn = true;
             if (s.OtpPending)
@@ -149,7 +150,7 @@ namespace TradingServer
             r[14] = "0";
             r[15] = "0";
             r[16] = u != null && u.ReadOnly ? "1" : "0";
-            r[18] = "1";
+            r[18] = s != null && s.News ? "1" : "0";
             r[20] = T(Now);
             r[27] = "3";
             r[30] = u == null || u.TermsAccepted ? "1" : "0";

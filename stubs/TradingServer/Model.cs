@@ -25,6 +25,7 @@ namespace TradingServer
         public bool RealAccount;
         public string RealAccountPath = "";
         public bool OnlinePayment;
+        public bool News;
     }
 
     public class User

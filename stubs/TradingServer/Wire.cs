@@ -94,6 +94,7 @@ namespace TradingServer
         public bool Started;
         public bool Replied;
         public bool NewDelivery;
+        public bool News;
         private List<string> deferred;
 
         public Session(Socket socket)

@@ -87,12 +87,11 @@ namespace SyneTro.Tests
             var phone = app.Phone;
             app.Home();
             int before = phone.ShownLines.Count;
-            // BTC/USD at the default price, 20 pips over the bid: the moving price soon crosses it.
-            // The price walks at random: if it drifted away, a second alert starts from where it is now.
+            // BTC/USD at the default price, 20 pips over the bid; then the market jumps over it.
             CreateAlert("BTC/USD", null);
-            if (!SpinWait.SpinUntil(() => phone.ShownLines.Skip(before).Any(l => l.Contains("BTC/USD Bid greater than")), 60000))
-                CreateAlert("BTC/USD", null);
-            Assert.True(SpinWait.SpinUntil(() => phone.ShownLines.Skip(before).Any(l => l.Contains("BTC/USD Bid greater than")), 90000),
+            lock (TradingServer.Market.Sync)
+                TradingServer.Market.D.Symbols.First(x => x.Name == "BTC/USD").Bid += 500;
+            Assert.True(SpinWait.SpinUntil(() => phone.ShownLines.Skip(before).Any(l => l.Contains("BTC/USD Bid greater than")), 15000),
                 string.Join("\n", phone.ShownLines.Skip(before)));
             CreateAlert("EUR/USD", "2");
             OpenMenu("Alerts");
@@ -201,6 +200,36 @@ namespace SyneTro.Tests
             // The feed is out of reach: the list is left empty, saying so, without a spinner.
             Assert.True(SpinWait.SpinUntil(() => phone.Screen().Contains("\"No data\"") && !phone.Screen().Contains("(busy)"), 25000), phone.Screen());
             phone.Execute("back");
+        }
+
+        [Fact]
+        public void BrokerNewsListsTheNewestHeadlineFirstAndOpensItsStory()
+        {
+            var phone = app.Phone;
+            app.LogOutIfNeeded();
+            try
+            {
+                // The Delivery entry's broker gives its own news (EnableNews at login).
+                phone.Execute("tap ServerButton");
+                phone.Execute("tap SyneTro Local Delivery");
+                phone.Execute("type UsernameEntry demo");
+                phone.Execute("type PasswordEntry demo123");
+                phone.Execute("tap LoginButton");
+                Assert.True(phone.WaitFor("tabs: [Quotes]*"), phone.Screen());
+                if (phone.WaitFor("[Not now]", 5))
+                    phone.Execute("answer Not now");
+                OpenMenu("News");
+                Assert.True(phone.WaitFor("\"Bitcoin volatility picks up\"", 5), phone.Screen());
+                var screen = phone.Screen();
+                Assert.True(screen.IndexOf("Bitcoin volatility") < screen.IndexOf("Euro steady"), screen);
+                phone.Execute("tap Gold edges higher on softer dollar");
+                Assert.True(phone.WaitFor("\"XAU/USD gains as the dollar eases across the board.\"", 5), phone.Screen());
+            }
+            finally
+            {
+                app.Home();
+                app.LogOutIfNeeded();
+            }
         }
 
         /// <summary>Back to the main page (pages pushed over it hide its tabs), even after a failed step.</summary>
