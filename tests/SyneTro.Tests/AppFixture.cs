@@ -35,14 +35,14 @@ namespace SyneTro.Tests
 
         public Phone.Phone Phone { get; }
 
-        /// <summary>Logs the demo user in through the login page, unless the main page is already shown.</summary>
-        public void LogIn()
+        /// <summary>Logs the demo user in to the server entry through the login page, unless the main page is already shown.</summary>
+        public void LogIn(string server = "SyneTro Local")
         {
             if (Phone.Screen().Contains("tabs: [Quotes]"))
                 return;
             Assert.True(Phone.WaitFor("LoginButton"), Phone.Screen());
             Phone.Execute("tap ServerButton");
-            Phone.Execute("tap SyneTro Local");
+            Phone.Execute("tap " + server);
             Phone.Execute("type UsernameEntry demo");
             Phone.Execute("type PasswordEntry demo123");
             Phone.Execute("tap LoginButton");

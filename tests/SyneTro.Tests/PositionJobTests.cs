@@ -249,14 +249,7 @@ namespace SyneTro.Tests
             app.LogOutIfNeeded();
             try
             {
-                Phone.Execute("tap ServerButton");
-                Phone.Execute("tap SyneTro Local Delivery");
-                Phone.Execute("type UsernameEntry demo");
-                Phone.Execute("type PasswordEntry demo123");
-                Phone.Execute("tap LoginButton");
-                Assert.True(Phone.WaitFor("tabs: [Quotes]*"), Phone.Screen());
-                if (Phone.WaitFor("[Not now]", 5))
-                    Phone.Execute("answer Not now");
+                app.LogIn("SyneTro Local Delivery");
                 Assert.True(Phone.WaitFor("XPT/USD"), Phone.Screen());
 
                 OpenTrade("XPT/USD");

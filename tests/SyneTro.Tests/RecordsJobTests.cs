@@ -210,14 +210,7 @@ namespace SyneTro.Tests
             try
             {
                 // The Delivery entry's broker gives its own news (EnableNews at login).
-                phone.Execute("tap ServerButton");
-                phone.Execute("tap SyneTro Local Delivery");
-                phone.Execute("type UsernameEntry demo");
-                phone.Execute("type PasswordEntry demo123");
-                phone.Execute("tap LoginButton");
-                Assert.True(phone.WaitFor("tabs: [Quotes]*"), phone.Screen());
-                if (phone.WaitFor("[Not now]", 5))
-                    phone.Execute("answer Not now");
+                app.LogIn("SyneTro Local Delivery");
                 OpenMenu("News");
                 Assert.True(phone.WaitFor("\"Bitcoin volatility picks up\"", 5), phone.Screen());
                 var screen = phone.Screen();

@@ -22,11 +22,12 @@ namespace SyneTro.ServerMessages
 
         public void DoAction(List<string> ProcessParameters)
         {
+            long AccountId = long.Parse(ProcessParameters[1]);
             long Result = long.Parse(ProcessParameters[3]);
             if (Result == 0)
             {
                 var order = JsonConvert.DeserializeObject<OrderResponse>(ProcessParameters[4]);
-                var account = VertexAppManager.Instance.DataBuffer.AccountsBuffer.FirstOrDefault(x => x.AccountId == long.Parse(ProcessParameters[1]));
+                var account = VertexAppManager.Instance.DataBuffer.AccountsBuffer.FirstOrDefault(x => x.AccountId == AccountId);
                 MainThread.BeginInvokeOnMainThread(() => VertexAppManager.Instance.Navigation.PushAsync(new Views.PaymentPage(order, account)));
                 return;
             }
@@ -39,7 +40,7 @@ namespace SyneTro.ServerMessages
                     if (VertexAppManager.Instance.Navigation.NavigationStack.LastOrDefault() is Views.PaymentPage)
                         VertexAppManager.Instance.Navigation.PopAsync();
                 });
-                if (VertexAppManager.Instance.SelectedAccount == long.Parse(ProcessParameters[1]))
+                if (VertexAppManager.Instance.SelectedAccount == AccountId)
                     VertexAppManager.Instance.ClientService.GetAccountSummary();
             }
             else
