@@ -201,9 +201,11 @@ namespace Android.App
             OnResume();
         }
 
-        public void PerformPause() { OnPause(); }
+        /// <summary>The user goes to the home screen: the activity is paused and stopped, and stays.</summary>
+        public void PerformHome() { OnPause(); OnStop(); }
 
-        public void PerformResume() { OnResume(); }
+        /// <summary>The user opens the app again: the stopped activity starts and resumes.</summary>
+        public void PerformOpen() { OnStart(); OnResume(); }
 
         public void PerformStop() { OnPause(); OnStop(); OnDestroy(); }
     }

@@ -2,13 +2,17 @@
 // launcher activity as Android does, prints the current page as text (title, toolbar, each visible element
 // with its x:Name or text, entries' values, list items with their index and the images their data shows,
 // the colours that data bindings give labels, open dialogs and popups) and
-// carries out the user's commands: show, tap, type, pick, toggle, back, menu, answer, js, finger, push,
-// offline, online, restart, drag. Everything that touches the app runs on the app's main thread.
+// carries out the user's commands: show, tap, type, pick, toggle, search, back, menu, answer, js, finger, push,
+// offline, online, home, open, drag. A command reaches only what the user can see: nothing hidden, nothing behind
+// an open menu, popup or dialog. Everything that touches the app runs on the app's main thread. PhoneProcess runs it
+// in a process of its own, and `restart` starts that process afresh.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -30,6 +34,7 @@ namespace SyneTro.Phone
         readonly List<(Element owner, object item, Element view)> items = new List<(Element, object, Element)>();
         readonly List<string> shown = new List<string>();
         Activity activity;
+        bool background;
 
         public Phone(string dataFolder)
         {
@@ -97,6 +102,8 @@ namespace SyneTro.Phone
             string result;
             try
             {
+                if (background && !new[] { "show", "home", "open", "finger", "push", "offline", "online" }.Contains(words[0]))
+                    throw new InvalidOperationException("the app is in the background: open it first");
                 result = words[0] switch
                 {
                     "show" => null,
@@ -110,9 +117,11 @@ namespace SyneTro.Phone
                     "js" => Js(rest),
                     "finger" => Send("Phone.Finger", rest == "ok"),
                     "push" => Send("Phone.Push", SplitTwo(rest)),
-                    "offline" => Send("Phone.Online", false),
-                    "online" => Send("Phone.Online", true),
-                    "restart" => OnMain(Restart),
+                    "offline" => Online(false),
+                    "online" => Online(true),
+                    "home" => OnMain(Home),
+                    "open" => OnMain(Open),
+                    "search" => OnMain(() => Search(rest)),
                     "drag" => OnMain(() => Drag(rest)),
                     _ => "unknown command: " + words[0]
                 };
@@ -147,6 +156,16 @@ namespace SyneTro.Phone
             }
         }
 
+        /// <summary>The phone's network. Offline, the app's web requests find no network (no proxy answers at port 0) and
+        /// its socket drops and connects no more (TcpClient follows Xamarin.Essentials' Connectivity).</summary>
+        string Online(bool online)
+        {
+            HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = online ? network : new WebProxy("http://127.0.0.1:0");
+            return Send("Phone.Online", online);
+        }
+
+        static readonly IWebProxy network = HttpClient.DefaultProxy;
+
         string Send<T>(string message, T value)
         {
             OnMain(() => { MessagingCenter.Send<object, T>(bus, message, value); return true; });
@@ -165,6 +184,11 @@ namespace SyneTro.Phone
         {
             names.Clear();
             items.Clear();
+            if (background)
+            {
+                text.AppendLine("(home screen: the app is in the background)");
+                return;
+            }
             var pages = AndroidScreen.VisiblePages;
             if (pages.Count == 0)
             {
@@ -245,6 +269,11 @@ namespace SyneTro.Phone
             if (describe == null && inItem && element is Image image && image.Source is FileImageSource file && DataBinding(image, VisualElement.IsVisibleProperty) != null)
                 describe = "(" + file.File + ")";
             names.TryGetValue(element, out var name);
+            if (name == null && Nameless(element, inItem) is string made)
+            {
+                names[element] = name = Unique(made);
+                describe = describe ?? "[image]";
+            }
             if (describe != null)
                 text.AppendLine(indent + (name != null ? name + ": " : "") + describe);
             else if (name != null && IsList(element))
@@ -286,6 +315,45 @@ namespace SyneTro.Phone
             if (DataBinding(element, property) == null || color.IsDefault)
                 return null;
             return "#" + string.Concat(new[] { color.R, color.G, color.B }.Select(c => ((int)Math.Round(c * 255)).ToString("X2")));
+        }
+
+        /// <summary>
+        /// The name that a visible control without x:Name goes by: an image button, or an image that alone shows what a tap
+        /// reaches outside list items, by its image's file; a switch, check box or text box by the data that its value is bound to.
+        /// </summary>
+        static string Nameless(Element element, bool inItem)
+        {
+            switch (element)
+            {
+                case ImageButton button:
+                    return (button.Source as FileImageSource)?.File;
+                case Image image when !inItem && Ancestors(image).OfType<View>().FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) is View tappable
+                    && !Tree(tappable).Any(e => !string.IsNullOrEmpty(e.GetType().GetProperty("Text", typeof(string))?.GetValue(e) as string)):
+                    return (image.Source as FileImageSource)?.File;
+                case Switch toggle:
+                    return DataBinding(toggle, Switch.IsToggledProperty)?.Path;
+                case CheckBox check:
+                    return DataBinding(check, CheckBox.IsCheckedProperty)?.Path;
+                case InputView input:
+                    return DataBinding(input, InputView.TextProperty)?.Path;
+            }
+            return null;
+        }
+
+        /// <summary>The name, or the name with #2, #3, ... when other controls on the screen go by it already.</summary>
+        string Unique(string name)
+        {
+            var taken = new HashSet<string>(names.Values);
+            int n = 1;
+            while (taken.Contains(n == 1 ? name : name + "#" + n))
+                n++;
+            return n == 1 ? name : name + "#" + n;
+        }
+
+        static IEnumerable<Element> Ancestors(Element element)
+        {
+            for (var e = element; e != null && !(e is Page); e = e.Parent)
+                yield return e;
         }
 
         static bool IsList(Element element)
@@ -368,41 +436,95 @@ namespace SyneTro.Phone
 
         // ---- finding and acting ----
 
+        /// <summary>What the command names, where the user can reach it: refused when it is hidden (itself or a parent),
+        /// or covered by an open dialog, popup or menu.</summary>
         Element Find(string what)
         {
             Screen();
+            lock (AndroidScreen.Dialogs)
+                if (AndroidScreen.Dialogs.Count > 0)
+                    throw new InvalidOperationException("a dialog is open: answer it");
+            var surfaces = Surfaces();
+            var found = Lookup(what, surfaces);
+            if (!Reachable(found, surfaces))
+                throw new InvalidOperationException(what + " is hidden or covered");
+            return found;
+        }
+
+        Element Lookup(string what, List<Element> surfaces)
+        {
             var key = what.TrimStart('#');
             if (int.TryParse(key, out int index) && index >= 1 && index <= items.Count)
                 return items[index - 1].view ?? items[index - 1].owner;
             // "#k/text": the element showing that text inside list item k.
             int slash = what.IndexOf('/');
             if (what.StartsWith("#") && slash > 1 && int.TryParse(what.Substring(1, slash - 1), out int at) && at >= 1 && at <= items.Count && items[at - 1].view != null)
-                return Tree(items[at - 1].view).FirstOrDefault(e => string.Equals((e.GetType().GetProperty("Text", typeof(string))?.GetValue(e) as string)?.Trim(),
-                    what.Substring(slash + 1), StringComparison.OrdinalIgnoreCase)) ?? throw new InvalidOperationException("item " + at + " shows no " + what.Substring(slash + 1));
-            var named = names.FirstOrDefault(n => n.Value == what).Key;
+                return Tree(items[at - 1].view).FirstOrDefault(e => string.Equals(TextOf(e)?.Trim(), what.Substring(slash + 1), StringComparison.OrdinalIgnoreCase))
+                    ?? throw new InvalidOperationException("item " + at + " shows no " + what.Substring(slash + 1));
+            var named = names.Where(n => n.Value == what).Select(n => n.Key).OrderBy(e => !Reachable(e, surfaces)).FirstOrDefault();
             if (named != null)
                 return named;
             var pages = AndroidScreen.VisiblePages;
-            var toolbar = pages.SelectMany(p => p.ToolbarItems).FirstOrDefault(t => t.Text == what);
+            var toolbar = pages.SelectMany(p => p.ToolbarItems).FirstOrDefault(t => t.Text == what && Reachable(t, surfaces));
             if (toolbar != null)
                 return toolbar;
-            var tab = pages.OfType<TabbedPage>().SelectMany(t => t.Children).FirstOrDefault(c => c.Title == what);
-            // The open menu covers the tabs: its items are what a finger reaches.
-            if (tab != null && pages.OfType<FlyoutPage>().FirstOrDefault()?.IsPresented != true)
+            var tab = pages.OfType<TabbedPage>().SelectMany(t => t.Children).FirstOrDefault(c => c.Title == what && Reachable(c, surfaces));
+            if (tab != null)
                 return tab;
-            // A button wins over a label of the same text (a page titled like its button).
+            // A button wins over a label of the same text (a page titled like its button); a span goes by its own text.
             Element match = null;
-            foreach (var element in All())
+            foreach (var element in All().Where(e => Reachable(e, surfaces)))
             {
-                var text = element.GetType().GetProperty("Text", typeof(string))?.GetValue(element) as string;
-                if (text != null && string.Equals(text.Trim(), what, StringComparison.OrdinalIgnoreCase))
+                var spans = (element as Label)?.FormattedText?.Spans ?? Enumerable.Empty<Span>();
+                foreach (var e in new[] { element }.Concat(spans))
                 {
-                    if (element is Button)
-                        return element;
-                    match = match ?? element;
+                    var text = TextOf(e);
+                    if (text != null && string.Equals(text.Trim(), what, StringComparison.OrdinalIgnoreCase))
+                    {
+                        if (e is Button)
+                            return e;
+                        match = match ?? e;
+                    }
                 }
             }
             return match ?? throw new InvalidOperationException("nothing on screen is called " + what);
+        }
+
+        static string TextOf(Element element)
+        {
+            return element.GetType().GetProperty("Text", typeof(string))?.GetValue(element) as string ?? Nameless(element, false);
+        }
+
+        /// <summary>
+        /// The parts of the screen that a finger reaches: the top popup; else the open menu; else the pages on screen (the
+        /// menu's page only while it is open), or the popup of a popup layout that is open on them.
+        /// </summary>
+        static List<Element> Surfaces()
+        {
+            var popup = Popups().LastOrDefault();
+            if (popup != null)
+                return new List<Element> { popup };
+            var pages = AndroidScreen.VisiblePages;
+            var flyout = pages.OfType<FlyoutPage>().FirstOrDefault();
+            if (flyout?.IsPresented == true)
+                return new List<Element> { flyout.Flyout };
+            var shown = pages.Where(p => p != flyout?.Flyout).Cast<Element>().ToList();
+            var open = shown.OfType<ContentPage>().SelectMany(Tree).Where(e => e.GetType().Name == "SfPopupLayout" && (bool)e.GetType().GetProperty("IsOpen").GetValue(e))
+                .Select(e => (Element)e.GetType().GetProperty("PopupView").GetValue(e)).ToList();
+            return open.Count > 0 ? open : shown;
+        }
+
+        /// <summary>Whether the element and each of its parents up to a reachable surface are visible.</summary>
+        bool Reachable(Element element, List<Element> surfaces)
+        {
+            for (var e = element; e != null; e = items.FirstOrDefault(i => i.view == e).owner ?? e.Parent)
+            {
+                if (e is VisualElement visual && !visual.IsVisible)
+                    return false;
+                if (surfaces.Contains(e))
+                    return true;
+            }
+            return false;
         }
 
         IEnumerable<Element> All()
@@ -448,6 +570,9 @@ namespace SyneTro.Phone
                     return null;
                 case ImageButton image:
                     image.SendClicked();
+                    return null;
+                case Span span when span.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tapped:
+                    tapped.SendTapped(span.Parent?.Parent as View);
                     return null;
                 case Switch toggle:
                     toggle.IsToggled = !toggle.IsToggled;
@@ -499,10 +624,20 @@ namespace SyneTro.Phone
             return "the list does not react to a tap";
         }
 
+        /// <summary>Presses the search key of the keyboard that the search bar opened.</summary>
+        string Search(string what)
+        {
+            if (!(Find(what) is SearchBar bar))
+                return what + " is not a search bar";
+            ((ISearchBarController)bar).OnSearchButtonPressed();
+            return null;
+        }
+
         /// <summary>Drags list item #a and drops it at the place of item #b of the same list.</summary>
         string Drag(string rest)
         {
-            Screen();
+            foreach (var end in rest.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                Find(end);
             var ends = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => int.Parse(w.TrimStart('#')) - 1).ToArray();
             var from = items[ends[0]];
             var to = items[ends[1]];
@@ -625,12 +760,23 @@ namespace SyneTro.Phone
             return null;
         }
 
-        /// <summary>The user closes the app and opens it again from the launcher: a new activity in the same process.</summary>
-        string Restart()
+        /// <summary>The user goes to the home screen: the activity stops and the app sleeps in the background.</summary>
+        string Home()
         {
-            activity.PerformStop();
-            activity = (Activity)Activator.CreateInstance(activity.GetType());
-            activity.PerformLaunch(null);
+            if (background)
+                return "the app is in the background";
+            background = true;
+            activity.PerformHome();
+            return null;
+        }
+
+        /// <summary>The user opens the app again from the launcher: the activity starts again and the app resumes.</summary>
+        string Open()
+        {
+            if (!background)
+                return "the app is open";
+            background = false;
+            activity.PerformOpen();
             return null;
         }
 

@@ -1,4 +1,5 @@
 // The phone stand-in's console: `dotnet run --project stubs/Phone -- <data folder>`, then typed commands.
+// The app runs in a process of its own (PhoneProcess), started as `Phone --app <data folder>`.
 using System;
 
 namespace SyneTro.Phone
@@ -12,7 +13,9 @@ namespace SyneTro.Phone
                 Console.Error.WriteLine("usage: Phone <data folder>");
                 return 2;
             }
-            var phone = new Phone(args[0]);
+            if (args[0] == "--app" && args.Length > 1)
+                return PhoneProcess.Serve(args[1]);
+            var phone = new PhoneProcess(args[0]);
             phone.Shown += line => Console.WriteLine("[phone] " + line);
             phone.Start();
             Console.WriteLine(phone.Screen());

@@ -1,6 +1,7 @@
 // Stand-in for the broker's back office: a manager's change to a client, made through
-// GET http://127.0.0.1:<http port>/backoffice?user=<name>&notice=<what>[&text=..&subject=..&readonly=1],
-// is applied to the user and pushed to the user's sessions, as the real back office does.
+// GET http://127.0.0.1:<http port>/backoffice?user=<name>&notice=<what>[&text=..&subject=..&readonly=1&position=..
+// &symbol=..&desc=..&justclose=1&first=..&last=..&email=..], is applied to the user and pushed to the user's sessions
+// (a symbol's factors to every session), as the real back office does.
 // Online payments: the app's request gets a payment order whose page, GET /pay?order=<id>, books the
 // deposit when it is opened (the user has paid) and pushes the result to the user's sessions.
 using System.Web;
@@ -17,6 +18,11 @@ namespace TradingServer
         const string DISCONNECT = "I@?`9P1Eonfmpr]Cxq-ro!i>RT";
         const string MESSAGE = "a+R4O.<bmW[Sq.AiC+78xEIg,O";
         const string CLIENT_PARAMETERS = "un7.$R\\]=;o$INYk0;`Le$'xm9";
+        const string FREEZE_POSITION = "7'hg>realPesasdasdKmp!?567sfms";
+        const string CHANGE_SYMBOL_FACTORS = "Zb+wY>s&%K_?X[SadXnL^B-D2L";
+        const string UPDATE_CLIENT_INFO = "4>9Ku[jJ=mU>Q#nHR/1U'xsolt";
+        const string UPDATE_OTHER_CLIENT = "iL\\K1,e<I3)vtWN&nI787W8slI";
+        const string ROUT_SERVER = "/eC*J5)u1N7itLb8$-8S`L4kfw";
         public const string ONLINE_PAYMENT_TRANS = "a]l(1s%W((40vcnn!Wbnne1#=";
         static readonly Dictionary<long, (User U, Account A, decimal Amount)> orders = new();
 
@@ -59,6 +65,50 @@ namespace TradingServer
                     case "params":
                         u.ReadOnly = q["readonly"] == "1";
                         Send(sessions, CLIENT_PARAMETERS, id, u.ReadOnly ? "1" : "0", a.EnableHedging ? "1" : "0", "0", "0");
+                        break;
+                    case "freeze":
+                    case "unfreeze":
+                        // The given position, else the newest one.
+                        var pos = a.Positions.FirstOrDefault(x => x.Id.ToString() == q["position"]) ?? a.Positions.LastOrDefault();
+                        if (pos == null)
+                            return null;
+                        pos.Frozen = q["notice"] == "freeze";
+                        Send(sessions, FREEZE_POSITION, "1", a.AccountId.ToString(), pos.Id.ToString(), pos.Frozen ? "1" : "0");
+                        break;
+                    case "factors":
+                        var sym = D.Symbols.FirstOrDefault(x => x.Name == q["symbol"]);
+                        if (sym == null)
+                            return null;
+                        sym.Desc = q["desc"] ?? sym.Desc;
+                        sym.JustClose = q["justclose"] == null ? sym.JustClose : q["justclose"] == "1";
+                        // "#*#" leaves a field as it is.
+                        var factors = Enumerable.Repeat("#*#", 54).ToArray();
+                        factors[0] = sym.Id.ToString();
+                        factors[45] = sym.Desc;
+                        factors[47] = sym.JustClose ? "1" : "0";
+                        sessions = Hub.All();
+                        Send(sessions, CHANGE_SYMBOL_FACTORS, factors);
+                        break;
+                    case "client":
+                        u.FirstName = q["first"] ?? u.FirstName;
+                        u.LastName = q["last"] ?? u.LastName;
+                        u.Email = q["email"] ?? u.Email;
+                        var info = Enumerable.Repeat("", 18).ToArray();
+                        info[0] = id;
+                        info[1] = u.FirstName;
+                        info[4] = u.LastName;
+                        info[5] = u.Username;
+                        info[12] = u.Email;
+                        info[15] = u.ReadOnly ? "1" : "0";
+                        Send(sessions, UPDATE_CLIENT_INFO, info);
+                        break;
+                    case "other":
+                        u.ReadOnly = q["readonly"] == "1";
+                        Send(sessions, UPDATE_OTHER_CLIENT, id, "", "", u.ReadOnly ? "1" : "0");
+                        break;
+                    case "route":
+                        // Re-routes the sessions to this server's own address.
+                        Send(sessions, ROUT_SERVER, "127.0.0.1", Program.TcpPort.ToString());
                         break;
                     default:
                         return null;

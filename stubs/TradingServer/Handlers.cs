@@ -44,6 +44,8 @@ namespace TradingServer
             {
                 s.Started = true;
                 s.Result("1");
+                // The time at once, by which the app opens and closes the symbols, then with the others each minute.
+                s.Push(Tk.TIME, T(Now + Program.ClockOffset));
             },
             [Tk.NEW_ORDER] = NewOrder,
             [Tk.CLOSE_POS_ORDER] = ClosePositions,
@@ -358,6 +360,8 @@ namespace TradingServer
                     codes.Add("-219");
                 else if (a.Locked)
                     codes.Add("-220");
+                else if (pos.Frozen)
+                    codes.Add("-206");
                 else if (amount <= 0 || amount > pos.Amount || amount % pos.Sym.MinLots != 0)
                     codes.Add("-205");
                 else
@@ -382,7 +386,7 @@ namespace TradingServer
                 ids.Add(buys[i]);
                 ids.Add(sells[i]);
                 decimal amount = i < lots.Length && Dec(lots[i]) > 0 ? Dec(lots[i]) : Math.Min(b?.Amount ?? 0, sl?.Amount ?? 0);
-                string code = b == null || sl == null ? "-10" : b.Sym != sl.Sym || b.Side == sl.Side ? "-206" : amount <= 0 || amount > b.Amount || amount > sl.Amount ? "-205" : null;
+                string code = b == null || sl == null ? "-10" : b.Sym != sl.Sym || b.Side == sl.Side || b.Frozen || sl.Frozen ? "-206" : amount <= 0 || amount > b.Amount || amount > sl.Amount ? "-205" : null;
                 if (code != null)
                 {
                     codes.Add(code);
@@ -471,7 +475,7 @@ namespace TradingServer
             var pos = a.Positions.FirstOrDefault(x => x.Id.ToString() == At(p, 2));
             decimal lots = Dec(At(p, 4));
             decimal managed = pos == null ? 0 : a.Orders.Where(o => o.Type == "ST" && o.PositionId == pos.Id).Sum(o => o.Amount);
-            string code = pos == null ? "-2" : managed >= pos.Amount ? "-4" : lots <= 0 || managed + lots > pos.Amount || (Level(At(p, 5)) == "" && Level(At(p, 6)) == "") ? "-3" : null;
+            string code = pos == null ? "-2" : pos.Frozen ? "-3" : managed >= pos.Amount ? "-4" : lots <= 0 || managed + lots > pos.Amount || (Level(At(p, 5)) == "" && Level(At(p, 6)) == "") ? "-3" : null;
             if (code != null)
             {
                 s.Result(code, "0");
@@ -487,7 +491,7 @@ namespace TradingServer
             var o = a.Orders.FirstOrDefault(x => x.Type == "ST" && x.Id.ToString() == At(p, 2));
             var pos = o == null ? null : a.Positions.FirstOrDefault(x => x.Id == o.PositionId);
             decimal lots = Dec(At(p, 4));
-            string code = o == null ? "-1" : pos == null ? "-4" : lots <= 0 || lots > pos.Amount ? "-2" : null;
+            string code = o == null ? "-1" : pos == null ? "-4" : pos.Frozen ? "-2" : lots <= 0 || lots > pos.Amount ? "-2" : null;
             if (code != null)
             {
                 s.Result(code, "0");

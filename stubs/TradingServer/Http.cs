@@ -161,6 +161,10 @@ namespace TradingServer
                 X("Email", "support@localhost");
                 X("PhoneNumber", "");
                 X("Address1", "");
+                X("Facebook", e.Facebook);
+                X("Twitter", e.Twitter);
+                X("Youtube", e.Youtube);
+                X("Linkedin", e.Linkedin);
                 entries.Append("</Server>");
             }
             return "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Servers><ServersList>" + entries + "</ServersList></Servers>\n";

@@ -152,7 +152,7 @@ namespace TradingServer
         public static string Row(params object[] f) => string.Join(Tk.RowSep, f.Select(x => Convert.ToString(x, Inv)));
 
         public static string PositionRow(Account a, Position p) => Row(a.Owner.ClientId, a.AccountId, p.Id, T(p.OpenTime), p.Side > 0 ? "Buy" : "Sell",
-            N(p.Amount), p.Sym.Id, P(p.Sym, p.OpenPrice), "", "", "", M(p.Amount * p.Sym.Margin), "", "0", "", p.Note, "0");
+            N(p.Amount), p.Sym.Id, P(p.Sym, p.OpenPrice), "", "", "", M(p.Amount * p.Sym.Margin), "", "0", "", p.Note, p.Frozen ? "1" : "0");
 
         public static string OrderRow(Order o) => Row(o.Id, T(o.Time), o.Side, N(o.Amount), o.Sym.Id, o.Type == "ST" ? "" : P(o.Sym, o.Price), o.Type,
             o.Type == "ST" ? o.PositionId.ToString() : "", o.SL, o.TP, "", o.Note);

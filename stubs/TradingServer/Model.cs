@@ -26,6 +26,8 @@ namespace TradingServer
         public string RealAccountPath = "";
         public bool OnlinePayment;
         public bool News;
+        // Social links of the broker's card (About); empty where the broker has none.
+        public string Facebook = "", Twitter = "", Youtube = "", Linkedin = "";
     }
 
     public class User
@@ -169,6 +171,7 @@ namespace TradingServer
         public decimal OpenPrice;
         public DateTime OpenTime;
         public string Note = "";
+        public bool Frozen;
     }
 
     public class Order

@@ -202,6 +202,14 @@ namespace SyneTro.Tests
             int before = JournalCount(Connected);
             phone.Execute("tap Trades");
             phone.Execute("offline");
+            // Offline, the session has dropped: a deposit shows the offline toast and nothing reaches the server.
+            Assert.True(SpinWait.SpinUntil(() => !TradingServer.Hub.All().Any(s => s.User.Username == "demo"), 5000));
+            int shown = phone.ShownLines.Count;
+            Menu("Deposit");
+            Assert.True(phone.WaitFor("-- prompt: Deposit", 5), phone.Screen());
+            phone.Execute("answer 100");
+            Assert.True(SpinWait.SpinUntil(() => phone.ShownLines.Skip(shown).Any(l => l.Contains("You are currently offline")), 5000), phone.Screen());
+            Assert.DoesNotContain(TradingServer.Hub.All(), s => s.User.Username == "demo");
             phone.Execute("online");
             Assert.True(SpinWait.SpinUntil(() => JournalCount(Connected) > before, 15000), phone.Screen());
             Assert.Contains("tabs: [Quotes] [Chart] [Trades]*", phone.Screen());

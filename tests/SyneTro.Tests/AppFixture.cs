@@ -8,9 +8,9 @@ using Xunit;
 namespace SyneTro.Tests
 {
     /// <summary>
-    /// Starts the trading server stand-in on free loopback ports and the phone stand-in, which launches
-    /// MainActivity with a data folder of its own: the program as its user runs it. One per test run,
-    /// since the app keeps its state in process-wide singletons.
+    /// Starts the trading server stand-in on free loopback ports and the phone stand-in, whose app process
+    /// launches MainActivity with a data folder of its own: the program as its user runs it. One per test
+    /// run, for the one trading server.
     /// </summary>
     public sealed class AppFixture : IDisposable
     {
@@ -23,7 +23,7 @@ namespace SyneTro.Tests
             for (int i = 0; i < 100 && !Listening(TcpPort); i++)
                 Thread.Sleep(100);
             DataFolder = Path.Combine(Path.GetTempPath(), "synetro-phone-" + Guid.NewGuid().ToString("N"));
-            Phone = new Phone.Phone(DataFolder);
+            Phone = new Phone.PhoneProcess(DataFolder);
             Phone.Start();
         }
 
@@ -33,7 +33,7 @@ namespace SyneTro.Tests
 
         public string DataFolder { get; }
 
-        public Phone.Phone Phone { get; }
+        public Phone.PhoneProcess Phone { get; }
 
         /// <summary>Logs the demo user in to the server entry through the login page, unless the main page is already shown.</summary>
         public void LogIn(string server = "SyneTro Local")

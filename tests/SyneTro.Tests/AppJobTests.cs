@@ -312,6 +312,11 @@ namespace SyneTro.Tests
             Do("tap About");
             Assert.True(app.Phone.WaitFor("\"SyneTro Local\"", 5), app.Phone.Screen());
             Assert.Contains("Version", app.Phone.Screen());
+            // The broker gives Facebook and YouTube links, no Twitter: its button is not there to tap.
+            int shown = app.Phone.ShownLines.Count;
+            Do("tap FB");
+            Assert.True(Shown("open https://www.facebook.com/synetro.local", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
+            Assert.Contains("TW is hidden", Do("tap TW"));
             ToMain();
         }
 
@@ -364,6 +369,39 @@ namespace SyneTro.Tests
             int shown = app.Phone.ShownLines.Count;
             BackOffice("notice=liquidate");
             Assert.True(Shown("Account #5001 has been liquidated", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
+
+            // A frozen position cannot be turned over; unfrozen, it closes.
+            Do("tap XAU/USD");
+            Do("tap DrawerTradeButton");
+            Assert.True(app.Phone.WaitFor("SymbolsCombo: [XAU/USD]", 5), app.Phone.Screen());
+            Do("type numericUpDown4 0.01");
+            shown = app.Phone.ShownLines.Count;
+            Do("tap BUY");
+            Assert.True(Shown("was executed", shown), app.Phone.Screen());
+            string id = Regex.Match(app.Phone.ShownLines.Skip(shown).First(l => l.Contains("was executed")), "#(\\d+)").Groups[1].Value;
+            Assert.Equal("1", BackOffice("notice=freeze&position=" + id));
+            Do("tap Trades");
+            Do("type tradeSearchBar " + id);
+            Assert.True(app.Phone.WaitFor("\"XAU/USD\"", 5), app.Phone.Screen());
+            shown = app.Phone.ShownLines.Count;
+            Do("tap XAU/USD");
+            Do("answer Inverse position");
+            Assert.True(Shown("Position is frozen", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
+            BackOffice("notice=unfreeze&position=" + id);
+            Do("tap XAU/USD");
+            Do("answer Close position");
+            shown = app.Phone.ShownLines.Count;
+            Do("tap CloseBtn");
+            Assert.True(Shown("Position closed", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
+            Do("type tradeSearchBar");
+            ToMain();
+
+            // The symbol's changed factors show at once.
+            BackOffice("notice=factors&symbol=EUR/USD&desc=Euro%20area%20vs%20US%20Dollar");
+            Do("tap EUR/USD");
+            Assert.True(app.Phone.WaitFor("\"Euro area vs US Dollar\"", 5), app.Phone.Screen());
+            BackOffice("notice=factors&symbol=EUR/USD&desc=Euro%20vs%20US%20Dollar");
+            Do("tap DrawerCloseButton");
 
             shown = app.Phone.ShownLines.Count;
             BackOffice("notice=disconnect");

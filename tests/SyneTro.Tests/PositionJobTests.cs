@@ -21,7 +21,7 @@ namespace SyneTro.Tests
             this.app = app;
         }
 
-        Phone.Phone Phone => app.Phone;
+        Phone.PhoneProcess Phone => app.Phone;
 
         [Fact]
         public void ClosingAPositionPartlyChecksTheAmountAndReducesItThenTheRestClosesIt()

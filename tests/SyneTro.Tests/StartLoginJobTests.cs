@@ -14,7 +14,7 @@ namespace SyneTro.Tests
             this.app = app;
         }
 
-        Phone.Phone Phone => app.Phone;
+        Phone.PhoneProcess Phone => app.Phone;
 
         [Fact]
         public void RestartingWithASavedAutoLoginAsksForTheFingerprintAndOpensTheQuotes()
@@ -128,6 +128,13 @@ namespace SyneTro.Tests
                 return;
             }
             Assert.Contains("high level of risk", Phone.Screen());
+            // Sent to the background on the disclaimer and opened again, the app goes back to the login page.
+            Phone.Execute("home");
+            Phone.Execute("open");
+            Assert.True(Phone.WaitFor("LoginButton"), Phone.Screen());
+            Phone.Execute("type PasswordEntry newbie123");
+            Phone.Execute("tap LoginButton");
+            Assert.True(Phone.WaitFor("[Decline]"), Phone.Screen());
             Phone.Execute("tap Decline");
             Assert.True(Phone.WaitFor("LoginButton"), Phone.Screen());
 

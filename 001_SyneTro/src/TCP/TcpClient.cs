@@ -1,10 +1,12 @@
-// Stands in for the maker's VFXConnections socket library: a plain TCP client over System.Net.Sockets.
+// Stands in for the maker's VFXConnections socket library: a plain TCP client over System.Net.Sockets, which
+// follows the phone's network as a phone's sockets do: without it, a connection drops and none is made.
 using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Xamarin.Essentials;
 
 namespace VFXConnections
 {
@@ -21,6 +23,12 @@ namespace VFXConnections
         public TcpClient(string address, int port)
         {
             Endpoint = new IPEndPoint(IPAddress.Parse(address), port);
+            Connectivity.ConnectivityChanged += (sender, e) =>
+            {
+                Socket socket = _socket;
+                if (socket != null && e.NetworkAccess != NetworkAccess.Internet)
+                    Lost(socket, SocketError.NetworkDown);
+            };
         }
 
         public EndPoint Endpoint { get; set; }
@@ -36,6 +44,8 @@ namespace VFXConnections
                 var socket = new Socket(endpoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp) { NoDelay = true };
                 try
                 {
+                    if (Connectivity.NetworkAccess != NetworkAccess.Internet)
+                        throw new SocketException((int)SocketError.NetworkUnreachable);
                     socket.Connect(endpoint);
                 }
                 catch (SocketException e)
