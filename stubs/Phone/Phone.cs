@@ -319,7 +319,8 @@ namespace SyneTro.Phone
 
         /// <summary>
         /// The name that a visible control without x:Name goes by: an image button, or an image that alone shows what a tap
-        /// reaches outside list items, by its image's file; a switch, check box or text box by the data that its value is bound to.
+        /// reaches outside list items, by its image's file; a switch, check box or text box by the data that its value is bound to,
+        /// a search bar by its search command's.
         /// </summary>
         static string Nameless(Element element, bool inItem)
         {
@@ -334,6 +335,8 @@ namespace SyneTro.Phone
                     return DataBinding(toggle, Switch.IsToggledProperty)?.Path;
                 case CheckBox check:
                     return DataBinding(check, CheckBox.IsCheckedProperty)?.Path;
+                case SearchBar search:
+                    return (DataBinding(search, SearchBar.SearchCommandProperty) ?? DataBinding(search, InputView.TextProperty))?.Path;
                 case InputView input:
                     return DataBinding(input, InputView.TextProperty)?.Path;
             }
