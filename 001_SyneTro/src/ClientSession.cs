@@ -835,6 +835,8 @@ namespace SyneTro
                 App.ToastMSG(LocalizationResourceManager.Current.GetValue("ClientReadOnly"));
                 App.SaveInJournal($"Client is Read Only for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
                 UserDialogs.Instance.HideLoading();
+                // A refused close is no inverse: the position's id leaves InversePositions.
+                VertexAppManager.Instance.DataBuffer.InversePositions.Remove(key);
                 return;
             }
 
@@ -843,6 +845,7 @@ namespace SyneTro
                 App.ToastMSG(LocalizationResourceManager.Current.GetValue("AccountIsLocked"));
                 App.SaveInJournal($"Account is locked, Please contact your Administrator for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
                 UserDialogs.Instance.HideLoading();
+                VertexAppManager.Instance.DataBuffer.InversePositions.Remove(key);
                 return;
             }
             decimal FreeMargin;

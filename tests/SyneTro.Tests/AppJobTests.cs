@@ -32,6 +32,11 @@ namespace SyneTro.Tests
             return call.Result;
         }
 
+        static string Part(string json, string name)
+        {
+            return Regex.Match(json, "\"" + name + "\":([0-9.]+)").Groups[1].Value;
+        }
+
         static string History(string symbol, int from)
         {
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -96,6 +101,15 @@ namespace SyneTro.Tests
             Assert.Contains("returned: 100000", Js("1 EUR/USD x"));
             Assert.Contains("\"open\":", Js(History("EUR/USD", 1)));
             Assert.Contains("\"close\":", Js("4 x x"));
+            // Ticks move the live bar's close within the bar (a new bar is compared from its first reading).
+            string bar = Js("4 x x"), now = bar;
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                now = Js("4 x x");
+                if (Part(now, "time") != Part(bar, "time"))
+                    bar = now;
+                return Part(now, "close") != Part(bar, "close");
+            }, 15000), now);
             Assert.Contains("\"symbol\":\"GBP/USD\"", Js("3 GBP x"));
             // The script's last history call of a load ("0") saves the chart, which the app tells the page.
             Assert.Contains("evaluated: setChartData(7, {\"action\":4", Js(History("EUR/USD", 0)));

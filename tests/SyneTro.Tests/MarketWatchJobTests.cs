@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -152,6 +155,20 @@ namespace SyneTro.Tests
         [Fact]
         public void HiddenAndReorderedSymbolsStaySoAfterLoggingInAgain()
         {
+            // On a fresh install (a phone of its own on a new data folder) no symbol has a stored row yet.
+            using (var fresh = new FreshPhone(app.HttpPort))
+            {
+                fresh.LogIn();
+                var shown = Symbols(fresh.Screen());
+                fresh.Execute($"drag {ItemOf(shown.Last(), fresh.Screen())} {ItemOf(shown.First(), fresh.Screen())}");
+                Assert.True(fresh.WaitFor(s => Symbols(s).FirstOrDefault() == shown.Last()), fresh.Screen());
+                fresh.Execute("menu");
+                fresh.Execute("tap Logout");
+                fresh.Execute("answer Yes");
+                fresh.LogIn();
+                Assert.Equal(new[] { shown.Last() }.Concat(shown.Take(shown.Count - 1)), Symbols(fresh.Screen()));
+            }
+
             Home();
             ToggleShown("GBP/USD");
             var order = Symbols();
@@ -396,15 +413,15 @@ namespace SyneTro.Tests
         }
 
         /// <summary>The symbols of the market watch list, in the order shown.</summary>
-        List<string> Symbols()
+        List<string> Symbols(string screen = null)
         {
-            return Phone.Screen().Split('\n').Select(l => l.Trim()).Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, "^\"[A-Z]{3}/[A-Z]{3}\"$")).Select(l => l.Trim('"')).ToList();
+            return (screen ?? Phone.Screen()).Split('\n').Select(l => l.Trim()).Where(l => System.Text.RegularExpressions.Regex.IsMatch(l, "^\"[A-Z]{3}/[A-Z]{3}\"$")).Select(l => l.Trim('"')).ToList();
         }
 
         /// <summary>The list item number (#n) of a symbol's row.</summary>
-        string ItemOf(string symbol)
+        string ItemOf(string symbol, string screen = null)
         {
-            var lines = Phone.Screen().Split('\n').Select(l => l.Trim()).ToList();
+            var lines = (screen ?? Phone.Screen()).Split('\n').Select(l => l.Trim()).ToList();
             int at = lines.IndexOf("\"" + symbol + "\"");
             Assert.True(at >= 0, symbol);
             return lines.Take(at).Last(l => l.StartsWith("#")).Split(' ')[0];
@@ -428,6 +445,60 @@ namespace SyneTro.Tests
             var lines = Phone.Screen().Split('\n');
             int at = Array.FindIndex(lines, l => l.Trim() == "\"" + symbol + "\"");
             return at < 0 || at + 2 >= lines.Length ? null : string.Join("|", lines.Skip(at + 1).Take(4));
+        }
+
+        /// <summary>The phone program in a process of its own, started on a new data folder, as a user installs it.</summary>
+        sealed class FreshPhone : IDisposable
+        {
+            readonly Process process;
+            readonly StringBuilder output = new StringBuilder();
+            int marks;
+
+            public FreshPhone(int httpPort)
+            {
+                var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
+                start.ArgumentList.Add(typeof(Phone.Phone).Assembly.Location);
+                start.ArgumentList.Add(Path.Combine(Path.GetTempPath(), "synetro-phone-" + Guid.NewGuid().ToString("N")));
+                start.Environment["http_proxy"] = $"http://127.0.0.1:{httpPort}";
+                process = Process.Start(start);
+                process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                process.BeginOutputReadLine();
+            }
+
+            public void Execute(string command) => process.StandardInput.WriteLine(command);
+
+            /// <summary>The screen as the phone prints it after a command it does not know, up to the next one.</summary>
+            public string Screen()
+            {
+                string a = $"mark{++marks}.", b = $"mark{++marks}.";
+                Execute(a);
+                Execute(b);
+                SpinWait.SpinUntil(() => { lock (output) return output.ToString().Contains("unknown command: " + b); }, 30000);
+                lock (output)
+                {
+                    var text = output.ToString();
+                    int from = text.IndexOf("unknown command: " + a), to = text.IndexOf("unknown command: " + b);
+                    return from < 0 || to < from ? "" : text.Substring(from, to - from);
+                }
+            }
+
+            public bool WaitFor(Func<string, bool> seen, int seconds = 30) => SpinWait.SpinUntil(() => seen(Screen()), seconds * 1000);
+
+            public void LogIn()
+            {
+                foreach (var command in new[] { "tap ServerButton", "tap SyneTro Local", "type UsernameEntry demo", "type PasswordEntry demo123", "tap LoginButton" })
+                    Execute(command);
+                Assert.True(WaitFor(s => s.Contains("[Not now]") || s.Contains("\"XPT/USD\"")), Screen());
+                Execute("answer Not now");
+                Assert.True(WaitFor(s => s.Contains("\"XPT/USD\"") && !s.Contains("-- alert")), Screen());
+            }
+
+            public void Dispose()
+            {
+                Execute("quit");
+                if (!process.WaitForExit(10000))
+                    process.Kill(true);
+            }
         }
 
         static string After(string screen, string line)

@@ -82,7 +82,16 @@ namespace SyneTro.Tests
             Assert.Contains("== New Order ==", Phone.Screen());
 
             PlaceEntry(1.07m);
-            Assert.True(WaitForItem("Orders", "EUR/USD", "0.06", "BUY") > 0, Phone.Screen());
+            Assert.True(WaitForItem("Orders", "EUR/USD", "0.06", "BUY", "-->1.07000") > 0, Phone.Screen());
+
+            // A buy stop (side 2) is a buy too.
+            app.Home();
+            OpenTrade("EUR/USD");
+            Phone.Execute("tap Entry");
+            Phone.Execute("type txtAmount 0.06");
+            Phone.Execute("pick orderType Buy stop");
+            PlaceEntry(1.2m);
+            Assert.True(WaitForItem("Orders", "EUR/USD", "0.06", "BUY", "-->1.20000") > 0, Phone.Screen());
         }
 
         [Fact]
@@ -95,11 +104,28 @@ namespace SyneTro.Tests
             Assert.True(Phone.WaitFor("-- choose: BUY 0.08 AUD/USD", 5), Phone.Screen());
             Phone.Execute("answer Manage position");
             Assert.True(Phone.WaitFor("== Manage #", 5), Phone.Screen());
+            Phone.Execute("type txtAmount 0.03");
             Phone.Execute("type txtSL 0.5");
             int shown = Phone.ShownLines.Count;
             Phone.Execute("tap Manage");
             Assert.True(Shown(shown, "has been placed"), Phone.Screen());
-            Assert.True(WaitForItem("Orders", "AUD/USD", "0.08", "SELL") > 0, Phone.Screen());
+            Assert.True(WaitForItem("Orders", "AUD/USD", "0.03", "SELL") > 0, Phone.Screen());
+
+            // The managed part is no longer offered; once the rest is managed too, the app refuses.
+            k = WaitForItem("Trade", "AUD/USD", "0.08", "BUY");
+            Phone.Execute($"tap #{k}/0.08");
+            Phone.Execute("answer Manage position");
+            Assert.True(Phone.WaitFor("Max: 0.05 Lot", 5), Phone.Screen());
+            Phone.Execute("type txtSL 0.5");
+            shown = Phone.ShownLines.Count;
+            Phone.Execute("tap Manage");
+            Assert.True(Shown(shown, "has been placed"), Phone.Screen());
+            k = WaitForItem("Trade", "AUD/USD", "0.08", "BUY");
+            Phone.Execute($"tap #{k}/0.08");
+            shown = Phone.ShownLines.Count;
+            Phone.Execute("answer Manage position");
+            Assert.True(Shown(shown, "whole amount is already managed"), Phone.Screen());
+            Assert.DoesNotContain("== Manage #", Phone.Screen());
             // No take profit was given: the position must not be closed by one.
             Thread.Sleep(1500);
             Assert.True(WaitForItem("Trade", "AUD/USD", "0.08", "BUY") > 0, Phone.Screen());
@@ -151,6 +177,9 @@ namespace SyneTro.Tests
             Assert.True(Phone.WaitFor("-- choose: SELL 0.09 AUD/USD ST", 5), Phone.Screen());
             Phone.Execute("answer Modify order");
             Assert.True(Phone.WaitFor("== ModifyManagePage ==", 5), Phone.Screen());
+            // The amount is capped at what the position leaves to this order.
+            Phone.Execute("type txtAmount 0.12");
+            Assert.Contains("entry: entry \"0.09\"", Phone.Screen());
             Phone.Execute("type txtAmount 0.04");
             Phone.Execute("type txtTP 0.9");
             int shown = Phone.ShownLines.Count;

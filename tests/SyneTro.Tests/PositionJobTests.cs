@@ -154,8 +154,19 @@ namespace SyneTro.Tests
             // Below the side comes the profit badge.
             int side = first.FindIndex(l => l.Trim() == "\"SELL\"");
             Assert.Matches("^\"-?[\\d,]+\\.\\d\\d\"$", first.ElementAtOrDefault(side + 1)?.Trim() ?? "");
-            // The current price and the profit follow the server's ticks.
-            Assert.True(SpinWait.SpinUntil(() => !Lines(Phone.Screen(), Item(Phone.Screen(), "GBP/USD", "0.04", "SELL")).SequenceEqual(first), 15000), string.Join("\n", first));
+            // The current price and the profit follow the server's ticks; the profit is that of the price
+            // shown: (open - current) x 0.04 lots of 100000.
+            var seen = new HashSet<string>();
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                var screen = Phone.Screen();
+                var card = Lines(screen, Item(screen, "GBP/USD", "0.04", "SELL"));
+                var prices = Regex.Match(string.Join("\n", card), "\"([0-9.]+)-->([0-9.]+)\"\\s+\"SELL\"\\s+\"(-?[0-9.,]+)\"");
+                Assert.True(prices.Success, string.Join("\n", card));
+                Assert.Equal((decimal.Parse(prices.Groups[1].Value) - decimal.Parse(prices.Groups[2].Value)) * 4000, decimal.Parse(prices.Groups[3].Value));
+                seen.Add(prices.Value);
+                return seen.Count >= 4;
+            }, 15000), string.Join("\n", seen));
             ClosePosition("GBP/USD", "0.04", "SELL");
             ClosePosition("AUD/USD", "0.01", "BUY");
         }

@@ -73,6 +73,8 @@ namespace SyneTro.CustomControls
                         {
                             var symbol = item.Value;
                             var dbSymbol = VertexAppManager.Instance.DBConn.SelectSymbol(symbol.Name);
+                            if (dbSymbol == null)
+                                VertexAppManager.Instance.DBConn.db.Insert(dbSymbol = new SqliteDB.SymbolDB { IsVisible = symbol.IsDisplay, SymbolName = symbol.Name, Index = symbol.AllIndex, GroupingIndex = symbol.GroupingIndex, FavIndex = symbol.FavoritIndex, IsFavorite = symbol.IsFavorite });
                             if (dbSymbol != null)
                             {
                                 if (isFavGroupSelected)
@@ -92,8 +94,6 @@ namespace SyneTro.CustomControls
                                 }
                                 VertexAppManager.Instance.DBConn.db.Update(dbSymbol);
                             }
-                            // The counter advances even for symbols missing from the database, so
-                            // saved indexes always match the on-screen position.
                             i++;
                         }
                         VertexAppManager.Instance.DBConn.db.Commit();

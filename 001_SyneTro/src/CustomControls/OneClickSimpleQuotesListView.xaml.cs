@@ -74,14 +74,15 @@ namespace SyneTro.CustomControls
                         // This waits 250 ms before reading DisplayItems, so the rows are read only
                         // after the drop has had time to take effect in the list.
                         await Task.Delay(250);
-                        // Every displayed row advances the position, including rows with no
-                        // database record. The saved indexes therefore match display positions: if
-                        // the second row has no record, the third row still gets 2.
+                        // Every displayed row advances the position, so the saved indexes match
+                        // display positions; a row with no database record gets one.
                         int position = 0;
                         foreach (KeyValuePair<long, Responses.MWSymbol> item in OneClickTradingQuoteListDataSource.DisplayItems)
                         {
                             var mwSymbol = item.Value;
                             var symbolDBModel = VertexAppManager.Instance.DBConn.SelectSymbol(mwSymbol.Name);
+                            if (symbolDBModel == null)
+                                VertexAppManager.Instance.DBConn.db.Insert(symbolDBModel = new SqliteDB.SymbolDB { IsVisible = mwSymbol.IsDisplay, SymbolName = mwSymbol.Name, Index = mwSymbol.AllIndex, GroupingIndex = mwSymbol.GroupingIndex, FavIndex = mwSymbol.FavoritIndex, IsFavorite = mwSymbol.IsFavorite });
                             if (symbolDBModel != null)
                             {
                                 if (isFavGroupSelected)

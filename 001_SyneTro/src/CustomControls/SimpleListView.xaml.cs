@@ -60,6 +60,8 @@ namespace SyneTro.CustomControls
                         {
                                 var symbol = keyValue.Value;
                                 var dbSymbol = VertexAppManager.Instance.DBConn.SelectSymbol(symbol.Name);
+                                if (dbSymbol == null)
+                                    VertexAppManager.Instance.DBConn.db.Insert(dbSymbol = new SqliteDB.SymbolDB { IsVisible = symbol.IsDisplay, SymbolName = symbol.Name, Index = symbol.AllIndex, GroupingIndex = symbol.GroupingIndex, FavIndex = symbol.FavoritIndex, IsFavorite = symbol.IsFavorite });
 
                                 if (dbSymbol != null)
                                 {
@@ -82,8 +84,6 @@ namespace SyneTro.CustomControls
                                     VertexAppManager.Instance.DBConn.db.Update(dbSymbol);
                                 }
 
-                                // The counter advances even when no database row exists, so later
-                                // symbols keep their on-screen position instead of shifting up.
                                 tempIndex += 1;
                             }
 

@@ -72,8 +72,9 @@ namespace SyneTro.CustomControls
                         {
                             MWSymbol symbol = entry.Value;
                             var databaseSymbol = VertexAppManager.Instance.DBConn.SelectSymbol(symbol.Name);
-                            // Symbols missing from the database are skipped but still count for
-                            // the index, so later symbols keep their screen positions.
+                            // A symbol missing from the database gets its row here.
+                            if (databaseSymbol == null)
+                                VertexAppManager.Instance.DBConn.db.Insert(databaseSymbol = new SqliteDB.SymbolDB { IsVisible = symbol.IsDisplay, SymbolName = symbol.Name, Index = symbol.AllIndex, GroupingIndex = symbol.GroupingIndex, FavIndex = symbol.FavoritIndex, IsFavorite = symbol.IsFavorite });
                             if (databaseSymbol != null)
                             {
                                 if (isFavGroupSelected)

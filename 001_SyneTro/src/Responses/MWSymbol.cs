@@ -249,7 +249,8 @@ namespace SyneTro.Responses
 
         private decimal _askWithSpread;
         /// <summary>
-        /// A rise colours the ask green and a fall red; the formatted text follows the value.
+        /// A rise colours the ask green and a fall red; the formatted text follows the value and is
+        /// set before the value's change is raised, so handlers of that change read the new text.
         /// </summary>
         public decimal AskWithSpread
         {
@@ -257,6 +258,7 @@ namespace SyneTro.Responses
             set
             {
                 decimal old = _askWithSpread;
+                FormattedAskWithSpread = VFXUtils.SetPrice(value, this);
                 if (!SetProperty(ref _askWithSpread, value))
                     return;
                 if (old != 0)
@@ -264,7 +266,6 @@ namespace SyneTro.Responses
                     AskColor = value > old ? UpColor : DownColor;
                     AskProMWBgColor = AskColor;
                 }
-                FormattedAskWithSpread = VFXUtils.SetPrice(value, this);
             }
         }
         private decimal _bidWithSpread;
@@ -274,6 +275,7 @@ namespace SyneTro.Responses
             set
             {
                 decimal old = _bidWithSpread;
+                FormattedBidWithSpread = VFXUtils.SetPrice(value, this);
                 if (!SetProperty(ref _bidWithSpread, value))
                     return;
                 if (old != 0)
@@ -281,7 +283,6 @@ namespace SyneTro.Responses
                     BidColor = value > old ? UpColor : DownColor;
                     BidProMWBgColor = BidColor;
                 }
-                FormattedBidWithSpread = VFXUtils.SetPrice(value, this);
             }
         }
         private string _formattedAskWithSpread;

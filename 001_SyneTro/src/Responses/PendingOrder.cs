@@ -6,7 +6,7 @@ namespace SyneTro.Responses
 {
     /// <summary>
     /// Limit, stop or SL/TP order. Setting Symbol finds the order's symbol; FormatValues builds the
-    /// texts the order list shows.
+    /// texts the order list shows, and setting a price calls it. A positive BuySell is a buy.
     /// </summary>
     public class PendingOrder : MvvmHelpers.ObservableObject
     {
@@ -22,9 +22,10 @@ namespace SyneTro.Responses
                 FormattedAmount = VFXUtils.SetAmmount(value, OrderSymbol);
             }
         }
-        public decimal OpenPrice { get; set; }
-        public decimal Sl { get; set; }
-        public decimal Tp { get; set; }
+        private decimal _openPrice, _sl, _tp;
+        public decimal OpenPrice { get { return _openPrice; } set { _openPrice = value; FormatValues(); } }
+        public decimal Sl { get { return _sl; } set { _sl = value; FormatValues(); } }
+        public decimal Tp { get { return _tp; } set { _tp = value; FormatValues(); } }
         public string TypeDesc { get; set; }
         /// <summary>
         /// Order kind as the server names it, e.g. "LO" limit, "ST" stop, "DL" delivery.
@@ -70,9 +71,9 @@ namespace SyneTro.Responses
         {
             if (FormattedOpenPrice == null || FormattedCurrentAndOpenPrice == "Market")
                 return;
-            if ((BuySell == 1 && e.PropertyName == nameof(MWSymbol.FormattedAskWithSpread)) || (BuySell != 1 && e.PropertyName == nameof(MWSymbol.FormattedBidWithSpread)))
+            if ((BuySell > 0 && e.PropertyName == nameof(MWSymbol.FormattedAskWithSpread)) || (BuySell <= 0 && e.PropertyName == nameof(MWSymbol.FormattedBidWithSpread)))
             {
-                FormattedCurrrentPrice = BuySell == 1 ? OrderSymbol.FormattedAskWithSpread : OrderSymbol.FormattedBidWithSpread;
+                FormattedCurrrentPrice = BuySell > 0 ? OrderSymbol.FormattedAskWithSpread : OrderSymbol.FormattedBidWithSpread;
                 FormattedCurrentAndOpenPrice = FormattedCurrrentPrice + "-->" + FormattedOpenPrice;
             }
         }
@@ -86,13 +87,13 @@ namespace SyneTro.Responses
             set
             {
                 _buySell = value;
-                ChartColor = value == 1 ? Color.Blue : Color.Maroon;
+                ChartColor = value > 0 ? Color.Blue : Color.Maroon;
                 OnPropertyChanged(nameof(BuySellDesc));
             }
         }
         public string BuySellDesc
         {
-            get { return LocalizationResourceManager.Current[BuySell == 1 ? "BUY" : "SELL"]; }
+            get { return LocalizationResourceManager.Current[BuySell > 0 ? "BUY" : "SELL"]; }
         }
         public Color ChartColor { get; set; }
 
@@ -169,7 +170,7 @@ namespace SyneTro.Responses
             FormattedStopLoss = Sl == 0 ? "" : VFXUtils.SetPrice(Sl, OrderSymbol);
             FormattedTakeProfit = Tp == 0 ? "" : VFXUtils.SetPrice(Tp, OrderSymbol);
             if (OrderSymbol != null)
-                FormattedCurrrentPrice = BuySell == 1 ? OrderSymbol.FormattedAskWithSpread : OrderSymbol.FormattedBidWithSpread;
+                FormattedCurrrentPrice = BuySell > 0 ? OrderSymbol.FormattedAskWithSpread : OrderSymbol.FormattedBidWithSpread;
             FormattedCurrentAndOpenPrice = FormattedCurrrentPrice + "-->" + FormattedOpenPrice;
         }
     }

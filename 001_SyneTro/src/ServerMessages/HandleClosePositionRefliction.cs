@@ -35,6 +35,8 @@ namespace SyneTro.ServerMessages
                     else
                     {
                         string Reason = ClientService.getError(Result);
+                        // A refused close is no inverse: the position's id leaves InversePositions.
+                        VertexAppManager.Instance.DataBuffer.InversePositions.Remove(long.Parse(Positions[i]));
                         App.ToastMSG(LocalizationResourceManager.Current.GetValue("ClosePosition") + " #" + Positions[i] + " ," + Reason, true, false);
                         App.SaveInJournal(string.Format("Cannot close position #{0} ({1}) for {2}: {3}", Positions[i], Result, VertexAppManager.Instance.LoginViewModel.UserInfo.Username, VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID));
                     }

@@ -102,7 +102,8 @@ namespace SyneTro.ServerMessages
                     order.ManagedTktid = data[7];
                     order.TransType = data[6];
                     // This add and refresh run on the calling thread, not the main thread as in
-                    // the update branch.
+                    // the update branch. An SL/TP order joins its position first.
+                    order.ManagedPosition?.updateSLTP(order);
                     VertexAppManager.Instance.DataBuffer.PendingOrdersBuffer.Add(order);
                     if (VertexAppManager.Instance.TradePage != null)
                     {

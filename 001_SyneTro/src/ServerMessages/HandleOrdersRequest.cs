@@ -70,6 +70,7 @@ namespace SyneTro.ServerMessages
                         // order.
                         MainThread.BeginInvokeOnMainThread(() =>
                         {
+                            order.ManagedPosition?.updateSLTP(order);
                             VertexAppManager.Instance.DataBuffer.PendingOrdersBuffer.Add(order);
                             if (VertexAppManager.Instance.TradePage != null)
                             {

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Input;
 using SyneTro.Responses;
 using Xamarin.CommunityToolkit.Helpers;
@@ -16,6 +17,12 @@ namespace SyneTro.ViewModels
         public PendingOrder Order { get; private set; }
 
         public MWSymbol TradeSymbol => Order?.OrderSymbol;
+
+        /// <summary>
+        /// The amount cap: what the position's other SL/TP orders leave free, at most the symbol's
+        /// per-deal maximum.
+        /// </summary>
+        public double MaxAmount => (double)System.Math.Min(Order.ManagedPosition.Amount - Order.ManagedPosition.ManageOrders.Where(x => x != Order).Sum(x => x.Amount), Order.OrderSymbol.MaxAmountPerDeal);
 
         double? amount;
         public double? Amount

@@ -61,6 +61,9 @@ namespace SyneTro.ViewsModels
 
         public override void OnCallBack()
         {
+            // With the history answered, ticks move the live bar.
+            if (ChartPage != null)
+                ChartPage.IsReady = true;
             ChartPage?.tcs?.TrySetResult(loadingSymbol?.ChartHistory ?? "");
         }
     }
