@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -156,17 +154,23 @@ namespace SyneTro.Tests
         public void HiddenAndReorderedSymbolsStaySoAfterLoggingInAgain()
         {
             // On a fresh install (a phone of its own on a new data folder) no symbol has a stored row yet.
-            using (var fresh = new FreshPhone(app.HttpPort))
+            var fresh = new Phone.PhoneProcess(Path.Combine(Path.GetTempPath(), "synetro-phone-" + Guid.NewGuid().ToString("N")));
+            fresh.Start();
+            try
             {
-                fresh.LogIn();
+                LogIn(fresh);
                 var shown = Symbols(fresh.Screen());
                 fresh.Execute($"drag {ItemOf(shown.Last(), fresh.Screen())} {ItemOf(shown.First(), fresh.Screen())}");
-                Assert.True(fresh.WaitFor(s => Symbols(s).FirstOrDefault() == shown.Last()), fresh.Screen());
+                Assert.True(SpinWait.SpinUntil(() => Symbols(fresh.Screen()).FirstOrDefault() == shown.Last(), 10000), fresh.Screen());
                 fresh.Execute("menu");
                 fresh.Execute("tap Logout");
                 fresh.Execute("answer Yes");
-                fresh.LogIn();
+                LogIn(fresh);
                 Assert.Equal(new[] { shown.Last() }.Concat(shown.Take(shown.Count - 1)), Symbols(fresh.Screen()));
+            }
+            finally
+            {
+                fresh.Stop();
             }
 
             Home();
@@ -447,58 +451,14 @@ namespace SyneTro.Tests
             return at < 0 || at + 2 >= lines.Length ? null : string.Join("|", lines.Skip(at + 1).Take(4));
         }
 
-        /// <summary>The phone program in a process of its own, started on a new data folder, as a user installs it.</summary>
-        sealed class FreshPhone : IDisposable
+        /// <summary>Logs the demo user in on another phone, up to its market watch.</summary>
+        static void LogIn(Phone.PhoneProcess phone)
         {
-            readonly Process process;
-            readonly StringBuilder output = new StringBuilder();
-            int marks;
-
-            public FreshPhone(int httpPort)
-            {
-                var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
-                start.ArgumentList.Add(typeof(Phone.Phone).Assembly.Location);
-                start.ArgumentList.Add(Path.Combine(Path.GetTempPath(), "synetro-phone-" + Guid.NewGuid().ToString("N")));
-                start.Environment["http_proxy"] = $"http://127.0.0.1:{httpPort}";
-                process = Process.Start(start);
-                process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-                process.BeginOutputReadLine();
-            }
-
-            public void Execute(string command) => process.StandardInput.WriteLine(command);
-
-            /// <summary>The screen as the phone prints it after a command it does not know, up to the next one.</summary>
-            public string Screen()
-            {
-                string a = $"mark{++marks}.", b = $"mark{++marks}.";
-                Execute(a);
-                Execute(b);
-                SpinWait.SpinUntil(() => { lock (output) return output.ToString().Contains("unknown command: " + b); }, 30000);
-                lock (output)
-                {
-                    var text = output.ToString();
-                    int from = text.IndexOf("unknown command: " + a), to = text.IndexOf("unknown command: " + b);
-                    return from < 0 || to < from ? "" : text.Substring(from, to - from);
-                }
-            }
-
-            public bool WaitFor(Func<string, bool> seen, int seconds = 30) => SpinWait.SpinUntil(() => seen(Screen()), seconds * 1000);
-
-            public void LogIn()
-            {
-                foreach (var command in new[] { "tap ServerButton", "tap SyneTro Local", "type UsernameEntry demo", "type PasswordEntry demo123", "tap LoginButton" })
-                    Execute(command);
-                Assert.True(WaitFor(s => s.Contains("[Not now]") || s.Contains("\"XPT/USD\"")), Screen());
-                Execute("answer Not now");
-                Assert.True(WaitFor(s => s.Contains("\"XPT/USD\"") && !s.Contains("-- alert")), Screen());
-            }
-
-            public void Dispose()
-            {
-                Execute("quit");
-                if (!process.WaitForExit(10000))
-                    process.Kill(true);
-            }
+            foreach (var command in new[] { "tap ServerButton", "tap SyneTro Local", "type UsernameEntry demo", "type PasswordEntry demo123", "tap LoginButton" })
+                phone.Execute(command);
+            Assert.True(SpinWait.SpinUntil(() => phone.Screen() is var s && (s.Contains("[Not now]") || s.Contains("\"XPT/USD\"")), 30000), phone.Screen());
+            phone.Execute("answer Not now");
+            Assert.True(phone.WaitFor("\"XPT/USD\""), phone.Screen());
         }
 
         static string After(string screen, string line)
