@@ -62,10 +62,12 @@ namespace SyneTro.ServerMessages
                 // user table is rewritten from the list that remains.
                 if (!VertexAppManager.Instance.ClientService.isSilentLogin)
                 {
+                    // The rejected user is taken now: UserInfo is replaced below before the main thread runs the removal.
+                    var rejected = VertexAppManager.Instance.LoginViewModel.UserInfo;
                     Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(async () =>
                     {
-                        VertexAppManager.Instance.LoginViewModel.AllUsersInfoList.Remove(VertexAppManager.Instance.LoginViewModel.UserInfo);
-                        VertexAppManager.Instance.LoginViewModel.ServerUsersInfoList.Remove(VertexAppManager.Instance.LoginViewModel.UserInfo);
+                        VertexAppManager.Instance.LoginViewModel.AllUsersInfoList.Remove(rejected);
+                        VertexAppManager.Instance.LoginViewModel.ServerUsersInfoList.Remove(rejected);
                     });
                     // This rewrite runs right away, while the list removals above are only queued
                     // for the main thread. The table may therefore still include the rejected
