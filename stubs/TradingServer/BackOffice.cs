@@ -37,9 +37,11 @@ namespace TradingServer
                     case "unlock":
                         a.Locked = q["notice"] == "lock";
                         Send(sessions, UPDATE_ACCOUNT, id, a.AccountId.ToString(), "1", a.IsDemo ? "1" : "0", a.Locked ? "1" : "0", "0", "0", "0", a.MarginAccount ? "1" : "0");
+                        PushSummary(a);
                         break;
                     case "liquidate":
                         Send(sessions, ACCOUNT_LIQUIDATED, id, a.AccountId.ToString());
+                        PushSummary(a);
                         break;
                     case "transfer":
                         Send(sessions, TRANSFER_CLIENT, id, "1");
@@ -91,6 +93,7 @@ namespace TradingServer
                 var deal = new Deal { Ticket = NextId(), Time = Now, Type = "DP", Cash = o.Amount, Note = "Online payment" };
                 o.A.Balance += o.Amount;
                 o.A.History.Add(deal);
+                PushSummary(o.A);
                 Send(Hub.All().Where(s => s.User == o.U).ToList(), ONLINE_PAYMENT_TRANS, o.U.ClientId.ToString(), o.A.AccountId.ToString(), N(o.Amount), "1", deal.Ticket.ToString());
                 return true;
             }

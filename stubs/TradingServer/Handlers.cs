@@ -516,7 +516,7 @@ namespace TradingServer
             var range = a.History.Where(d => d.Time >= from && d.Time <= to).ToList();
             decimal prev = before.Sum(d => d.Cash + d.PL - d.Commission);
             decimal cash = range.Sum(d => d.Cash), pl = range.Sum(d => d.PL), comm = range.Sum(d => d.Commission);
-            s.Table(new[] { Row(s.User.ClientId, a.AccountId, M(prev), M(cash), M(pl), M(comm), "0", M(Used(a)), M(a.Credit), M(prev + cash + pl - comm), M(Equity(a)),
+            s.Table(new[] { Row(s.User.ClientId, a.AccountId, M(prev), M(cash), M(pl), M(comm), "0", M(-Used(a)), M(a.Credit), M(prev + cash + pl - comm), M(Equity(a)),
                 M(Floating(a)), M(Equity(a) - Used(a)), B(a.MarginAccount)) });
         }
 

@@ -280,8 +280,6 @@ namespace TradingServer
             {
                 CheckOrders(a);
                 CheckAlerts(a);
-                if (moved.Count > 0 && a.Positions.Count > 0)
-                    PushSummary(a);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -158,12 +159,18 @@ namespace SyneTro.Tests
                 phone.Execute("tap BUY");
             }
             Assert.True(SpinWait.SpinUntil(() => Value(phone.Screen(), "\"Required margin\"") != margin, 10000), phone.Screen());
-            // Closing the position books its result: the balance follows.
+            // The server sends no summary on ticks: with the box expanded the app follows a price move itself.
+            decimal equity = Money(phone.Screen(), "\"Equity\"");
+            lock (TradingServer.Market.Sync)
+                TradingServer.Market.D.Symbols.First(x => x.Name == "AUD/USD").Bid += 0.01m;
+            Assert.True(SpinWait.SpinUntil(() => Money(phone.Screen(), "\"Equity\"") > equity + 500, 10000), phone.Screen());
+            // Closing the position books its result: the balance follows, and the equity is the balance.
             phone.Execute("tap Trades");
             string balance = Value(phone.Screen(), "\"Balance\"");
             phone.Execute("tap SelectAllButton");
             phone.Execute("tap CloseSelectedButton");
             Assert.True(SpinWait.SpinUntil(() => Value(phone.Screen(), "\"Balance\"") != balance, 10000), phone.Screen());
+            Assert.True(SpinWait.SpinUntil(() => Money(phone.Screen(), "\"Equity\"") == Money(phone.Screen(), "\"Balance\""), 5000), phone.Screen());
             phone.Execute("tap Quotes");
             phone.Execute("tap BalanceValue");
         }
@@ -278,6 +285,8 @@ namespace SyneTro.Tests
             int at = Array.FindIndex(lines, l => l.Trim() == caption);
             return at < 0 || at + 1 >= lines.Length ? null : lines[at + 1].Trim();
         }
+
+        static decimal Money(string screen, string caption) => decimal.Parse(Value(screen, caption).Split('"')[1], CultureInfo.InvariantCulture);
 
         static string Quotes(string screen)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -66,19 +67,42 @@ namespace SyneTro.Tests
         {
             var phone = app.Phone;
             app.Home();
+            CloseADeal();
+            // An open position uses margin, which the statement's free margin takes off the equity.
+            int opened = phone.ShownLines.Count;
+            phone.Execute("tap Quotes");
+            phone.Execute("tap BUY");
+            Assert.True(SpinWait.SpinUntil(() => phone.ShownLines.Skip(opened).Any(l => l.Contains("was executed")), 10000), phone.Screen());
             OpenMenu("Statement report");
             Assert.True(phone.WaitFor("ToTimePicker", 5), phone.Screen());
             phone.Execute("pick ToTimePicker 23:59:00");
-            int before = phone.ShownLines.Count;
-            phone.Execute("tap Report");
-            string shown = null;
-            Assert.True(SpinWait.SpinUntil(() => (shown = phone.ShownLines.Skip(before).FirstOrDefault(l => l.StartsWith("Document: ") && l.Contains("Statement_Report.pdf"))) != null, 15000),
-                string.Join("\n", phone.ShownLines.Skip(before)));
-            var path = shown.Substring("Document: ".Length).Split(" (")[0];
-            var bytes = File.ReadAllBytes(path);
-            Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(bytes, 0, 4));
-            Assert.True(phone.WaitFor("== StatementPage ==", 5), phone.Screen());
+            string Report()
+            {
+                int before = phone.ShownLines.Count;
+                phone.Execute("tap Report");
+                string shown = null;
+                Assert.True(SpinWait.SpinUntil(() => (shown = phone.ShownLines.Skip(before).FirstOrDefault(l => l.StartsWith("Document: ") && l.Contains("Statement_Report.pdf"))) != null, 15000),
+                    string.Join("\n", phone.ShownLines.Skip(before)));
+                var path = shown.Substring("Document: ".Length).Split(" (")[0];
+                Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(path), 0, 4));
+                Assert.True(phone.WaitFor("== StatementPage ==", 5), phone.Screen());
+                using var pdf = UglyToad.PdfPig.PdfDocument.Open(path);
+                return string.Concat(pdf.GetPages().Select(p => p.Text));
+            }
+            // A second report in the same session lists each transaction once (rows start with their date and time).
+            string first = Report(), second = Report();
+            var rows = new Regex(@"\d\d/\d\d/\d{4}\d\d:\d\d:\d\d");
+            Assert.NotEmpty(rows.Matches(second));
+            Assert.Equal(rows.Matches(first).Select(m => m.Value), rows.Matches(second).Select(m => m.Value));
+            decimal Figure(string name) => decimal.Parse(Regex.Match(second, name + @":(-?[\d,]+\.\d\d)").Groups[1].Value, CultureInfo.InvariantCulture);
+            Assert.NotEqual(0, Figure("Used Margin"));
+            Assert.Equal(Figure("Equity") - Figure("Used Margin"), Figure("Free Margin"));
             phone.Execute("back");
+            phone.Execute("tap Trades");
+            phone.Execute("tap SelectAllButton");
+            phone.Execute("tap CloseSelectedButton");
+            Assert.True(SpinWait.SpinUntil(() => !phone.Screen().Contains("\"AUD/USD\""), 10000), phone.Screen());
+            phone.Execute("tap Quotes");
         }
 
         [Fact]

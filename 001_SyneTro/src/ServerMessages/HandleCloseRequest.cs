@@ -88,10 +88,9 @@ namespace SyneTro.ServerMessages
 
                     });
 
-                    // Totals are rebuilt on a worker thread and may read PositionsBuffer before
-                    // the main thread removal above has run, so the closed position can still be
-                    // counted.
-                    System.Threading.Tasks.Task.Run(() =>
+                    // Totals are rebuilt on the main thread after the removal above, so the
+                    // closed position is no longer counted.
+                    MainThread.BeginInvokeOnMainThread(() =>
                     {
                         // FPL and HoldingValue start at zero; with no positions left both totals
                         // become zero.

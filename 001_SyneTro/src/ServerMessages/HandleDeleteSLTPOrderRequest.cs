@@ -47,7 +47,7 @@ namespace SyneTro.ServerMessages
                     // The only branch that passes false to ToastMSG; every failure code passes
                     // true.
                     default:
-                        App.ToastMSG(Xamarin.CommunityToolkit.Helpers.LocalizationResourceManager.Current.GetValue("Order") + " #" + Ticket[Index] + Xamarin.CommunityToolkit.Helpers.LocalizationResourceManager.Current.GetValue("HasDeleted"), false);
+                        App.ToastMSG(Xamarin.CommunityToolkit.Helpers.LocalizationResourceManager.Current.GetValue("Order") + " #" + Ticket[Index] + " " + Xamarin.CommunityToolkit.Helpers.LocalizationResourceManager.Current.GetValue("HasDeleted"), false);
                         App.SaveInJournal(string.Format("Order #{0} has been deleted for {1}: {2}", Ticket[Index], VertexAppManager.Instance.LoginViewModel.UserInfo.Username, VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID));
                         break;
                 }

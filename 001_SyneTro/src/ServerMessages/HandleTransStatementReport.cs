@@ -163,31 +163,32 @@ namespace SyneTro.ServerMessages
 
                 if (AmountExist)
                 {
-                    str.Date = h.DateTime1;
+                    str.DateTime1 = h.DateTime1;
                     str.Type = h.SymbolName;
                     str.Ticket = h.Ticket.ToString();
-                    str.Symbol = "";
+                    str.SymbolName = "";
                     str.Amount = h.DpWdAj.ToString("#,##0.00");
-                    str.BuySell = h.BS;
-                    str.CloseTP = h.FormattedCloseTp;
+                    str.DpWdAj = str.Amount;
+                    str.BS = h.BS;
+                    str.CloseTp = h.FormattedCloseTp;
                     str.Commission = h.Commission;
                     str.Interest = h.Interest;
-                    str.ProfitLoss = "";
-                    str.NetProfitLoss = "";
+                    str.NetPL = "";
+                    str.FormattedProfitLoss = "";
                 }
                 else
                 {
-                    str.Date = h.DateTime1;
+                    str.DateTime1 = h.DateTime1;
                     str.Type = h.FormattedType;
                     str.Ticket = h.Ticket.ToString();
-                    str.Symbol = h.SymbolName;
+                    str.SymbolName = h.SymbolName;
                     str.Amount = h.Amount.ToString("#,##0.00");
-                    str.BuySell = h.BuySellDesc;
-                    str.CloseTP = h.FormattedCloseTp;
+                    str.BS = h.BuySellDesc;
+                    str.CloseTp = h.FormattedCloseTp;
                     str.Commission = h.Commission;
                     str.Interest = h.Interest;
-                    str.ProfitLoss = h.NetPL;
-                    str.NetProfitLoss = h.FormattedProfitLoss;
+                    str.NetPL = h.NetPL;
+                    str.FormattedProfitLoss = h.FormattedProfitLoss;
                     str.CloseCommission = h.CloseCommission;
                 }
 

@@ -121,12 +121,12 @@ namespace SyneTro.Views
             if (e.Value == null)
             {
                 manageOrderViewModel.HasAmountError = true;
-                manageOrderViewModel.AmountError = $"{LocalizationResourceManager.Current.GetValue("InvalidAmount")}({manageOrderViewModel.AmountHelperText})";
+                manageOrderViewModel.AmountError = $"{LocalizationResourceManager.Current.GetValue("InvalidAmount")} ({manageOrderViewModel.AmountHelperText})";
             }
             else if (decimal.Parse(e.Value.ToString(), System.Globalization.NumberStyles.Float) < manageOrderViewModel.Order.OrderSymbol.MinAmountPerDeal)
             {
                 manageOrderViewModel.HasAmountError = true;
-                manageOrderViewModel.AmountError = $"{LocalizationResourceManager.Current.GetValue("InvalidAmount")}({manageOrderViewModel.AmountHelperText})";
+                manageOrderViewModel.AmountError = $"{LocalizationResourceManager.Current.GetValue("InvalidAmount")} ({manageOrderViewModel.AmountHelperText})";
             }
             else
             {

@@ -49,6 +49,8 @@ namespace SyneTro.Views
             buffer.ReportAccount = buffer.CurrentAccount;
             buffer.ReportSelectedAccount = account;
             buffer.ReportWithCancelledOrders = ViewModel.WithCanclledOrders;
+            buffer.StatementTransBuffer.Clear();
+            buffer.StatementPositionsBuffer.Clear();
             buffer.ReportsPage = new GridPage();
             await Navigation.PushModalAsync(buffer.ReportsPage);
             session.GetStatementReport(session.SelectedClientID, account, from, to);
