@@ -736,7 +736,8 @@ namespace SyneTro
                             VertexAppManager.Instance.LoginViewModel.PasswordString = "";
                             VertexAppManager.Instance.LoginViewModel.UsernameString = "";
                             // The saved logins are replaced as a whole by AllUsersInfoList and
-                            // committed once.
+                            // committed once, with auto-login off for the login that logs out.
+                            VertexAppManager.Instance.LoginViewModel.UserInfo.AutoLogin = false;
                             VertexAppManager.Instance.DBConn.db.DeleteAll<UserInfo>();
                             VertexAppManager.Instance.DBConn.db.InsertAll(VertexAppManager.Instance.LoginViewModel.AllUsersInfoList, typeof(UserInfo), true);
                             VertexAppManager.Instance.DBConn.db.Commit();

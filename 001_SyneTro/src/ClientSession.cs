@@ -246,6 +246,7 @@ namespace SyneTro
             {
                 App.ToastMSG("Unable to find server");
                 UserDialogs.Instance.HideLoading();
+                LoginViewModel.Loading = false;
                 return;
             }
             ConnectAsync();

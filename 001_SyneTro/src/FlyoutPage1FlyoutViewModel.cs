@@ -24,11 +24,15 @@ namespace SyneTro
         private bool mainselectd = true;
         private string _mailBadge;
 
+        private ObservableCollection<FlyoutPage1FlyoutMenuItem> _menuItems;
         /// <summary>
-        /// The setter raises no change notification. Once the collection is bound, change its
-        /// contents rather than replacing it.
+        /// The setter raises PropertyChanged, so a new collection reaches the bound menu.
         /// </summary>
-        public ObservableCollection<FlyoutPage1FlyoutMenuItem> MenuItems { get; set; }
+        public ObservableCollection<FlyoutPage1FlyoutMenuItem> MenuItems
+        {
+            get => _menuItems;
+            set { _menuItems = value; OnPropertyChanged("MenuItems"); }
+        }
 
         public Command NavigateCommand
         {
@@ -463,10 +467,8 @@ namespace SyneTro
         /// <summary>
         /// Rebuilds the menu in place with Clear then Add. It edits the view model held by the
         /// manager, whichever instance this is called on, and that view model's MenuItems must
-        /// already be non-null. MenuItems raises no PropertyChanged when assigned, so a new
-        /// collection would not reach a view already bound to the old one; editing the existing
-        /// collection does. Names are fetched again, so they follow the culture current at call
-        /// time.
+        /// already be non-null. Names are fetched again, so they follow the culture current at
+        /// call time.
         /// </summary>
         public void SetFlyoutItems()
         {

@@ -462,6 +462,8 @@ namespace Xamarin.Forms.Platform.Android
             if (paused)
                 application?.SendResume();
             paused = false;
+            // As on Android, the resumed activity's window shows the main page at once: Appearing comes within the launch.
+            Screen.Refresh();
         }
 
         protected override void OnPause()

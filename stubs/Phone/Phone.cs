@@ -455,6 +455,12 @@ namespace SyneTro.Phone
                 case CheckBox check:
                     check.IsChecked = !check.IsChecked;
                     return null;
+                case Entry entry:
+                    // As on Android, the entry takes the tap and gets the focus (afresh: the app's Unfocus() has no platform here).
+                    var focus = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+                    entry.SetValue(focus, false);
+                    entry.SetValue(focus, true);
+                    return null;
             }
             if (Invoke(element, "SendClicked") || Invoke(element, "SendTapped"))
                 return null;
