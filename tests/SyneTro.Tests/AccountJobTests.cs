@@ -72,9 +72,10 @@ namespace SyneTro.Tests
         {
             var phone = app.Phone;
             // trader2 is saved by logging in as trader2 on the login page.
+            app.Home();
             app.LogOutIfNeeded();
             phone.Execute("tap ServerButton");
-            phone.Execute("tap SyneTro Local");
+            phone.Execute("tap SyneTro Local Delivery");
             phone.Execute("type UsernameEntry trader2");
             phone.Execute("type PasswordEntry trader123");
             phone.Execute("tap LoginButton");
@@ -82,13 +83,16 @@ namespace SyneTro.Tests
             if (phone.WaitFor("[Not now]", 2))
                 phone.Execute("answer Not now");
             Assert.True(SpinWait.SpinUntil(() => Menu("Quotes").Contains("Second Trader : 5003"), 10000), phone.Screen());
+            // The menu follows the broker: Deposit only where the broker takes online payment.
+            Assert.DoesNotContain("\"Deposit\"", Menu("Quotes"));
             WaitForTicks();
             Menu("Manage users");
             Assert.True(phone.WaitFor("\"trader2\"", 5), phone.Screen());
-            int demo = ItemOf(phone.Screen(), "\"demo\"");
+            int demo = ItemOf(phone.Screen(), "\"demo\"", "\"SyneTro Local\"");
             phone.Execute("tap #" + demo);
             Assert.True(phone.WaitFor("tabs: [Quotes]*", 15), phone.Screen());
             Assert.True(SpinWait.SpinUntil(() => Menu("Quotes").Contains("Demo Trader : 5001"), 10000), phone.Screen());
+            Assert.Contains("\"Deposit\"", Menu("Quotes"));
             Menu("Manage users");
             Assert.True(phone.WaitFor("\"trader2\"", 5), phone.Screen());
             phone.Execute("tap #" + ItemOf(phone.Screen(), "\"trader2\"") + "/X");
@@ -172,7 +176,10 @@ namespace SyneTro.Tests
         public void LoggingOutReturnsToTheLoginPageAndTheNextLoginStartsAfresh()
         {
             var phone = app.Phone;
-            app.Home();
+            app.LogOutIfNeeded();
+            if (phone.Screen().Contains("AutoLoginSwitch: switch off"))
+                phone.Execute("toggle AutoLoginSwitch");
+            app.LogIn();
             phone.Execute("menu");
             phone.Execute("tap Logout");
             Assert.True(phone.WaitFor("-- alert", 5), phone.Screen());
@@ -186,6 +193,9 @@ namespace SyneTro.Tests
             Assert.True(phone.WaitFor("LoginButton", 5), phone.Screen());
             Assert.DoesNotContain("tabs:", phone.Screen());
             Assert.Contains("AutoLoginSwitch: switch off", phone.Screen());
+            // The logout ended the auto-login: the app opens on the login page again.
+            phone.Execute("restart");
+            Assert.True(phone.WaitFor("LoginButton", 10), phone.Screen());
             // The next session's pages are pushed on its own navigation.
             app.Home();
             Menu("Manage users");
@@ -256,17 +266,19 @@ namespace SyneTro.Tests
             return count;
         }
 
-        /// <summary>The list item index (#n) whose lines show the text.</summary>
-        static int ItemOf(string screen, string text)
+        /// <summary>The list item index (#n) whose lines show the text (right after the line above, if given).</summary>
+        static int ItemOf(string screen, string text, string above = null)
         {
             int item = 0;
+            string last = null;
             foreach (var line in screen.Split('\n'))
             {
                 var m = Regex.Match(line, @"^\s*#(\d+)");
                 if (m.Success)
                     item = int.Parse(m.Groups[1].Value);
-                else if (line.Contains(text))
+                else if (line.Contains(text) && (above == null || last == above))
                     return item;
+                last = line.Trim();
             }
             throw new InvalidOperationException(text + " is in no list item:\n" + screen);
         }

@@ -19,7 +19,7 @@ namespace SyneTro.Tests
         [Fact]
         public void RestartingWithASavedAutoLoginAsksForTheFingerprintAndOpensTheQuotes()
         {
-            SaveAutoLoginWithFingerprintAndLogOut();
+            SaveAutoLoginWithFingerprintAndDisconnect();
             int shown = Phone.ShownLines.Count;
             Phone.Execute("restart");
             Assert.True(Phone.WaitFor("tabs: [Quotes]*"), Phone.Screen());
@@ -35,7 +35,7 @@ namespace SyneTro.Tests
         [Fact]
         public void AFailedFingerprintFallsBackToTheLoginPageAndGuardsItsLoginButton()
         {
-            SaveAutoLoginWithFingerprintAndLogOut();
+            SaveAutoLoginWithFingerprintAndDisconnect();
             int shown = Phone.ShownLines.Count;
             Phone.Execute("restart");
             Assert.True(WaitShown(shown, "Fingerprint:"), string.Join("\n", Phone.ShownLines));
@@ -74,7 +74,7 @@ namespace SyneTro.Tests
         }
 
         [Fact]
-        public void LoginRefusesEmptyFieldsAWrongPasswordAndOfflineAndRemembersAnAutoLogin()
+        public void LoginRefusesEmptyFieldsAWrongPasswordAndOfflineAndRemembersTheLogin()
         {
             app.LogOutIfNeeded();
             Phone.Execute("tap ServerButton");
@@ -96,9 +96,11 @@ namespace SyneTro.Tests
             app.LogOutIfNeeded();
             var screen = Phone.Screen();
             Assert.Contains("UsernameEntry: entry \"demo\"", screen);
-            Assert.Contains("PasswordEntry: entry \"demo123\"", screen);
+            // Logging out ends the auto-login: the password is asked again.
+            Assert.Contains("PasswordEntry: entry \"\"", screen);
             Assert.Contains("[demo]", screen);
 
+            Phone.Execute("type PasswordEntry demo123");
             Phone.Execute("offline");
             try
             {
@@ -173,6 +175,9 @@ namespace SyneTro.Tests
             Phone.Execute("tap SyneTro Local");
             Phone.Execute("tap Open demo account");
             Assert.True(Phone.WaitFor("CreateButton"), Phone.Screen());
+            // The broker picked inside the form reaches the form.
+            Phone.Execute("tap txtbroker");
+            Assert.Contains("txtbroker: entry \"SyneTro Local Delivery\"", Phone.Execute("tap SyneTro Local Delivery"));
             ExpectToast("tap CreateButton", "Please enter your full name");
             FillDemoForm("Jane Doe", "Jordan", "jane@example.com", "123");
             ExpectToast("tap CreateButton", "Invalid phone number");
@@ -211,8 +216,8 @@ namespace SyneTro.Tests
             Phone.Execute("type txtphone " + phone);
         }
 
-        /// <summary>Logs demo in with auto-login on, turns the fingerprint on in Settings, and logs out.</summary>
-        void SaveAutoLoginWithFingerprintAndLogOut()
+        /// <summary>Logs demo in with auto-login on, turns the fingerprint on in Settings; the back office ends the session.</summary>
+        void SaveAutoLoginWithFingerprintAndDisconnect()
         {
             app.LogOutIfNeeded();
             Phone.Execute("tap ServerButton");
@@ -234,7 +239,10 @@ namespace SyneTro.Tests
                 Phone.Execute("toggle BiometricToggle");
             Assert.Contains("BiometricToggle: switch on", Phone.Screen());
             Phone.Execute("back");
-            app.LogOutIfNeeded();
+            // A logout would end the auto-login; a session ended by the broker keeps it.
+            using (var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { UseProxy = false }))
+                http.GetStringAsync($"http://127.0.0.1:{app.HttpPort}/backoffice?user=demo&notice=disconnect").Wait();
+            Assert.True(Phone.WaitFor("LoginButton"), Phone.Screen());
         }
 
         void TurnFingerprintOff()
