@@ -32,7 +32,6 @@ namespace SyneTro.Phone
         readonly object bus = new object();
         readonly Dictionary<Element, string> names = new Dictionary<Element, string>();
         readonly List<(Element owner, object item, Element view)> items = new List<(Element, object, Element)>();
-        readonly List<string> shown = new List<string>();
         Activity activity;
         bool background;
 
@@ -43,10 +42,8 @@ namespace SyneTro.Phone
 
         public string DataFolder { get; }
 
-        /// <summary>Lines that the app's stand-ins showed on the screen (toasts, loading, files, ...).</summary>
+        /// <summary>Lines that the app's stand-ins show on the screen (toasts, loading, files, ...).</summary>
         public event Action<string> Shown;
-
-        public IReadOnlyList<string> ShownLines { get { lock (shown) return shown.ToList(); } }
 
         public void Start()
         {
@@ -54,12 +51,7 @@ namespace SyneTro.Phone
             System.Environment.SetEnvironmentVariable("HOME", DataFolder);
             System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
             System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
-            MessagingCenter.Subscribe<object, string>(bus, "Phone.Show", (sender, text) =>
-            {
-                lock (shown)
-                    shown.Add(text);
-                Shown?.Invoke(text);
-            });
+            MessagingCenter.Subscribe<object, string>(bus, "Phone.Show", (sender, text) => Shown?.Invoke(text));
             var assembly = typeof(SyneTro.Droid.MainActivity).Assembly;
             Looper.MainLooper.Run(() =>
             {
@@ -78,19 +70,6 @@ namespace SyneTro.Phone
         {
             if (activity != null)
                 Looper.MainLooper.Run(() => { activity.PerformStop(); return true; });
-        }
-
-        /// <summary>Waits until the screen shows the text, or the time is up.</summary>
-        public bool WaitFor(string text, int seconds = 20)
-        {
-            var end = DateTime.UtcNow.AddSeconds(seconds);
-            while (DateTime.UtcNow < end)
-            {
-                if (Screen().Contains(text))
-                    return true;
-                Thread.Sleep(200);
-            }
-            return false;
         }
 
         public string Execute(string command)
@@ -585,9 +564,8 @@ namespace SyneTro.Phone
                     return null;
                 case Entry entry:
                     // As on Android, the entry takes the tap and gets the focus (afresh: the app's Unfocus() has no platform here).
-                    var focus = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
-                    entry.SetValue(focus, false);
-                    entry.SetValue(focus, true);
+                    entry.SetValue(focused, false);
+                    entry.SetValue(focused, true);
                     return null;
             }
             if (Invoke(element, "SendClicked") || Invoke(element, "SendTapped"))
@@ -605,6 +583,9 @@ namespace SyneTro.Phone
             }
             return "nothing happens when " + what + " is tapped";
         }
+
+        /// <summary>The key that sets VisualElement.IsFocused, as the platform does when a view takes or loses the focus.</summary>
+        static readonly BindablePropertyKey focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
 
         static bool Invoke(object target, string method, params object[] args)
         {
@@ -681,7 +662,6 @@ namespace SyneTro.Phone
             if (Tree(element).OfType<InputView>().FirstOrDefault() is InputView inner)
             {
                 // The user taps into the layout's entry, types and moves on.
-                var focused = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
                 inner.SetValue(focused, true);
                 inner.Text = text;
                 inner.SetValue(focused, false);

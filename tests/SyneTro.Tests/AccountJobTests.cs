@@ -203,7 +203,7 @@ namespace SyneTro.Tests
             // The logout ended the auto-login: the app opens on the login page again.
             phone.Execute("restart");
             Assert.True(phone.WaitFor("LoginButton", 10), phone.Screen());
-            // The next session's pages are pushed on its own navigation.
+            // A login by hand after the restart reaches the main page, and its pages are pushed on its own navigation.
             app.Home();
             Menu("Manage users");
             Assert.True(phone.WaitFor("AddUserButton", 5), phone.Screen());

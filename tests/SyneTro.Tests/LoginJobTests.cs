@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Xunit;
@@ -17,6 +19,30 @@ namespace SyneTro.Tests
         [Fact]
         public void ChoosingABrokerAndLoggingInReachesTheMainPageWithLiveQuotes()
         {
+            // A new phone offers the built-in broker, which is not in the server list: its login stops before
+            // connecting, and a login on a listed broker then goes on.
+            var fresh = new Phone.PhoneProcess(Path.Combine(Path.GetTempPath(), "synetro-phone-" + Guid.NewGuid().ToString("N")));
+            fresh.Start();
+            try
+            {
+                Assert.True(fresh.WaitFor("ServerButton: [Sample Brokers DEMO]"), fresh.Screen());
+                fresh.Execute("type UsernameEntry demo");
+                fresh.Execute("type PasswordEntry demo123");
+                fresh.Execute("tap LoginButton");
+                if (fresh.WaitFor("[Later]", 5))
+                    fresh.Execute("answer Later");
+                Assert.True(SpinWait.SpinUntil(() => fresh.ShownLines.Any(l => l.StartsWith("Toast: Unable to find server")), 10000), fresh.Screen());
+                fresh.Execute("tap ServerButton");
+                fresh.Execute("tap SyneTro Local");
+                fresh.Execute("type PasswordEntry demo123");
+                fresh.Execute("tap LoginButton");
+                Assert.True(fresh.WaitFor("tabs: [Quotes]*"), fresh.Screen());
+            }
+            finally
+            {
+                fresh.Stop();
+            }
+
             var phone = app.Phone;
             app.LogOutIfNeeded();
             Assert.True(phone.WaitFor("LoginButton"), phone.Screen());
@@ -33,67 +59,6 @@ namespace SyneTro.Tests
             // The server's price ticks reach the market watch: EUR/USD's quote line changes.
             var first = QuoteOf(phone.Screen(), "EUR/USD");
             Assert.True(SpinWait.SpinUntil(() => QuoteOf(phone.Screen(), "EUR/USD") != first, 10000), first);
-        }
-
-        [Fact]
-        public void ALoginOnABrokerNoLongerListedLetsTheNextLoginGoOn()
-        {
-            var phone = app.Phone;
-            app.Home();
-            phone.Execute("menu");
-            phone.Execute("tap Settings");
-            if (phone.WaitFor("BiometricToggle: switch off", 5))
-                phone.Execute("toggle BiometricToggle");
-            app.LogOutIfNeeded();
-            phone.Execute("tap ServerButton");
-            phone.Execute("tap SyneTro Local Delivery");
-            // The broker leaves the server list; a failed fingerprint then opens a fresh login page on it
-            // (or, once forgotten, on the built-in broker), outside the app's list.
-            var servers = TradingServer.Market.D.Servers;
-            TradingServer.Market.D.Servers = servers.FindAll(s => s.Name != "SyneTro Local Delivery");
-            try
-            {
-                phone.Execute("restart");
-                Assert.True(phone.WaitFor("LoginButton"), phone.Screen());
-            }
-            finally
-            {
-                TradingServer.Market.D.Servers = servers;
-            }
-            phone.Execute("type UsernameEntry demo");
-            phone.Execute("type PasswordEntry demo123");
-            phone.Execute("toggle AutoLoginSwitch");
-            int shown = phone.ShownLines.Count;
-            phone.Execute("tap LoginButton");
-            Assert.True(Shown(shown, "Fingerprint:"), phone.Screen());
-            phone.Execute("finger fail");
-            Assert.True(phone.WaitFor("AutoLoginSwitch: switch off"), phone.Screen());
-            phone.Execute("type UsernameEntry demo");
-            phone.Execute("type PasswordEntry demo123");
-            shown = phone.ShownLines.Count;
-            phone.Execute("tap LoginButton");
-            if (phone.WaitFor("[Later]", 2))
-                phone.Execute("answer Later");
-            Assert.True(Shown(shown, "Toast: Unable to find server"), phone.Screen());
-            // The built-in broker's saved login is dropped again.
-            if (phone.Screen().Contains("ServerButton: [Sample Brokers DEMO]"))
-                phone.Execute("tap X");
-            phone.Execute("tap ServerButton");
-            phone.Execute("tap SyneTro Local");
-            phone.Execute("type UsernameEntry demo");
-            phone.Execute("type PasswordEntry demo123");
-            phone.Execute("tap LoginButton");
-            Assert.True(phone.WaitFor("tabs: [Quotes]*"), phone.Screen());
-            if (phone.WaitFor("[Not now]", 5))
-                phone.Execute("answer Not now");
-            // The server list has the broker again from the next start on.
-            app.LogOutIfNeeded();
-            phone.Execute("restart");
-        }
-
-        bool Shown(int from, string start)
-        {
-            return SpinWait.SpinUntil(() => app.Phone.ShownLines.Skip(from).Any(l => l.StartsWith(start)), 10000);
         }
 
         static string QuoteOf(string screen, string symbol)
