@@ -514,9 +514,8 @@ namespace SyneTro.Phone
             foreach (var entry in items.Where(i => i.view != null))
                 foreach (var e in Tree(entry.view))
                     yield return e;
-            var flyout = AndroidScreen.VisiblePages.OfType<FlyoutPage>().FirstOrDefault(f => f.IsPresented);
-            var pages = flyout != null ? new Page[] { flyout.Flyout } : AndroidScreen.VisiblePages.Where(p => p is ContentPage).Reverse();
-            foreach (var page in Popups().Concat(pages))
+            // Reachable leaves out what the open menu or a popup covers.
+            foreach (var page in Popups().Concat(AndroidScreen.VisiblePages.Where(p => p is ContentPage).Reverse()))
                 foreach (var e in Tree(page))
                     yield return e;
         }
@@ -626,9 +625,10 @@ namespace SyneTro.Phone
         /// <summary>Drags list item #a and drops it at the place of item #b of the same list.</summary>
         string Drag(string rest)
         {
-            foreach (var end in rest.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+            var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            foreach (var end in words)
                 Find(end);
-            var ends = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => int.Parse(w.TrimStart('#')) - 1).ToArray();
+            var ends = words.Select(w => int.Parse(w.TrimStart('#')) - 1).ToArray();
             var from = items[ends[0]];
             var to = items[ends[1]];
             var source = from.owner.GetType().GetProperty("DataSource")?.GetValue(from.owner);

@@ -412,7 +412,8 @@ namespace SyneTro.Tests
 
             // The symbol's changed factors show at once.
             BackOffice("notice=factors&symbol=EUR/USD&desc=Euro%20area%20vs%20US%20Dollar");
-            Do("tap EUR/USD");
+            // A tap while the list is still being rebuilt reaches no row: tap until the drawer opens.
+            Assert.True(SpinWait.SpinUntil(() => Do("tap EUR/USD").Contains("DrawerCloseButton"), 10000), app.Phone.Screen());
             Assert.True(app.Phone.WaitFor("\"Euro area vs US Dollar\"", 5), app.Phone.Screen());
             BackOffice("notice=factors&symbol=EUR/USD&desc=Euro%20vs%20US%20Dollar");
             Do("tap DrawerCloseButton");
