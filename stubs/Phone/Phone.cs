@@ -14,6 +14,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -140,6 +141,8 @@ namespace SyneTro.Phone
         string Online(bool online)
         {
             HttpClient.DefaultProxy = WebRequest.DefaultWebProxy = online ? network : new WebProxy("http://127.0.0.1:0");
+            // Connectivity listens from its first use; before the app's start, nothing has used it yet.
+            RuntimeHelpers.RunClassConstructor(typeof(Xamarin.Essentials.Connectivity).TypeHandle);
             return Send("Phone.Online", online);
         }
 

@@ -23,6 +23,8 @@ namespace SyneTro.Phone
         readonly List<string> shown = new List<string>();
         Process process;
         BlockingCollection<string> replies;
+        /// <summary>The phone's network, as `offline`/`online` last set it: it outlives the app's process.</summary>
+        bool offline;
 
         public PhoneProcess(string dataFolder)
         {
@@ -44,6 +46,8 @@ namespace SyneTro.Phone
                 var info = new ProcessStartInfo(dotnet) { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
                 foreach (var arg in new[] { typeof(PhoneProcess).Assembly.Location, "--app", DataFolder })
                     info.ArgumentList.Add(arg);
+                if (offline)
+                    info.ArgumentList.Add("--offline");
                 process = Process.Start(info);
                 var mine = replies = new BlockingCollection<string>();
                 var output = process.StandardOutput;
@@ -70,6 +74,8 @@ namespace SyneTro.Phone
 
         public string Execute(string command)
         {
+            if (command.Trim() == "offline" || command.Trim() == "online")
+                offline = command.Trim() == "offline";
             if (command.Trim() != "restart")
                 return Ask(command);
             Stop();
@@ -131,8 +137,9 @@ namespace SyneTro.Phone
             mine.CompleteAdding();
         }
 
-        /// <summary>The app's process: plays the phone on the data folder and answers the commands on its input.</summary>
-        internal static int Serve(string dataFolder)
+        /// <summary>The app's process: plays the phone on the data folder, with the phone's network off when it is offline,
+        /// and answers the commands on its input.</summary>
+        internal static int Serve(string dataFolder, bool offline)
         {
             var output = new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true };
             // What the app itself prints goes to the error stream, so that it never mixes with the answers.
@@ -145,6 +152,8 @@ namespace SyneTro.Phone
             }
             var phone = new Phone(dataFolder);
             phone.Shown += text => Write('S', text);
+            if (offline)
+                phone.Execute("offline");
             phone.Start();
             Write('R', phone.Screen());
             string command;

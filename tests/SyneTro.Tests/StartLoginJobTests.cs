@@ -30,6 +30,21 @@ namespace SyneTro.Tests
             Assert.True(Phone.WaitFor("Demo Trader"), Phone.Screen());
             Phone.Execute("menu");
             TurnFingerprintOff();
+
+            // The phone's network outlives the app: reopened offline, the app does not log in but shows the login page.
+            Phone.Execute("offline");
+            shown = Phone.ShownLines.Count;
+            try
+            {
+                Phone.Execute("restart");
+                Assert.True(Phone.WaitFor("LoginButton"), Phone.Screen());
+                Assert.True(WaitShown(shown, "Toast: Please check your Internet connection"), string.Join("\n", Phone.ShownLines));
+            }
+            finally
+            {
+                Phone.Execute("online");
+            }
+            LogInAndWaitForQuotes();
         }
 
         [Fact]
