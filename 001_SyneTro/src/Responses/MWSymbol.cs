@@ -45,7 +45,12 @@ namespace SyneTro.Responses
             get { return _name; }
             set { SetProperty(ref _name, value); }
         }
-        public string SymbolDesc { get; set; }
+        private string _symbolDesc;
+        public string SymbolDesc
+        {
+            get { return _symbolDesc; }
+            set { SetProperty(ref _symbolDesc, value); }
+        }
         public int Type { get; set; }
         public long ParentId { get; set; }
         public string GroupHeader { get; set; }
