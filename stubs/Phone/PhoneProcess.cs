@@ -74,9 +74,10 @@ namespace SyneTro.Phone
 
         public string Execute(string command)
         {
-            if (command.Trim() == "offline" || command.Trim() == "online")
-                offline = command.Trim() == "offline";
-            if (command.Trim() != "restart")
+            var word = command.Trim();
+            if (word == "offline" || word == "online")
+                offline = word == "offline";
+            if (word != "restart")
                 return Ask(command);
             Stop();
             Start();
