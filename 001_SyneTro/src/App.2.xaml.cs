@@ -29,7 +29,7 @@ namespace SyneTro
 
         protected override void OnStart()
         {
-            Xamarin.Essentials.Preferences.Set("app_state", "background");
+            Xamarin.Essentials.Preferences.Set("app_state", "foreground");
         }
 
         protected override void OnSleep()
