@@ -338,6 +338,8 @@ namespace SyneTro
                                 other.NetHedge = "-" + VFXUtils.SetAmmount(other.Amount, other.PosSymbol);
                             }
                         }
+                        if (VertexAppManager.Instance.TradeViewModel != null)
+                            VertexAppManager.Instance.TradeViewModel.IsTradeListEmpty = PositionsBuffer.Count == 0;
                         return;
                     }
                     else if (other == null)
