@@ -76,6 +76,7 @@ namespace SyneTro
         /// at a time, tracked by IsWaiting.
         /// </summary>
         public Queue<ClientRequest> Queue { get; set; } = new Queue<ClientRequest>();
+        private readonly object queueLock = new object();
 
         /// <summary>
         /// Collects the rows of a multi-row reply after RESULT_COUNT_TOKEN announces how many will
@@ -1549,6 +1550,7 @@ namespace SyneTro
         /// </summary>
         private void SendToServer()
         {
+            lock (queueLock)
             if (Queue.Count > 0 && !IsWaiting)
             {
                 // If the connection dropped while requests were queued, they stay in the queue
@@ -1598,6 +1600,7 @@ namespace SyneTro
             }
             // The request is sent directly only when the queue is empty and no reply is
             // outstanding, so replies stay matched to CurrentClientRequest in order.
+            lock (queueLock)
             if (Queue.Count == 0 && !IsWaiting)
             {
                 CurrentClientRequest = ClientRequest;
@@ -1703,12 +1706,12 @@ namespace SyneTro
                 }
                 else if (VFXToken.TokenID == TokensEnum.RESULT_COUNT_TOKEN)
                 {
-                    // A count of 0 sets table mode with nothing to decrement. Only a following
+                    // A count of 0 leaves table mode off. Only a following
                     // NO_ROWS_TOKEN or a plain result ends that request.
                     ResultList.Clear();
                     ResultCount = long.Parse(VFXTokenParams[0]);
                     WaitingResultCount = long.Parse(VFXTokenParams[0]);
-                    ReceiveTableMode = true;
+                    ReceiveTableMode = WaitingResultCount > 0;
                 }
                 else if (VFXToken.TokenID == TokensEnum.NO_ROWS_TOKEN)
                 {
