@@ -68,6 +68,8 @@ namespace SyneTro.CustomControls
                         // reflects the new order before indexes are written.
                         await Task.Delay(250);
 
+                        await Device.InvokeOnMainThreadAsync(() =>
+                        {
                         int i = 0;
                         foreach (KeyValuePair<long, MWSymbol> item in OneClickTradingQuoteListDataSource.DisplayItems)
                         {
@@ -97,6 +99,7 @@ namespace SyneTro.CustomControls
                             i++;
                         }
                         VertexAppManager.Instance.DBConn.db.Commit();
+                        });
                     });
                 }
 
