@@ -52,10 +52,13 @@ namespace SyneTro.CustomControls
                         // source (UpdateSource is on) so DisplayItems reflects the new order
                         // before it is read.
                         await Task.Delay(250);
+                        // The displayed order is copied on the UI thread so later list changes
+                        // cannot disturb the walk below.
+                        var displayedItems = await Device.InvokeOnMainThreadAsync(() => QuoteListDataSource.DisplayItems.Cast<KeyValuePair<long, MWSymbol>>().ToList());
                         int tempIndex = 0;
                     // Each row's position in the displayed order becomes its saved index, counting
                     // from 0; a list of three rows stores 0, 1 and 2.
-                    foreach (KeyValuePair<long, MWSymbol> keyValue in QuoteListDataSource.DisplayItems)
+                    foreach (KeyValuePair<long, MWSymbol> keyValue in displayedItems)
                     {
                         {
                                 var symbol = keyValue.Value;
