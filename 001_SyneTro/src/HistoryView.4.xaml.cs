@@ -35,7 +35,7 @@ namespace SyneTro
 				// a profit or loss free of empty lines.
 				var profitLossCaptionLabel = new Label();
 				profitLossCaptionLabel.SetBinding(VisualElement.IsVisibleProperty, "HasPL");
-				profitLossCaptionLabel.SetBinding(Label.TextProperty, "FormattedProfitLoss");
+				profitLossCaptionLabel.Text = "Profit/Loss";
 
 				var profitLossLabel = new Label();
 				profitLossLabel.SetBinding(VisualElement.IsVisibleProperty, "HasPL");
