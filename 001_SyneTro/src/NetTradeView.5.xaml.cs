@@ -94,7 +94,7 @@ namespace SyneTro
         }
         private async void OnEditClicked(object sender, EventArgs e)
         {
-            if (!hasPermission)
+            if (hasPermission)
             {
                 AppState.EditFormWindow = new NetTradeDetailedView();
                 AppState.EditFormWindow.BindingContext = new NetTradeDetailedView();
