@@ -125,9 +125,10 @@ namespace SyneTro.ServerMessages
                     if (accountHistory.Type == "L" && accountHistory.SymbolName == "")
                     {
                         // A loss row with no symbol name borrows it from the open position; if no
-                        // position is found this throws and stops the rebuild.
+                        // position is found the name stays empty.
                         OpenPosition position2 = VertexAppManager.Instance.DataBuffer.GetOpenPosition(accountHistory.OpenTicket);
-                        accountHistory.SymbolName = position2.SymbolName;
+                        if (position2 != null)
+                            accountHistory.SymbolName = position2.SymbolName;
                     }
 
                     accountHistory.Method = strArray[16];
