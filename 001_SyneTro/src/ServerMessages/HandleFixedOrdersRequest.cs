@@ -19,9 +19,11 @@ namespace SyneTro.ServerMessages
         {
             try
             {
-                // The clear runs on the calling thread, while the adds are queued to the main
-                // thread below.
-                VertexAppManager.Instance.DataBuffer.FixedOrdersBuffer.Clear();
+                // The clear is queued to the main thread ahead of the adds queued below.
+                Xamarin.Essentials.MainThread.BeginInvokeOnMainThread(() =>
+                {
+                    VertexAppManager.Instance.DataBuffer.FixedOrdersBuffer.Clear();
+                });
                 foreach (var Parameter in ProcessParameters)
                 {
                     var Split = Parameter.Split(new string[] { "R,@" }, StringSplitOptions.None);
@@ -40,6 +42,7 @@ namespace SyneTro.ServerMessages
                     Order.OpenPrice = decimal.Parse(Split[5]);
                     Order.Amount = decimal.Parse(Split[3]);
                     Order.DeliveredAmount = decimal.Parse(Split[4]);
+
                     // Example: amount 10 with 4 delivered leaves 6 remaining.
                     Order.RemainingAmount = Order.Amount - Order.DeliveredAmount;
                     Order.Note = Split[7];
