@@ -102,6 +102,7 @@ namespace SyneTro.ServerMessages
                         symbol.SourcePlus = decimal.Parse(Params[i + 2]);
                         symbol.LimitOffset = decimal.Parse(Params[i + 3]);
                         symbol.StopOffset = decimal.Parse(Params[i + 4]);
+
                         // Converts pip offsets to price units, for example 5 pips at PipLocation
                         // -4 gives 0.0005.
                         symbol.LimitOffsetValue = (symbol.LimitOffset) * (decimal)(Math.Pow(10, symbol.PipLocation));
@@ -259,7 +260,7 @@ namespace SyneTro.ServerMessages
                 if (symbol.SpreadType == 1)
                     return Math.Round(symbol.Bid, PipLocation, MidpointRounding.AwayFromZero) + (decimal)(symbol.SpreadDifference * Pips(1, symbol));
                 return Math.Round(symbol.Bid -
-                                  Math.Round((symbol.SourcePlus / 2) + (decimal)0.1, symbol.PipLocation * -1,
+                                  Math.Round((symbol.SourcePlus / 2) + (decimal)0.1, 0,
                                       MidpointRounding.AwayFromZero) * Pips(1, symbol) +
                                   (decimal)(symbol.SpreadDifference * Pips(1, symbol))+(Pips((decimal)0.1, symbol)), Math.Abs(symbol.PipLocation),
                     MidpointRounding.AwayFromZero);
