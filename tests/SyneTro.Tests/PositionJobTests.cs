@@ -271,10 +271,30 @@ namespace SyneTro.Tests
                 int k = WaitForItem("Fixing", "XPT/USD", "0.01");
                 Assert.True(k > 0, Phone.Screen());
 
+                // With no item to deliver (NOP 0) the cart stays shut and the loading ends.
+                var bar = TradingServer.Market.D.Items.First(i => i.Id == 1003);
+                lock (TradingServer.Market.Sync)
+                    bar.Nop = 0;
+                try
+                {
+                    Phone.Execute($"tap #{k}/XPT/USD");
+                    Assert.True(Phone.WaitFor("-- choose: XPT/USD", 5), Phone.Screen());
+                    shown = Phone.ShownLines.Count;
+                    Phone.Execute("answer Delivery");
+                    Assert.True(Shown(shown, "Nothing delivered"), Phone.Screen());
+                    Assert.True(Shown(shown, "Loading: done"), string.Join("\n", Phone.ShownLines.Skip(shown)));
+                }
+                finally
+                {
+                    lock (TradingServer.Market.Sync)
+                        bar.Nop = 5;
+                }
+
                 Phone.Execute($"tap #{k}/XPT/USD");
                 Assert.True(Phone.WaitFor("-- choose: XPT/USD", 5), Phone.Screen());
                 Phone.Execute("answer Delivery");
                 Assert.True(Phone.WaitFor("== Cart ==", 5), Phone.Screen());
+
                 Phone.Execute("tap Add to cart");
                 Phone.Execute("pick pickerDepartment London branch");
                 shown = Phone.ShownLines.Count;

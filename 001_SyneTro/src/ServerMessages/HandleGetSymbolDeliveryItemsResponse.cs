@@ -85,6 +85,7 @@ namespace SyneTro.ServerMessages
                         else
                             {
                                 App.ToastMSG(LocalizationResourceManager.Current.GetValue("NoDeliver"), true, false);
+                                UserDialogs.Instance.HideLoading();
                             }
                     }
                     else
