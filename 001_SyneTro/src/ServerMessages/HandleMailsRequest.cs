@@ -76,11 +76,21 @@ namespace SyneTro.ServerMessages
 
                     mail.Time = dt;
                     mail.MailStatus = responseParameters[4] == "1";
-                    VertexAppManager.Instance.DataBuffer.MailsBuffers.Add(mail);
-                    if (VertexAppManager.Instance.MailPage != null)
+                    Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                     {
-                        VertexAppManager.Instance.MailPage.DataSource.Refresh();
-                    }
+                        try
+                        {
+                            VertexAppManager.Instance.DataBuffer.MailsBuffers.Add(mail);
+                            if (VertexAppManager.Instance.MailPage != null)
+                            {
+                                VertexAppManager.Instance.MailPage.DataSource.Refresh();
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            VertexAppManager.Instance.TrackError(ex);
+                        }
+                    });
                 }
             }
             catch (Exception e)
