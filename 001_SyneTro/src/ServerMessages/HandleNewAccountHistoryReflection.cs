@@ -143,12 +143,13 @@ namespace SyneTro.ServerMessages
                 }
                 HistoryRow.SymbolName = responseParameters[15];
                 // A row of type "L" with no symbol name takes the name from its open position.
-                // GetOpenPosition's result is used without a null check.
+                // If the open position is no longer in the buffer, the name stays empty.
                 if (HistoryRow.Type == "L" & HistoryRow.SymbolName == "")
                 {
                     var list = VertexAppManager.Instance.DataBuffer.GetOpenPosition(HistoryRow.OpenTicket);
 
-                    HistoryRow.SymbolName = list.SymbolName;
+                    if (list != null)
+                        HistoryRow.SymbolName = list.SymbolName;
                 }
                 HistoryRow.Method = responseParameters[16];
                 HistoryRow.Type = responseParameters[2];
