@@ -5,7 +5,7 @@ using Xamarin.CommunityToolkit.Helpers;
 namespace SyneTro.ServerMessages
 {
     /// <summary>
-    /// Handles the reply to a limit (entry) order: known negative codes are rejections, anything
+    /// Handles the reply to a limit (entry) order: negative codes are rejections, anything
     /// else is taken as the new order id.
     /// </summary>
     class HandleNewLimitRequest : ServerResult
@@ -37,7 +37,11 @@ namespace SyneTro.ServerMessages
                     App.ToastMSG(LocalizationResourceManager.Current.GetValue("TradeIsClose"), true);
                     App.SaveInJournal("Trading is Closed for " + VertexAppManager.Instance.LoginViewModel.UserInfo.Username + ": " + VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID);
                     break;
-                // Any code not matched above, including zero or an unlisted negative, is reported
+                case long code when code < 0:
+                    App.ToastMSG(LocalizationResourceManager.Current.GetValue("CannotMakeLimitOrder"), true);
+                    App.SaveInJournal("Cannot Make Limit Order (code " + code + ") for " + VertexAppManager.Instance.LoginViewModel.UserInfo.Username + ": " + VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID);
+                    break;
+                // Any code not matched above, including zero, is reported
                 // as a placed order with that number.
                 default:
                     App.ToastMSG(LocalizationResourceManager.Current.GetValue("NewEntryOrder") + " #" + ProcessParameters[0] + " " + LocalizationResourceManager.Current.GetValue("WasPlaced"), false);
