@@ -59,6 +59,7 @@ namespace SyneTro.ServerMessages
                     if (pos.Amount == 0)
                         return;
 
+
                     // The buffer and summary are bound to the UI, so they are changed on the main
                     // thread. The values read here are the ones current when this runs, not when
                     // the row was parsed.
@@ -72,13 +73,15 @@ namespace SyneTro.ServerMessages
                             VertexAppManager.Instance.DataBuffer.PositionsBuffer.Remove(temp);
                             if (VertexAppManager.Instance.TradePage != null)
                                 VertexAppManager.Instance.TradePage.TradeListDataSource.Refresh();
+                            VertexAppManager.Instance.DataBuffer.AccountSummary.FloatingPL -= temp.ProfitLoss;
+                            VertexAppManager.Instance.DataBuffer.AccountSummary.HoldingValue -= temp.PosSymbol.SymbolFactor * temp.Amount * temp.PosSymbol.RefPriceCaseVal(temp.BuySell == 1 ? temp.PosSymbol.ReferenceSymbol.BidWithSpread : temp.PosSymbol.ReferenceSymbol.AskWithSpread) * temp.CurrentPrice * temp.BuySell + temp.CloseCommission;
                         }
                         VertexAppManager.Instance.DataBuffer.PositionsBuffer.Add(pos);
                         if (VertexAppManager.Instance.TradePage != null)
                             VertexAppManager.Instance.TradePage.TradeListDataSource.Refresh();
 
                         // FloatingPL and HoldingValue grow by this position only. The existing
-                        // position's earlier share is not subtracted, so repeated rows add up.
+                        // position's earlier share is subtracted above, so repeated rows do not add up.
                         decimal floatingPL = VertexAppManager.Instance.DataBuffer.AccountSummary.FloatingPL;        
 
                         floatingPL += pos.ProfitLoss;
