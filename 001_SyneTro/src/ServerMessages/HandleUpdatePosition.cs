@@ -24,9 +24,6 @@ namespace SyneTro.ServerMessages
         /// </summary>
         public void DoAction(List<string> ProcessParameters)
         {
-            // The lock object is created per call, so it never excludes another caller.
-            object _lock = new object();
-
             var ID = ProcessParameters[0];
             long ACCID = long.Parse(ProcessParameters[1]);
             string PositionId = ProcessParameters[2];
@@ -34,17 +31,21 @@ namespace SyneTro.ServerMessages
             {
                 string[] rows = ProcessParameters[3].Split(new string[] { "R,@" }, StringSplitOptions.None);
                 string[] cols = ProcessParameters[4].Split(new string[] { "R,@" }, StringSplitOptions.None);
-                lock (_lock)
+                OpenPosition OldPosition = null;
+                // Looked up and removed on the main thread, like every other change to the
+                // positions list; the add below is queued after it.
+                MainThread.BeginInvokeOnMainThread(() =>
                 {
                     // The old entry is removed first, so a position whose amount is now zero or
                     // less simply disappears from the list.
-                    VertexAppManager.Instance.DataBuffer.PositionsBuffer.Remove(VertexAppManager.Instance.DataBuffer.GetOpenPosition(ProcessParameters[2]));
+                    OldPosition = VertexAppManager.Instance.DataBuffer.GetOpenPosition(ProcessParameters[2]);
+                    VertexAppManager.Instance.DataBuffer.PositionsBuffer.Remove(OldPosition);
 
                     if (VertexAppManager.Instance.TradePage != null)
                     {
                         VertexAppManager.Instance.TradePage.TradeListDataSource.Refresh();
                     }
-                }
+                });
                 // Buy maps to 1 and any other side text to -1; the sign is used later in position
                 // value arithmetic.
                 int BuySell = 0;
@@ -81,14 +82,17 @@ namespace SyneTro.ServerMessages
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
                         VertexAppManager.Instance.DataBuffer.PositionsBuffer.Add(NewPosition);
-                        if (VertexAppManager.Instance.TradePage != null)
+                        if
+ (VertexAppManager.Instance.TradePage != null)
                         {
                             VertexAppManager.Instance.TradePage.TradeListDataSource.Refresh();
                         }
 
                         decimal FPL = VertexAppManager.Instance.DataBuffer.AccountSummary.FloatingPL;
-                        // Floating P/L is adjusted incrementally by this position's P/L rather
-                        // than recomputed from all positions.
+                        // Floating P/L is adjusted incrementally by the change in this position's
+                        // P/L rather than recomputed from all positions.
+                        if (OldPosition != null)
+                            FPL -= OldPosition.ProfitLoss;
                         FPL += NewPosition.ProfitLoss;
                         decimal ReqMr = VertexAppManager.Instance.DataBuffer.AccountSummary.ReqMargin;
                         VertexAppManager.Instance.DataBuffer.AccountSummary.FloatingPL = FPL;
