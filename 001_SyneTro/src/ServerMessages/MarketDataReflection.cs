@@ -186,7 +186,7 @@ namespace SyneTro.ServerMessages
                 {
                     return Math.Round(symbol.Bid, digits, MidpointRounding.AwayFromZero) + symbol.SpreadDifference * Pips(1, symbol);
                 }
-                return Math.Round(symbol.Bid - Math.Round(symbol.SourcePlus / 2 + 0.1m, symbol.PipLocation * (-1), MidpointRounding.AwayFromZero) * Pips(1, symbol) + symbol.SpreadDifference * Pips(1, symbol) + Pips(0.1m, symbol), Math.Abs(symbol.PipLocation), MidpointRounding.AwayFromZero);
+                return Math.Round(symbol.Bid - Math.Round(symbol.SourcePlus / 2 + 0.1m, 0, MidpointRounding.AwayFromZero) * Pips(1, symbol) + symbol.SpreadDifference * Pips(1, symbol) + Pips(0.1m, symbol), Math.Abs(symbol.PipLocation), MidpointRounding.AwayFromZero);
             }
             else
             {
