@@ -153,7 +153,7 @@ namespace SyneTro
                 amountLabel.SetBinding(Label.TextProperty, new Binding("FormattedAmount"));
                 amountLabel.SetDynamicResource(Label.TextColorProperty, "TrdContentTextColor");
                 var amountTap = new TapGestureRecognizer();
-                amountTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ShowDetailsCommand", source: orderList));
+                amountTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.ShowOrderDetailsCommand", source: orderList));
                 amountTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
                 amountLabel.GestureRecognizers.Add(amountTap);
                 amountRow.Children.Add(amountLabel);

@@ -141,9 +141,11 @@ namespace SyneTro.Tests
             Phone.Execute("pick orderType Buy limit");
             PlaceEntry(1.07m);
             int k = WaitForItem("Orders", "EUR/USD", "0.05", "BUY");
-            Phone.Execute($"tap #{k}/BUY");
+            // The order's amount opens its actions as its other fields do.
+            Phone.Execute($"tap #{k}/0.05");
             Assert.True(Phone.WaitFor("-- choose: BUY 0.05 EUR/USD LO", 5), Phone.Screen());
             Phone.Execute("answer Modify order");
+
             Assert.True(Phone.WaitFor("ModifyButton", 5), Phone.Screen());
 
             Phone.Execute("type txtAmount 0");
