@@ -137,9 +137,9 @@ namespace SyneTro.ViewModels
         {
             get
             {
-                // Returns an empty string when the login view model has no selected server. The
+                // Returns an empty string when there is no app-wide selected server. The
                 // value itself comes from the app-wide SelectedServer set in the constructor.
-                if (VertexAppManager.Instance.ClientService.LoginViewModel.SelectedServer == null)
+                if (VertexAppManager.Instance.SelectedServer == null)
                     return "";
 
                 return VertexAppManager.Instance.SelectedServer.CompanyLogo;
@@ -151,7 +151,7 @@ namespace SyneTro.ViewModels
         {
             get
             {
-                if (VertexAppManager.Instance.ClientService.LoginViewModel.SelectedServer == null)
+                if (VertexAppManager.Instance.SelectedServer == null)
                     return "";
 
                 return VertexAppManager.Instance.SelectedServer.CompanyLogoBackup;
@@ -162,7 +162,7 @@ namespace SyneTro.ViewModels
         {
             get
             {
-                if (VertexAppManager.Instance.ClientService.LoginViewModel.SelectedServer == null)
+                if (VertexAppManager.Instance.SelectedServer == null)
                     return "";
 
                 if (VertexAppManager.Instance.SelectedServer.Site.StartsWith("https://", StringComparison.CurrentCultureIgnoreCase))
