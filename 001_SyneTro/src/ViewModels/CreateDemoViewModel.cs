@@ -390,6 +390,7 @@ namespace SyneTro.ViewModels
             finally
             {
                 IsLoading = false;
+                isEnabled = true;
             }
         }
 
