@@ -33,8 +33,13 @@ namespace SyneTro.Tests
                     fresh.Execute("answer Later");
                 Assert.True(SpinWait.SpinUntil(() => fresh.ShownLines.Any(l => l.StartsWith("Toast: Unable to find server")), 10000), fresh.Screen());
                 fresh.Execute("tap ServerButton");
+                // The login saved on the built-in broker is not offered on another broker.
                 fresh.Execute("tap SyneTro Local");
+                Assert.True(fresh.WaitFor("UsernameEntry: entry \"\""), fresh.Screen());
+
+                fresh.Execute("type UsernameEntry demo");
                 fresh.Execute("type PasswordEntry demo123");
+
                 fresh.Execute("tap LoginButton");
                 Assert.True(fresh.WaitFor("tabs: [Quotes]*"), fresh.Screen());
             }

@@ -192,7 +192,7 @@ namespace SyneTro.ViewModels
 
 
 
-                            UserInfo = ServerUsersInfoList.FirstOrDefault(x => x.IsCurrentLogin);
+                            UserInfo = AllUsersInfoList.FindAll(ui => ui.ServerName == value.CompanyName).FirstOrDefault(x => x.IsCurrentLogin);
 
                         }
                         else
@@ -502,6 +502,8 @@ namespace SyneTro.ViewModels
             }
             catch (Exception ex)
             {
+                Loading = false;
+                IsLoading = false;
                 VertexAppManager.Instance.TrackError(ex);
                 App.AlertMSG("Unable to login, " + ex.Message);
             }
