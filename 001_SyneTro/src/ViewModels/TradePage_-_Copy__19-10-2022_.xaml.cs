@@ -480,23 +480,23 @@ namespace SyneTro.ViewModels
                     {
 
                         options = new[] {
-                        "Close Position",
-                        "Close By Hedge",
-                        "Close All By Hedge (" + pos.PosSymbol.Name + ")",
-                        "Inverse Position",
-                        "Double Position",
-                        "Manage Position",
-                        "Delivery",
+                        LocalizationResourceManager.Current.GetValue("ClosePosition"),
+                        LocalizationResourceManager.Current.GetValue("CloseByHedge"),
+                        LocalizationResourceManager.Current.GetValue("CloseAllByHedge")+" (" + pos.PosSymbol.Name + ")",
+                        LocalizationResourceManager.Current.GetValue("InversePosition"),
+                        LocalizationResourceManager.Current.GetValue("DoublePosition"),
+                        LocalizationResourceManager.Current.GetValue("ManagePosition"),
+                        LocalizationResourceManager.Current.GetValue("Delivery"),
                         };
                     }
                     else
                     {
                         options = new[] {
-                        "Close Position",
-                        "Close By Hedge",
-                        "Close All By Hedge (" + pos.PosSymbol.Name + ")",
-                        "Manage Position",
-                        "Delivery",
+                        LocalizationResourceManager.Current.GetValue("ClosePosition"),
+                        LocalizationResourceManager.Current.GetValue("CloseByHedge"),
+                        LocalizationResourceManager.Current.GetValue("CloseAllByHedge")+" (" + pos.PosSymbol.Name + ")",
+                        LocalizationResourceManager.Current.GetValue("ManagePosition"),
+                        LocalizationResourceManager.Current.GetValue("Delivery"),
                         };
                     }
                 }
@@ -868,9 +868,9 @@ namespace SyneTro.ViewModels
                 App.SaveInJournal($"Cannot Hedge positions, No Pairs found for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
                 return;
             }
-            // The reference symbol's quotes are read here without a null check, unlike the bulk
-            // close methods.
-            VertexAppManager.Instance.ClientService.CloseByHedge(BuyTickets, SellTickets, Lots, pos.PosSymbol.ReferenceSymbol.AskWithSpread, pos.PosSymbol.ReferenceSymbol.BidWithSpread);
+            // A symbol without a reference symbol sends 1 as its reference ask and bid, as the
+            // bulk close methods do.
+            VertexAppManager.Instance.ClientService.CloseByHedge(BuyTickets, SellTickets, Lots, pos.PosSymbol.ReferenceSymbol?.AskWithSpread ?? 1, pos.PosSymbol.ReferenceSymbol?.BidWithSpread ?? 1);
         }
         /// <summary>
         /// Checks run in order: buy-only symbol, frozen position, amount range, amount step. The
@@ -1033,7 +1033,7 @@ namespace SyneTro.ViewModels
                 // because an invalid-amount toast has already shown.
                 foreach (OpenPosition pos in VertexAppManager.Instance.DataBuffer.PositionsBuffer)
                 {
-                    if (pos.isChecked == true)
+                    if (pos.isChecked == true && !pos.IsFreezed)
                     {
                         if (pos.Amount > pos.PosSymbol.MaxAmountPerDeal || pos.Amount < pos.PosSymbol.MinAmountPerDeal)
                         {
@@ -1154,7 +1154,7 @@ namespace SyneTro.ViewModels
 
                 foreach (OpenPosition pos in VertexAppManager.Instance.DataBuffer.PositionsBuffer)
                 {
-                    if (pos.ProfitLoss > 0)
+                    if (pos.ProfitLoss > 0 && !pos.IsFreezed)
                     {
                         // The group is looked up by symbol name, while grouping used the symbol
                         // object. If no group exists, the position is skipped.
@@ -1274,7 +1274,7 @@ namespace SyneTro.ViewModels
 
                 foreach (OpenPosition pos in VertexAppManager.Instance.DataBuffer.PositionsBuffer)
                 {
-                    if (pos.ProfitLoss < 0)
+                    if (pos.ProfitLoss < 0 && !pos.IsFreezed)
                     {
                         var item = groups.FirstOrDefault(a => a.Symbol.Name == pos.PosSymbol.Name);
                         if (item == null || item.Amount > pos.PosSymbol.MaxAmountPerDeal)
