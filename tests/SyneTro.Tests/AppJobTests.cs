@@ -401,7 +401,27 @@ namespace SyneTro.Tests
             Do("tap XAU/USD");
             Do("answer Inverse position");
             Assert.True(Shown("Position is frozen", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
+            // Close selected leaves the ticked frozen position out and closes the other one.
+            app.Home();
+            Do("tap XAU/USD");
+            Do("tap DrawerTradeButton");
+            Assert.True(app.Phone.WaitFor("SymbolsCombo: [XAU/USD]", 5), app.Phone.Screen());
+            Do("type numericUpDown4 0.01");
+            shown = app.Phone.ShownLines.Count;
+            Do("tap BUY");
+            Assert.True(Shown("was executed", shown), app.Phone.Screen());
+            string other = Regex.Match(app.Phone.ShownLines.Skip(shown).First(l => l.Contains("was executed")), "#(\\d+)").Groups[1].Value;
+            Do("tap Trades");
+            for (int i = 0; i < 2 && !Do("type tradeSearchBar").Contains("ic_box_checked:"); i++)
+                Do("tap SelectAllButton");
+            shown = app.Phone.ShownLines.Count;
+            Do("tap CloseSelectedButton");
+            Assert.True(Shown("Position closed #" + other, shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
+            Assert.DoesNotContain(app.Phone.ShownLines.Skip(shown), l => l.Contains(id));
+            Do("type tradeSearchBar " + id);
+            Assert.True(app.Phone.WaitFor("\"XAU/USD\"", 5), app.Phone.Screen());
             BackOffice("notice=unfreeze&position=" + id);
+
             Do("tap XAU/USD");
             Do("answer Close position");
             shown = app.Phone.ShownLines.Count;

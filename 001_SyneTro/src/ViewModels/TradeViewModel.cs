@@ -538,11 +538,11 @@ namespace SyneTro.ViewModels
                     {
                         if (pos.PosSymbol.IsVisible)
                         {
-                            Options = new string[] {"Close Position","Close By Hedge", "Close All By Hedge (" + pos.PosSymbol.Name + ")", "Inverse Position", "Double Position", "Manage Position","Delivery" }; 
+                            Options = new string[] { LocalizationResourceManager.Current.GetValue("ClosePosition"), LocalizationResourceManager.Current.GetValue("CloseByHedge"), LocalizationResourceManager.Current.GetValue("CloseAllByHedge") + " (" + pos.PosSymbol.Name + ")", LocalizationResourceManager.Current.GetValue("InversePosition"), LocalizationResourceManager.Current.GetValue("DoublePosition"), LocalizationResourceManager.Current.GetValue("ManagePosition"), LocalizationResourceManager.Current.GetValue("Delivery") };
                         }
                         else
                         {
-                            Options = new string[] {"Close Position","Close By Hedge", "Close All By Hedge (" + pos.PosSymbol.Name + ")", "Manage Position", "Delivery" }; 
+                            Options = new string[] { LocalizationResourceManager.Current.GetValue("ClosePosition"), LocalizationResourceManager.Current.GetValue("CloseByHedge"), LocalizationResourceManager.Current.GetValue("CloseAllByHedge") + " (" + pos.PosSymbol.Name + ")", LocalizationResourceManager.Current.GetValue("ManagePosition"), LocalizationResourceManager.Current.GetValue("Delivery") };
                         }
                     }
                     else
@@ -953,9 +953,9 @@ namespace SyneTro.ViewModels
                 App.SaveInJournal($"Cannot Hedge positions, No Pairs found for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
                 return;
             }
-            // Both reference prices are passed, so the tapped position's symbol must have a
-            // ReferenceSymbol here. Unlike the close-selected paths, there is no fallback to "1".
-            VertexAppManager.Instance.ClientService.CloseByHedge(BuyTickets, SellTickets, Lots, pos.PosSymbol.ReferenceSymbol.AskWithSpread, pos.PosSymbol.ReferenceSymbol.BidWithSpread);
+            // Both reference prices are passed. As in the close-selected paths, 1 is sent for both
+            // when the tapped position's symbol has no ReferenceSymbol.
+            VertexAppManager.Instance.ClientService.CloseByHedge(BuyTickets, SellTickets, Lots, pos.PosSymbol.ReferenceSymbol == null ? 1 : pos.PosSymbol.ReferenceSymbol.AskWithSpread, pos.PosSymbol.ReferenceSymbol == null ? 1 : pos.PosSymbol.ReferenceSymbol.BidWithSpread);
 
         }
         private void InversePosition(OpenPosition pos)
@@ -1189,12 +1189,12 @@ namespace SyneTro.ViewModels
                     }
                     else
                     {
-                        // Frozen positions that are still checked reach this loop and are not
-                        // filtered out here. Each position then also has to pass its own min/max
+                        // Frozen positions are skipped here even when checked. Each position then
+                        // also has to pass its own min/max
                         // range and lot-step checks, and failing positions are unchecked.
                         foreach (OpenPosition pos in VertexAppManager.Instance.DataBuffer.PositionsBuffer)
                         {
-                            if (pos.isChecked)
+                            if (pos.isChecked && !pos.IsFreezed)
                             {
                                 if (pos.Amount > pos.PosSymbol.MaxAmountPerDeal || pos.Amount < pos.PosSymbol.MinAmountPerDeal)
                                 {
@@ -1337,12 +1337,11 @@ namespace SyneTro.ViewModels
                 }
                 foreach (OpenPosition pos in VertexAppManager.Instance.DataBuffer.PositionsBuffer)
                 {
-                    if (pos.ProfitLoss > 0)
+                    if (pos.ProfitLoss > 0 && !pos.IsFreezed)
                     {
-                        // Groups are looked up by symbol name, not by symbol object. A frozen
-                        // profitable position has no group entry when its symbol has no unfrozen
-                        // profitable positions, and is then skipped. It can still be sent if
-                        // another unfrozen profitable position of the same symbol exists.
+                        // Groups are looked up by symbol name, not by symbol object. Frozen
+                        // profitable positions are skipped by the check above and are never
+                        // sent.
                         var Temp = t.FirstOrDefault(a => a.Symbol.Name == pos.PosSymbol.Name);
                         if (Temp != null)
                         {
@@ -1476,7 +1475,7 @@ namespace SyneTro.ViewModels
                 }
                 foreach (OpenPosition pos in VertexAppManager.Instance.DataBuffer.PositionsBuffer)
                 {
-                    if (pos.ProfitLoss < 0)
+                    if (pos.ProfitLoss < 0 && !pos.IsFreezed)
                     {
                         var Temp = t.FirstOrDefault(a => a.Symbol.Name == pos.PosSymbol.Name);
                         if (Temp != null)
