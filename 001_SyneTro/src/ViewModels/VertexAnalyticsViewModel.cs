@@ -172,7 +172,8 @@ namespace SyneTro.ViewModels
             }
             catch (Exception ex)
             {
-
+                UserDialogs.Instance.HideLoading();
+                UserDialogs.Instance.Alert(ex.Message);
             }
         }
 
