@@ -196,7 +196,7 @@ namespace SyneTro.Views
             item.BearFillColor = Color.Black;
             item.BullFillColor = Color.Green;
             item.Spacing = 1.5;
-            this.CandleChart.Series[0].BindingContext = m_OHLC_template();
+            this.CandleChart.Series[0].ItemsSource = m_OHLC_template();
         }
         public IList<Model> m_OHLC_template()
         {
