@@ -178,7 +178,7 @@ namespace SyneTro.Views
 				{
 					width = 250;
 				}
-				header.Graphics.DrawImage(image, 0, 0, width, 90);
+				pdfPage.Graphics.DrawImage(image, 0, 0, width, 90);
 			}
 			// The same font stream is passed to every PdfTrueTypeFont below; the resource name
 			// must match the embedded resource or stream1 is null.
