@@ -79,7 +79,7 @@ namespace SyneTro.Views
 
         private void txtTP_Focused(object sender, Syncfusion.SfNumericUpDown.XForms.FocusEventArgs e)
         {
-            manageOrderViewModel.TPFocused = false;
+            manageOrderViewModel.TPFocused = true;
             manageOrderViewModel.TPHasError = false;
 
             // An empty field gets a starting value on focus instead of staying null.
@@ -90,7 +90,7 @@ namespace SyneTro.Views
         }
         private void txtSL_Focused(object sender, Syncfusion.SfNumericUpDown.XForms.FocusEventArgs e)
         {
-            manageOrderViewModel.SLFocused = false;
+            manageOrderViewModel.SLFocused = true;
             manageOrderViewModel.SLHasError = false;
             if (txtSL.Value == null)
             {
