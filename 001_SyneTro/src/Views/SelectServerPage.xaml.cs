@@ -96,7 +96,7 @@ namespace SyneTro.Views
         {
             // Clearing SelectedItem at the end raises this event again with no added item; only a
             // real selection should touch the recent list.
-            if (e.AddedItems[0] != null)
+            if (e.AddedItems.Count > 0 && e.AddedItems[0] != null)
             {
                 // The "as" cast yields null for any item that is not a Server, and the next line
                 // would then throw.
