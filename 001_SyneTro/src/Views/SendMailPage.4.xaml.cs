@@ -109,7 +109,7 @@ namespace SyneTro.Views
                     if (MyDeviceList.Isclient)
                     {
                         var company = DataManager.TmCompany.FirstOrDefault(x => x.PRENr == accountManager.EAP_OS_UsrId);
-                        this.ToMail.Text = company.MainContactEmail;
+                        this.ToMail.Text = company?.MainContactEmail;
                     }
                     else
                     {
@@ -156,7 +156,7 @@ namespace SyneTro.Views
                     // accountManager argument instead.
                     DALTETIXConn.AccMan.setSelectsAccountData();
                     var user = DataManager.TmCompany.FirstOrDefault(x => x.PRENr == DALTETIXConn.AccMan.EAP_OS_UsrId);
-                    this.ToMail.Text = user.MainContactEmail;
+                    this.ToMail.Text = user?.MainContactEmail;
                 }
                 else
                 {
@@ -176,9 +176,12 @@ namespace SyneTro.Views
             var outlookEmail = new OutlookEmail(ServiceLocator.Instance.Resolve<IFileAccessHelper>(), ServiceLocator.Instance.Resolve<IKeyValueStore>());
             outlookEmail.CreateEmail(this.ToMail.Text, this.Coppy.Text);
             
-            // This save runs before the branch and reads TmEmail[0], so TmEmail needs at least one
-            // entry here, even on the path that later creates one.
-            await DALTETIXConn.MailServi.SaveTempMail(DataManager.TmEmail[0].EMRecnum);
+            // This save runs before the branch and reads TmEmail[0], so it is skipped while
+            // TmEmail has no entry yet.
+            if (DataManager.TmEmail.Count != 0)
+            {
+                await DALTETIXConn.MailServi.SaveTempMail(DataManager.TmEmail[0].EMRecnum);
+            }
             if (this.sendMailFlag)
             {
                 // Sending is dispatched to the main thread because it reads entry and switch
@@ -239,14 +242,13 @@ namespace SyneTro.Views
                 DataManager.TmEmail[0].EMReceiptConf = !this.DelReceipt.IsToggled ? (byte)0 : (byte)1;
                 DataManager.TmEmail[0].EMAutodisPlay = !this.Autodisplay.IsToggled ? (byte)0 : (byte)1;
                 DataManager.TmEmail[0].EMPopServer = this.InForPopServer.Text;
-                // int.Parse throws on empty or non-numeric port text, so the values after this
-                // line are not written when that happens. CreateMail and SaveMail pass the port as
-                // raw text.
-                DataManager.TmEmail[0].EMPopPort = int.Parse(this.InForPopPort.Text);
+                // Empty or non-numeric port text keeps the stored port value. CreateMail and
+                // SaveMail pass the port as raw text.
+                DataManager.TmEmail[0].EMPopPort = int.TryParse(this.InForPopPort.Text, out var popPort) ? popPort : DataManager.TmEmail[0].EMPopPort;
                 DataManager.TmEmail[0].EMUsername = this.InForUsername.Text;
                 DataManager.TmEmail[0].EMPassword = this.InForPassword.Text;
                 DataManager.TmEmail[0].EMMailServer = this.OurForMailServer.Text;
-                DataManager.TmEmail[0].EMMailPort = int.Parse(this.OurForMailPort.Text);
+                DataManager.TmEmail[0].EMMailPort = int.TryParse(this.OurForMailPort.Text, out var mailPort) ? mailPort : DataManager.TmEmail[0].EMMailPort;
                 DataManager.TmEmail[0].EMConMail = !this.TextMailCopy.IsToggled ? (byte)0 : (byte)1;
             }
         }
@@ -276,11 +278,11 @@ namespace SyneTro.Views
                 DataManager.TmEmail[0].EMReceiptConf = !this.DelReceipt.IsToggled ? (byte)0 : (byte)1;
                 DataManager.TmEmail[0].EMAutodisPlay = !this.Autodisplay.IsToggled ? (byte)0 : (byte)1;
                 DataManager.TmEmail[0].EMPopServer = this.InForPopServer.Text;
-                DataManager.TmEmail[0].EMPopPort = int.Parse(this.InForPopPort.Text);
+                DataManager.TmEmail[0].EMPopPort = int.TryParse(this.InForPopPort.Text, out var popPort) ? popPort : DataManager.TmEmail[0].EMPopPort;
                 DataManager.TmEmail[0].EMUsername = this.InForUsername.Text;
                 DataManager.TmEmail[0].EMPassword = this.InForPassword.Text;
                 DataManager.TmEmail[0].EMMailServer = this.OurForMailServer.Text;
-                DataManager.TmEmail[0].EMMailPort = int.Parse(this.OurForMailPort.Text);
+                DataManager.TmEmail[0].EMMailPort = int.TryParse(this.OurForMailPort.Text, out var mailPort) ? mailPort : DataManager.TmEmail[0].EMMailPort;
                 DataManager.TmEmail[0].EMConMail = !this.TextMailCopy.IsToggled ? (byte)0 : (byte)1;
             }
         }
