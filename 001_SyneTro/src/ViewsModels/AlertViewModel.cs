@@ -235,7 +235,8 @@ namespace SyneTro.ViewsModels
             Conditions.Add(LocalizationResourceManager.Current.GetValue("AskLessThan"));
             Symbol = Symbols.FirstOrDefault();
             NewAlert = true;
-            priceValue = symbol.BidWithSpread + (symbol.PipValue * 20);
+            if (symbol != null)
+                priceValue = symbol.BidWithSpread + (symbol.PipValue * 20);
 
         }
 
@@ -291,6 +292,7 @@ namespace SyneTro.ViewsModels
                 UserDialogs.Instance.ShowLoading("");
                 VertexAppManager.Instance.Navigation.PopAsync();
                 VertexAppManager.Instance.ClientService.UpdateAlert(SelectedAlert.AlertId.ToString(), SelectedAlert.SymbolID, Condition, priceValue.ToString(), SelectedAlert.Type);
+
             }
         }
 
