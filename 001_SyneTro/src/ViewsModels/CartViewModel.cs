@@ -119,6 +119,8 @@ namespace SyneTro.ViewsModels
                     itemsConsignment += cartItem.ItemID + "," + cartItem.Quantity;
                     // Each item adds its id, quantity and weight here, e.g. "5,2,1.5" for id 5,
                     // qty 2, weight 1.5.
+                    if (ques != "")
+                        ques += ",";
                     ques += cartItem.ItemID + "," + cartItem.Quantity + "," + cartItem.ItemWeight;
                 }
                 string receiveLocation = "";
