@@ -61,9 +61,9 @@ namespace SyneTro.ViewsModels
             // Preferences are stored as strings, so the flags are written as "true" and "false".
             App.SavePreferences("IsOneClickTradingEnabled", "true");
             App.SavePreferences("FirstTimeOneClickTradingDisclaimer", "false");
-            // This line has no null check, unlike the two above, so QuoteViewModel must exist when
-            // Okay is pressed.
-            VertexAppManager.Instance.QuoteViewModel.OneClickTradingAmount = App.ReadPreferences("OneClickTradingAmount");
+            // The amount is applied only when QuoteViewModel exists, like the two checks above.
+            if (VertexAppManager.Instance.QuoteViewModel != null)
+                VertexAppManager.Instance.QuoteViewModel.OneClickTradingAmount = App.ReadPreferences("OneClickTradingAmount");
         }
 
         public override void OnCallBack()
