@@ -110,7 +110,7 @@ namespace SyneTro.ViewsModels
                         SenderUsernames = Departments[i].Name ?? "";
                         DeptIds = Departments[i].ID.ToString() ?? "";
                     }
-                    else if (!("," + SenderUsernames.Trim() + ",").Contains("," + Departments[i].Name + ","))
+                    else if (!(", " + SenderUsernames.Trim() + ", ").Contains(", " + Departments[i].Name + ", "))
                     {
                         SenderUsernames += ", " + Departments[i].Name;
                         DeptIds += ", " + Departments[i].ID.ToString();
@@ -133,7 +133,7 @@ namespace SyneTro.ViewsModels
                 App.SaveInJournal("Enter sender's username before sending new Email for " + VertexAppManager.Instance.LoginViewModel.UserInfo.Username + ": " + VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID);
                 return;
             }
-            if (SelectedSenderType != "Client(s)" && string.IsNullOrEmpty(DeptIds))
+            if (!IsClientSenderType() && string.IsNullOrEmpty(DeptIds))
             {
                 // Clears the recipients so department names get picked again together with their
                 // IDs.
@@ -156,9 +156,9 @@ namespace SyneTro.ViewsModels
                 return;
             }
 
-            // Only the exact text "Client(s)" sends usernames to SendMailToUN. Any other sender
-            // type sends DeptIds to SendMailToDept.
-            if (SelectedSenderType == "Client(s)")
+            // The text "Client(s)" or the localized clients label sends usernames to SendMailToUN.
+            // Any other sender type sends DeptIds to SendMailToDept.
+            if (IsClientSenderType())
             {
                 VertexAppManager.Instance.ClientService.SendMailToUN(SenderUsernames, Subject, Message);
             }
@@ -171,6 +171,12 @@ namespace SyneTro.ViewsModels
             App.ToastMSG(message: $"{LocalizationResourceManager.Current.GetValue("EmailSent")}", Iswarning: false);
             App.SaveInJournal("Mail Sent for " + VertexAppManager.Instance.LoginViewModel.UserInfo.Username + ": " + VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID);
             await VertexAppManager.Instance.Navigation.PopAsync();
+        }
+
+        private bool IsClientSenderType()
+        {
+            return SelectedSenderType == "Client(s)"
+                || SelectedSenderType == $"{LocalizationResourceManager.Current.GetValue("Clients")}";
         }
 
         public override void OnCallBack()
