@@ -11,7 +11,7 @@ namespace SyneTro.ViewsModels
     /// Holds the statement date range and the cancelled-orders option. Positions and history come
     /// from the shared data buffer.
     /// </summary>
-    public class StatementsViewModel : ViewModels.BaseViewModel
+    public class StatementsViewModel : ViewModels.BaseViewModel, System.ComponentModel.INotifyPropertyChanged
     {
         string result;
 
@@ -96,6 +96,12 @@ namespace SyneTro.ViewsModels
         }
 
         public new event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        event System.ComponentModel.PropertyChangedEventHandler System.ComponentModel.INotifyPropertyChanged.PropertyChanged
+        {
+            add { PropertyChanged += value; base.PropertyChanged += value; }
+            remove { PropertyChanged -= value; base.PropertyChanged -= value; }
+        }
         public new event System.Collections.Specialized.NotifyCollectionChangedEventHandler CollectionChanged;
 
         protected virtual void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs changeAction)
