@@ -426,6 +426,9 @@ namespace SyneTro
 				OpenPosition pos = new OpenPosition();
 				pos = (OpenPosition)e.NewItems[0];
 
+				if (ChartViewModel.Symbol == null || pos.SymbolId != ChartViewModel.Symbol.Id)
+					return;
+
 				ChartOrderData data = new ChartOrderData()
 				{
 					ticketId = pos.Id.ToString(),
@@ -1340,6 +1343,8 @@ namespace SyneTro
 			else
 			{
 				var order = VertexAppManager.Instance.DataBuffer.GetOrder(ticketId);
+				if (order == null)
+					return;
 
 				// "LO" orders need confirmation before they are cancelled. "ST" orders are
 				// cancelled straight away. "DL" and any other type are refused with a toast.
