@@ -223,7 +223,7 @@ namespace SyneTro.style
             this.Add("SearchTextColor", Color.FromRgb(133, 142, 157));
             this.Add("GrdFilterTabBgColor", Color.FromRgb(31, 38, 48));
             this.Add("LightOnBackgroundColor", Color.FromRgb(0, 0, 0));
-            this.Add("DarkOnBackgroundColor", Color.FromRgb(0, 0, 0));
+            this.Add("DarkOnBackgroundColor", Color.FromRgb(255, 255, 255));
             this.Add("SliderBgColor", Color.FromRgb(32, 56, 123));
             this.Add("BalanceTextColor", Color.FromRgb(255, 255, 255));
             this.Add("SliderContentBgColor", Color.FromRgb(133, 142, 157));
