@@ -197,7 +197,7 @@ namespace SyneTro.style
             Add("SearchTextColor", Color.FromHex("#858E9D"));
             Add("GrdFilterTabBgColor", Color.FromHex("#1F2630"));
             Add("LightOnBackgroundColor", Color.FromHex("#000000"));
-            Add("DarkOnBackgroundColor", Color.FromHex("#000000"));
+            Add("DarkOnBackgroundColor", Color.FromHex("#FFFFFF"));
             Add("SliderBgColor", Color.FromHex("#20387B"));
             Add("BalanceTextColor", Color.FromHex("#FFFFFF"));
             Add("SliderContentBgColor", Color.FromHex("#858E9D"));
