@@ -132,7 +132,9 @@ namespace SyneTro.ServerMessages
                     if (accountHistory.Type == "L" && accountHistory.SymbolName == "")
                     {
                         OpenPosition position2 = VertexAppManager.Instance.DataBuffer.GetOpenPosition(accountHistory.OpenTicket);
-                        accountHistory.SymbolName = position2.SymbolName;
+                        if (position2 != null)
+                            accountHistory.SymbolName = position2.SymbolName;
+
                     }
                     accountHistory.Method = strArray[16];
                     // A note set by the -52 case is kept, and the server note is appended after
