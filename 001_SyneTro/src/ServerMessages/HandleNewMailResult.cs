@@ -40,50 +40,60 @@ namespace SyneTro.ServerMessages
                 NewMail.MailDate = MailTime.ToShortDateString();
 
             NewMail.Time = MailTime;
-            VertexAppManager.Instance.DataBuffer.MailsBuffers.Add(NewMail);
-            if (VertexAppManager.Instance.MailPage != null)
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
-                VertexAppManager.Instance.MailPage.DataSource.Refresh();
-            }
-            App.ToastMSG(LocalizationResourceManager.Current.GetValue("NewMailRecieve")+ " " +NewMail.SenderName, false);
-            App.SaveInJournal("A new mail was received from "+ NewMail.SenderName+" for " + VertexAppManager.Instance.LoginViewModel.UserInfo.Username + ": " + VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID);
-
-            if (VertexAppManager.Instance.MailViewModel != null)
-            {
-                VertexAppManager.Instance.MailViewModel.MailPage.DataSource.Refresh();
-            }
-
-            var MailsMenuItem = VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MenuItems.Where(Item => Item.Name == "Mails").FirstOrDefault();
-            // An empty badge means no unread count was shown yet, so it is set to "1" without
-            // counting.
-            if (VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge == "")
-            {
-                VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge = "1";
-                MailsMenuItem.Badge = "1";
-                return;
-            }
-            else
-            {
-                // Otherwise the badge is recounted over the whole buffer rather than incremented,
-                // so it stays correct after mails are read.
-                long MailsCounter = 0;
-                foreach (Mail mail in VertexAppManager.Instance.DataBuffer.MailsBuffers)
+                try
                 {
-                    if (!mail.MailStatus)
-                        MailsCounter = MailsCounter + 1;
-                }
+                    VertexAppManager.Instance.DataBuffer.MailsBuffers.Add(NewMail);
+                    if (VertexAppManager.Instance.MailPage != null)
+                    {
+                        VertexAppManager.Instance.MailPage.DataSource.Refresh();
+                    }
+                    App.ToastMSG(LocalizationResourceManager.Current.GetValue("NewMailRecieve")+ " " +NewMail.SenderName, false);
+                    App.SaveInJournal("A new mail was received from "+ NewMail.SenderName+" for " + VertexAppManager.Instance.LoginViewModel.UserInfo.Username + ": " + VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID);
 
-                // A zero count clears the badge with an empty string, which is the state the check
-                // above treats as "none shown".
-                if (MailsCounter == 0)
-                {
-                    VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge = "";
-                    MailsMenuItem.Badge = "";
-                    return;
+                    if (VertexAppManager.Instance.MailViewModel != null)
+                    {
+                        VertexAppManager.Instance.MailViewModel.MailPage.DataSource.Refresh();
+                    }
+
+                    var MailsMenuItem = VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MenuItems.Where(Item => Item.Name == "Mails").FirstOrDefault();
+                    // An empty badge means no unread count was shown yet, so it is set to "1" without
+                    // counting.
+                    if (VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge == "")
+                    {
+                        VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge = "1";
+                        MailsMenuItem.Badge = "1";
+                        return;
+                    }
+                    else
+                    {
+                        // Otherwise the badge is recounted over the whole buffer rather than incremented,
+                        // so it stays correct after mails are read.
+                        long MailsCounter = 0;
+                        foreach (Mail mail in VertexAppManager.Instance.DataBuffer.MailsBuffers)
+                        {
+                            if (!mail.MailStatus)
+                                MailsCounter = MailsCounter + 1;
+                        }
+
+                        // A zero count clears the badge with an empty string, which is the state the check
+                        // above treats as "none shown".
+                        if (MailsCounter == 0)
+                        {
+                            VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge = "";
+                            MailsMenuItem.Badge = "";
+                            return;
+                        }
+                        VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge = MailsCounter.ToString();
+                        MailsMenuItem.Badge = MailsCounter.ToString();
+                    }
                 }
-                VertexAppManager.Instance.FlyoutPage1FlyoutViewModel.MailBadge = MailsCounter.ToString();
-                MailsMenuItem.Badge = MailsCounter.ToString();
-            }
+                catch (Exception ex)
+                {
+                    VertexAppManager.Instance.TrackError(ex);
+                }
+            });
         }
 
     }
