@@ -16,14 +16,18 @@ namespace SyneTro.ServerMessages
 
         public void DoAction(List<string> ProcessParameters)
         {
-            Mail selectedMail = VertexAppManager.Instance.DataBuffer.GetMail(ProcessParameters[2]);
-            VertexAppManager.Instance.DataBuffer.MailsBuffers.Remove(selectedMail);
-
-            if (VertexAppManager.Instance.MailPage != null)
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
-                VertexAppManager.Instance.MailPage.DataSource.Refresh();
-            }
+                Mail selectedMail = VertexAppManager.Instance.DataBuffer.GetMail(ProcessParameters[2]);
+                VertexAppManager.Instance.DataBuffer.MailsBuffers.Remove(selectedMail);
+
+                if (VertexAppManager.Instance.MailPage != null)
+                {
+                    VertexAppManager.Instance.MailPage.DataSource.Refresh();
+                }
+            });
         }
+
 
     }
 }
