@@ -46,8 +46,12 @@ namespace SyneTro.ServerMessages
                     App.ToastMSG(LocalizationResourceManager.Current.GetValue("DeleteOrDone"), true);
                     App.SaveInJournal(LocalizationResourceManager.Current.GetValue("DeleteOrDone") + String.Format(" for {0}: {1}", VertexAppManager.Instance.LoginViewModel.UserInfo.Username, VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID));
                     break;
-                // Any number not listed above, including other negative values, is reported as a
-                // successful update of that order.
+                case long code when code < 0:
+                    App.ToastMSG(LocalizationResourceManager.Current.GetValue("CannotMakeLimitOrder"), true);
+                    App.SaveInJournal(LocalizationResourceManager.Current.GetValue("CannotMakeLimitOrder") + String.Format(" (code {0}) for {1}: {2}", code, VertexAppManager.Instance.LoginViewModel.UserInfo.Username, VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID));
+                    break;
+                // Any other number is reported as a successful update of that order.
+
                 default:
                     App.ToastMSG(LocalizationResourceManager.Current.GetValue("Order") + String.Format(" #{0} ",OrderNumber) + LocalizationResourceManager.Current.GetValue("HasUpdated"));
                     App.SaveInJournal(String.Format("Order #{0} has been updated for {1}: {2}", OrderNumber, VertexAppManager.Instance.LoginViewModel.UserInfo.Username, VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID));
