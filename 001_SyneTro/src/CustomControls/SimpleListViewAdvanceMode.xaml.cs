@@ -65,10 +65,14 @@ namespace SyneTro.CustomControls
                         // Waits a quarter second before reading DisplayItems, so the loop reads
                         // the order the list shows after the drop rather than the order before it.
                         await Task.Delay(250);
+                        // The displayed order is copied on the UI thread so later list changes
+                        // cannot disturb the walk below.
+                        var displayedItems = await Device.InvokeOnMainThreadAsync(() => QuoteListDataSource.DisplayItems.Cast<KeyValuePair<long, MWSymbol>>().ToList());
                         var index = 0;
                         // Each item's stored index is its position in the displayed order, counted
                         // from zero.
-                        foreach (KeyValuePair<long, MWSymbol> entry in QuoteListDataSource.DisplayItems)
+                        foreach (KeyValuePair<long, MWSymbol> entry in displayedItems)
+
                         {
                             MWSymbol symbol = entry.Value;
                             var databaseSymbol = VertexAppManager.Instance.DBConn.SelectSymbol(symbol.Name);
