@@ -77,7 +77,11 @@ namespace SyneTro.CustomControls
                         // Every displayed row advances the position, so the saved indexes match
                         // display positions; a row with no database record gets one.
                         int position = 0;
-                        foreach (KeyValuePair<long, Responses.MWSymbol> item in OneClickTradingQuoteListDataSource.DisplayItems)
+                        // The displayed order is copied on the UI thread so later list changes
+                        // cannot disturb the walk below.
+                        var displayedItems = await Device.InvokeOnMainThreadAsync(() => OneClickTradingQuoteListDataSource.DisplayItems.Cast<KeyValuePair<long, Responses.MWSymbol>>().ToList());
+                        foreach (KeyValuePair<long, Responses.MWSymbol> item in displayedItems)
+
                         {
                             var mwSymbol = item.Value;
                             var symbolDBModel = VertexAppManager.Instance.DBConn.SelectSymbol(mwSymbol.Name);
