@@ -79,8 +79,9 @@ namespace SyneTro.Views
                     VertexAppManager.Instance.ClientService.CloseByHedge(position.Id.ToString(),
                         SelectedID.ToString(),
                         txtAmount.Value.ToString(),
-                        position.PosSymbol.ReferenceSymbol.AskWithSpread,
-                        position.PosSymbol.ReferenceSymbol.BidWithSpread);
+                        position.PosSymbol.ReferenceSymbol == null ? 1 : position.PosSymbol.ReferenceSymbol.AskWithSpread,
+                        position.PosSymbol.ReferenceSymbol == null ? 1 : position.PosSymbol.ReferenceSymbol.BidWithSpread);
+
 
                     VertexAppManager.Instance.Navigation.PopAsync();
                 }
