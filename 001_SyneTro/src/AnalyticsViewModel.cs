@@ -125,8 +125,10 @@ namespace SyneTro
             }
             catch (Exception ex)
             {
-
+                UserDialogs.Instance.HideLoading();
+                UserDialogs.Instance.Alert(ex.Message);
             }
+
 
         }
 
