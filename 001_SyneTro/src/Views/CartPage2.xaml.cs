@@ -410,8 +410,8 @@ namespace SyneTro.Views
                     // PortfolioHoldings is the starting amount taken in the constructor, so the
                     // balance is always recomputed from scratch rather than adjusted step by step.
                     CartViewModel.RemaningBalance = CartViewModel.PortfolioHoldings - CartViewModel.DeliveryTotal;
-                    // Overspending clears every displayed item's quantity and button state but
-                    // leaves BucketList and the stored cart untouched. The totals set inside the
+                    // Overspending clears every displayed item's quantity and button state and
+                    // empties BucketList, but leaves the stored cart untouched. The totals set inside the
                     // loop are the same on each pass.
                     if (CartViewModel.RemaningBalance < 0)
                     {
@@ -423,7 +423,7 @@ namespace SyneTro.Views
                             CartViewModel.DeliveryTotal = 0;
                             CartViewModel.RemaningBalance = CartViewModel.Position.Amount;
                         }
-
+                        CartViewModel.BucketList.Clear();
                     }
                 }
                 else
@@ -466,7 +466,7 @@ namespace SyneTro.Views
                             CartViewModel.DeliveryTotal = 0;
                             CartViewModel.RemaningBalance = CartViewModel.Order.RemainingAmount;
                         }
-
+                        CartViewModel.BucketList.Clear();
                     }
                 }
                 else
@@ -508,7 +508,7 @@ namespace SyneTro.Views
                             CartViewModel.DeliveryTotal = 0;
                             CartViewModel.RemaningBalance = CartViewModel.Order.RemainingAmount;
                         }
-
+                        CartViewModel.BucketList.Clear();
                     }
                 }
                 else
