@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using VFXConnections;
 using SyneTro.Responses;
 using SyneTro.Views;
@@ -41,7 +42,14 @@ namespace SyneTro.ViewsModels
         }
         private async void ExecuteCreateAlert(object obj)
         {
+            // As on the quotes page, the alert page is not opened while no symbol can be chosen.
+            if (!VertexAppManager.Instance.DataBuffer.SymbolsBuffer.Values.Any(symbol => symbol.Type == 1 && symbol.IsVisible && symbol.IsUsed && symbol.Id != 1))
+            {
+                App.ToastMSG(LocalizationResourceManager.Current.GetValue("NoSymbols"), true, false);
+                return;
+            }
             VertexAppManager.Instance.AlertPage = new AlertPage();
+
             await VertexAppManager.Instance.Navigation.PushAsync(VertexAppManager.Instance.AlertPage);
 
 
