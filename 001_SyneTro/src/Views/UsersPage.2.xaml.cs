@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 namespace SyneTro.Views
 {
     /// <summary>
-    /// The saved logins (UsersPage.xaml.cs holds another app's page and is left out of the build).
+    /// The saved logins (UsersPage.OtherApp.xaml.cs holds another app's page and is left out of the build).
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class UsersPage : ContentPage
