@@ -14,7 +14,7 @@ namespace SyneTro
 			InitializeComponent();
 			VertexAppManager.Instance.TradePage = this;
 			tradeList.ItemTemplate = new DataTemplate(LoadTradeItem);
-			orderList.ItemTemplate = new DataTemplate(new aq { root = this }.LoadDataTemplate);
+			orderList.ItemTemplate = new DataTemplate(new PendingOrderTemplate { root = this }.LoadDataTemplate);
 			fixedList.ItemTemplate = CreateFixedTradeTemplate();
 		}
 

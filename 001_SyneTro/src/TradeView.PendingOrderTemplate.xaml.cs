@@ -8,7 +8,7 @@ namespace SyneTro
 {
     public partial class TradeView : ContentView
     {
-        private sealed partial class aq
+        private sealed partial class PendingOrderTemplate
         {
             internal TradeView root;
 

@@ -11,7 +11,7 @@ namespace SyneTro.CustomControls
 {
     public partial class SimpleListViewAdvanceMode : global::Xamarin.Forms.ContentView
     {
-        private sealed partial class pm
+        private sealed partial class QuoteItemTemplate
         {
             internal object[] parentValues;
 

@@ -37,7 +37,7 @@ namespace SyneTro.CustomControls
         public SimpleListViewAdvanceMode(QuoteViewModel quoteViewModel)
         {
             InitializeComponent();
-            quoteList.ItemTemplate = new DataTemplate(new pm { parentValues = new object[] { this } }.LoadDataTemplate);
+            quoteList.ItemTemplate = new DataTemplate(new QuoteItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
             QuoteViewModel = quoteViewModel;
             this.BindingContext = QuoteViewModel;
             quoteList.ItemDragging += QuoteList_ItemDragging;

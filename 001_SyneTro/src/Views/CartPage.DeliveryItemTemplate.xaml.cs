@@ -12,7 +12,7 @@ namespace SyneTro.Views
 {
     public partial class CartPage : ContentPage
     {
-        private sealed partial class ds
+        private sealed partial class DeliveryItemTemplate
         {
             internal CartPage root;
 

@@ -38,7 +38,7 @@ namespace SyneTro.Views
             CartViewModel.DeliveryTotal = decimal.Zero;
 
             list.ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Vertical) { ItemSpacing = 10 };
-            list.ItemTemplate = new DataTemplate(new ds { root = this }.LoadDataTemplate);
+            list.ItemTemplate = new DataTemplate(new DeliveryItemTemplate { root = this }.LoadDataTemplate);
 
             // Items are copied into new DeliveryItem objects, so quantities and flags changed here
             // do not touch the symbol's own item list.

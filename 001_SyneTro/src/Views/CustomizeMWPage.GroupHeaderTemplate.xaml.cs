@@ -5,7 +5,7 @@ namespace SyneTro.Views
 {
     public partial class CustomizeMWPage : ContentPage
     {
-        private sealed partial class ea
+        private sealed partial class GroupHeaderTemplate
         {
             internal object[] parentValues;
             internal CustomizeMWPage root;

@@ -210,7 +210,7 @@ namespace SyneTro.Views
             listView.SetBinding(IsVisibleProperty, new Binding("IsListEmpty", converter: (IValueConverter)Resources["BoolConverter"]));
             listView.SetBinding(Syncfusion.ListView.XForms.SfListView.ItemsSourceProperty, new Binding("Symbols"));
 
-            var groupHeaderLoader = new ea { root = this };
+            var groupHeaderLoader = new GroupHeaderTemplate { root = this };
             var groupHeaderTemplate = new DataTemplate(groupHeaderLoader.LoadDataTemplate);
             groupHeaderLoader.parentValues = new object[] { groupHeaderTemplate, listView, listGrid, rootGrid, this };
             listView.GroupHeaderTemplate = groupHeaderTemplate;
