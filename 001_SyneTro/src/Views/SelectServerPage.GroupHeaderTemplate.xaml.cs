@@ -10,7 +10,7 @@ namespace SyneTro.Views
         global::Xamarin.Forms.SearchBar searchBar;
         global::Syncfusion.ListView.XForms.SfListView list;
 
-        private sealed class ServerItemTemplate
+        private sealed class GroupHeaderTemplate
         {
             internal object[] parentValues;
             internal SelectServerPage root;

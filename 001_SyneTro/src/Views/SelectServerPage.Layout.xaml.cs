@@ -231,7 +231,7 @@ namespace SyneTro.Views
             list.SetBinding(SfListView.ItemsSourceProperty, "Servers");
             list.DataSource.GroupDescriptors.Add(new Syncfusion.DataSource.GroupDescriptor { PropertyName = "HeaderTitle" });
             list.SelectionChanged += list_SelectionChanged;
-            list.GroupHeaderTemplate = new DataTemplate(new ServerItemTemplate { root = this }.LoadDataTemplate);
+            list.GroupHeaderTemplate = new DataTemplate(new GroupHeaderTemplate { root = this }.LoadDataTemplate);
             list.ItemTemplate = (DataTemplate)Resources["ServerItemTemplate"];
             listGrid.Children.Add(list);
 
