@@ -725,7 +725,7 @@ namespace SyneTro
 		}
 		public void NewSLTPOrder(string ticketId, string newPrice)
 		{
-			bool sorl = false;
+			bool isStopLoss = false;
 
 			var Position = VertexAppManager.Instance.DataBuffer.GetOpenPosition(ticketId);
 
@@ -741,12 +741,12 @@ namespace SyneTro
 				if (decimal.Parse(newPrice) > Position.OpenPrice)
 				{
 					TP = newPrice;
-					sorl = false;
+					isStopLoss = false;
 				}
 				else if (decimal.Parse(newPrice) < Position.OpenPrice)
 				{
 					SL = newPrice;
-					sorl = true;
+					isStopLoss = true;
 				}
 			}
 			else if (Position.BuySell == -1)
@@ -754,12 +754,12 @@ namespace SyneTro
 				if (decimal.Parse(newPrice) > Position.OpenPrice)
 				{
 					SL = newPrice;
-					sorl = true;
+					isStopLoss = true;
 				}
 				else if (decimal.Parse(newPrice) < Position.OpenPrice)
 				{
 					TP = newPrice;
-					sorl = false;
+					isStopLoss = false;
 				}
 			}
 
@@ -855,7 +855,7 @@ namespace SyneTro
 			// otherwise a new manage order is sent after the user confirms.
 			if (Position.ManageOrders != null && Position.ManageOrders.Count > 0)
 			{
-				ticketId = sorl ? "SL-" + Position.ManageOrders[0].Id.ToString() : "TP-" + Position.ManageOrders[0].Id.ToString();
+				ticketId = isStopLoss ? "SL-" + Position.ManageOrders[0].Id.ToString() : "TP-" + Position.ManageOrders[0].Id.ToString();
 				UpdateOrder(ticketId, newPrice);
 			}
 			else

@@ -200,7 +200,7 @@ namespace SyneTro.Views
         }
         public IList<Model> m_OHLC_template()
         {
-            IList<Model> temA = new List<Model>();
+            IList<Model> candles = new List<Model>();
             // The tuple order is (High, Low, Open, Close), not the OHLC order the method name
             // suggests. For example, (33, 21, 24, 23) means High 33, Low 21, Open 24, Close 23.
             var data = new List<(double High, double Low, double Open, double Close)>
@@ -210,14 +210,14 @@ namespace SyneTro.Views
             };
             foreach (var value in data)
             {
-                temA.Add(new Model
+                candles.Add(new Model
                 {
                     Close = value.Close,
                     High = value.High,
                     Low = value.Low,
                     Open = value.Open
                 });
-            } return temA;
+            } return candles;
         }
     }
 }

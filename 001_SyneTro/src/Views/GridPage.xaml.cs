@@ -107,21 +107,21 @@ namespace SyneTro.Views
 
 			PdfFont phoneFont = new PdfStandardFont(PdfFontFamily.Helvetica, 10);
 			PdfFont nameFont = new PdfStandardFont(PdfFontFamily.Helvetica, 15);
-			PdfGraphics g1 = header.Graphics;
+			PdfGraphics headerGraphics = header.Graphics;
 			// A 1-point-high rectangle stroked with a 20-point pen gives a grey band about 20
 			// points tall, centred on y=110, behind the white text at y=104.
 			RectangleF bounds1 = new RectangleF(13, 110, Width, 1);
-			g1.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 20), bounds1);
+			headerGraphics.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 20), bounds1);
 
 			PdfFont headFont = new PdfStandardFont(PdfFontFamily.Helvetica, 12);
-			g1.DrawString($"Name:{VertexAppManager.Instance.DataBuffer.ReportAccount.FirstName}    Account:{VertexAppManager.Instance.DataBuffer.ReportAccount.AccountId}     From:{VertexAppManager.Instance.DataBuffer.ReportFromDate}     To:{VertexAppManager.Instance.DataBuffer.ReportTODate}", headFont, PdfBrushes.White, new PointF(5, 104));
+			headerGraphics.DrawString($"Name:{VertexAppManager.Instance.DataBuffer.ReportAccount.FirstName}    Account:{VertexAppManager.Instance.DataBuffer.ReportAccount.AccountId}     From:{VertexAppManager.Instance.DataBuffer.ReportFromDate}     To:{VertexAppManager.Instance.DataBuffer.ReportTODate}", headFont, PdfBrushes.White, new PointF(5, 104));
 
 
 			RectangleF bounds2 = new RectangleF(10, 234, 980, 1);
-			g1.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 22), bounds2);
+			headerGraphics.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 22), bounds2);
 			// Width / 2 - 70 roughly centres the title under a fixed offset; longer text will
 			// drift off centre.
-			g1.DrawString("Closed Transaction", nameFont, PdfBrushes.White, new PointF(Width / 2 - 70, 224));
+			headerGraphics.DrawString("Closed Transaction", nameFont, PdfBrushes.White, new PointF(Width / 2 - 70, 224));
 
 
 
@@ -188,16 +188,16 @@ namespace SyneTro.Views
 			PdfFont phoneFont = new PdfTrueTypeFont(stream1, 12, PdfFontStyle.Regular);
 			PdfFont nameFont = new PdfTrueTypeFont(stream1, 15, PdfFontStyle.Regular);
 			PdfFont headFont = new PdfTrueTypeFont(stream1, 11, PdfFontStyle.Bold);
-			PdfGraphics g1 = pdfPage.Graphics;
+			PdfGraphics pageGraphics = pdfPage.Graphics;
 			PdfFont headFont2 = new PdfStandardFont(PdfFontFamily.Helvetica, 15, PdfFontStyle.Bold);
 			PdfStringFormat format = new PdfStringFormat();
 			format.Alignment = PdfTextAlignment.Center;
 			format.Alignment = PdfTextAlignment.Center;
 			RectangleF bounds1 = new RectangleF(3, 110, pageWidth - 10, 1);
-			g1.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 20), bounds1);
+			pageGraphics.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 20), bounds1);
 
 			PdfFont headFont1 = new PdfTrueTypeFont(stream1, 12, PdfFontStyle.Regular);
-			g1.DrawString($"Name: {VertexAppManager.Instance.DataBuffer.ReportAccount.FirstName}    Account: {VertexAppManager.Instance.DataBuffer.ReportAccount.AccountId}    From:{VertexAppManager.Instance.DataBuffer.ReportFromDate}     To:{VertexAppManager.Instance.DataBuffer.ReportTODate}", headFont1, PdfBrushes.White, new PointF(5, 102));
+			pageGraphics.DrawString($"Name: {VertexAppManager.Instance.DataBuffer.ReportAccount.FirstName}    Account: {VertexAppManager.Instance.DataBuffer.ReportAccount.AccountId}    From:{VertexAppManager.Instance.DataBuffer.ReportFromDate}     To:{VertexAppManager.Instance.DataBuffer.ReportTODate}", headFont1, PdfBrushes.White, new PointF(5, 102));
 
 			// Frame for the account summary, spanning y=146 to 313; the band rectangles below sit
 			// on its alternating rows.
@@ -205,68 +205,68 @@ namespace SyneTro.Views
 			RectangleF bounds22 = new RectangleF(13, 188, pageWidth - 10, 1);
 			RectangleF bounds25 = new RectangleF(13, 233, pageWidth - 10, 1);
 			RectangleF bounds27 = new RectangleF(13, 280, pageWidth - 10, 1);
-			g1.DrawRectangle(new PdfPen(PdfBrushes.Black, 1), bounds2);
-			g1.DrawString("Account Summary", headFont, PdfBrushes.Black, new PointF(pageWidth / 2 - 30, 153));
-			g1.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 22), bounds22);
-			g1.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 22), bounds27);
+			pageGraphics.DrawRectangle(new PdfPen(PdfBrushes.Black, 1), bounds2);
+			pageGraphics.DrawString("Account Summary", headFont, PdfBrushes.Black, new PointF(pageWidth / 2 - 30, 153));
+			pageGraphics.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 22), bounds22);
+			pageGraphics.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 22), bounds27);
 			// Labels on grey bands use white text, labels between bands use black, so moving a
 			// row's y means changing its brush too.
-			g1.DrawString("Beg. Balance:", phoneFont, PdfBrushes.White, new PointF(5, 180));
+			pageGraphics.DrawString("Beg. Balance:", phoneFont, PdfBrushes.White, new PointF(5, 180));
 			// ToString never returns null here, so the ?? fallback is never taken.
-			g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.PrevMargin.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(75, 180));
-			g1.DrawString("Margin In/Out:", phoneFont, PdfBrushes.Black, new PointF(5, 203));
-			g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Deposit.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(75, 203));
-			g1.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 22), bounds25);
-			g1.DrawString("Trading P/L:", phoneFont, PdfBrushes.White, new PointF(5, 225));
-			g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.TradingPL.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(75, 225));
-			g1.DrawString("Comm:", phoneFont, PdfBrushes.Black, new PointF(5, 249));
-			g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Commission.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(75, 249));
-			g1.DrawString("Equity:", phoneFont, PdfBrushes.Black, new PointF(275, 249));
-			g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Equity.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(400, 249));
+			pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.PrevMargin.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(75, 180));
+			pageGraphics.DrawString("Margin In/Out:", phoneFont, PdfBrushes.Black, new PointF(5, 203));
+			pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Deposit.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(75, 203));
+			pageGraphics.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 22), bounds25);
+			pageGraphics.DrawString("Trading P/L:", phoneFont, PdfBrushes.White, new PointF(5, 225));
+			pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.TradingPL.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(75, 225));
+			pageGraphics.DrawString("Comm:", phoneFont, PdfBrushes.Black, new PointF(5, 249));
+			pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Commission.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(75, 249));
+			pageGraphics.DrawString("Equity:", phoneFont, PdfBrushes.Black, new PointF(275, 249));
+			pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Equity.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(400, 249));
 
 			// AccountType 0 shows Cash in the left-middle slot; other types show Balance in the
 			// right column instead, leaving that slot empty.
 			if (VertexAppManager.Instance.DataBuffer.StatementReportSummary.AccountType == 0)
 			{
-				g1.DrawString("Cash:", phoneFont, PdfBrushes.White, new PointF(175, 180));
-				g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Cash.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(275, 180));
+				pageGraphics.DrawString("Cash:", phoneFont, PdfBrushes.White, new PointF(175, 180));
+				pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Cash.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(275, 180));
 			}
 			else
 			{
-				g1.DrawString("Balance:", phoneFont, PdfBrushes.White, new PointF(275, 180));
-				g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.led.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(400, 180));
+				pageGraphics.DrawString("Balance:", phoneFont, PdfBrushes.White, new PointF(275, 180));
+				pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.led.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(400, 180));
 			}
-			g1.DrawString("Flt P/L:", phoneFont, PdfBrushes.Black, new PointF(275, 203));
-			g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.FloatingPL.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(400, 203));
-			g1.DrawString("Credit:", phoneFont, PdfBrushes.White, new PointF(275, 225));
-			g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Credit.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(400, 225));
-			g1.DrawString("Int:", phoneFont, PdfBrushes.White, new PointF(5, 272));
-			g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Interest.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(75, 272));
+			pageGraphics.DrawString("Flt P/L:", phoneFont, PdfBrushes.Black, new PointF(275, 203));
+			pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.FloatingPL.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(400, 203));
+			pageGraphics.DrawString("Credit:", phoneFont, PdfBrushes.White, new PointF(275, 225));
+			pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Credit.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(400, 225));
+			pageGraphics.DrawString("Int:", phoneFont, PdfBrushes.White, new PointF(5, 272));
+			pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.Interest.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(75, 272));
 			// The same AccountType test picks the bottom rows: asset and holding values for type
 			// 0, margins otherwise.
 			if (VertexAppManager.Instance.DataBuffer.StatementReportSummary.AccountType == 0)
 			{
-				g1.DrawString("Assets Value:", phoneFont, PdfBrushes.White, new PointF(275, 272));
-				g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.AssetsValue.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(400, 272));
-				g1.DrawString("Holding value:", phoneFont, PdfBrushes.Black, new PointF(5, 295));
-				g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.HoldingValue.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(75, 295));
+				pageGraphics.DrawString("Assets Value:", phoneFont, PdfBrushes.White, new PointF(275, 272));
+				pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.AssetsValue.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(400, 272));
+				pageGraphics.DrawString("Holding value:", phoneFont, PdfBrushes.Black, new PointF(5, 295));
+				pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.HoldingValue.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(75, 295));
 			}
 			else
 			{
-				g1.DrawString("Free Margin:", phoneFont, PdfBrushes.White, new PointF(275, 272));
-				g1.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.EffMargin.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(400, 272));
-				g1.DrawString("Used Margin:", phoneFont, PdfBrushes.Black, new PointF(5, 295));
+				pageGraphics.DrawString("Free Margin:", phoneFont, PdfBrushes.White, new PointF(275, 272));
+				pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.StatementReportSummary.EffMargin.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.White, new PointF(400, 272));
+				pageGraphics.DrawString("Used Margin:", phoneFont, PdfBrushes.Black, new PointF(5, 295));
 				// Used Margin is read from AccountSummary, not the statement summary used by every
 				// other value.
-				g1.DrawString(VertexAppManager.Instance.DataBuffer.AccountSummary.ReqMargin.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(75, 295));
+				pageGraphics.DrawString(VertexAppManager.Instance.DataBuffer.AccountSummary.ReqMargin.ToString("#,##0.00") ?? "", phoneFont, PdfBrushes.Black, new PointF(75, 295));
 
 			}
 
 			// Grey band for the Open Positions title; its y of 389 fixes where the transaction
 			// table may start.
 			RectangleF bounds3 = new RectangleF(10, 389, pageWidth, 1);
-			g1.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 22), bounds3);
-			g1.DrawString("Open Positions", nameFont, PdfBrushes.White, new PointF(pageWidth / 2 - 30, 378));
+			pageGraphics.DrawRectangle(new PdfPen(PdfBrushes.DarkGray, 22), bounds3);
+			pageGraphics.DrawString("Open Positions", nameFont, PdfBrushes.White, new PointF(pageWidth / 2 - 30, 378));
 		}
 	}
 }
