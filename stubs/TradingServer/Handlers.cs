@@ -12,100 +12,100 @@ namespace TradingServer
         private static readonly string[] dateFormats = { "dd/MM/yyyy HH:mm:ss", "dd/MM/yyyy HH:mm", "dd/MM/yyyy", "yyyy/MM/dd HH:mm:ss", "yyyy/MM/dd HH:mm", "yyyy/MM/dd", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" };
         private static readonly Dictionary<string, Action<Session, List<string>>> map = new Dictionary<string, Action<Session, List<string>>>
         {
-            [Tk.GET_ACCOUNTS] = (s, p) => s.Table(s.User.Accounts.Select(a => Row(s.User.ClientId, a.AccountId, 1, B(a.IsDemo), B(a.Locked), 0, 0, 0, B(a.MarginAccount), 1,
+            [Tokens.GET_ACCOUNTS] = (s, p) => s.Table(s.User.Accounts.Select(a => Row(s.User.ClientId, a.AccountId, 1, B(a.IsDemo), B(a.Locked), 0, 0, 0, B(a.MarginAccount), 1,
                 s.User.FirstName, "", "", s.User.LastName, s.User.Username, B(s.User.ReadOnly), s.User.Email, B(a.EnableHedging), 0, 0))),
-            [Tk.GET_ALL_SYMBOLS] = (s, p) => s.Table(D.Symbols.Select(SymbolRow)),
-            [Tk.GET_ACCOUNT_COMPLEMENT_DATA] = Complement,
-            [Tk.GET_UNITS] = (s, p) => s.Table(D.Units.Select(u => Row(u.Id, u.Desc, N(u.Factor)))),
-            [Tk.GET_SUMMARIES] = (s, p) => s.Result(Summary(Acc(s, p))),
-            [Tk.GETOPENPOS] = (s, p) => s.Table(Acc(s, p).Positions.Select(x => PositionRow(Acc(s, p), x))),
-            [Tk.GET_PENDING_ORDERS] = (s, p) => s.Table(Acc(s, p).Orders.Select(OrderRow)),
-            [Tk.GET_DEPARTMENTS] = (s, p) => s.Table(D.Departments.Select(d => Row(d.Id, d.Name, B(d.IsBranch)))),
-            [Tk.GET_ALL_MAILS] = (s, p) => s.Table(Inbox(s).OrderByDescending(m => m.Time).Select(m => Row(m.Id, m.FromName, m.Subject,
+            [Tokens.GET_ALL_SYMBOLS] = (s, p) => s.Table(D.Symbols.Select(SymbolRow)),
+            [Tokens.GET_ACCOUNT_COMPLEMENT_DATA] = Complement,
+            [Tokens.GET_UNITS] = (s, p) => s.Table(D.Units.Select(u => Row(u.Id, u.Desc, N(u.Factor)))),
+            [Tokens.GET_SUMMARIES] = (s, p) => s.Result(Summary(Acc(s, p))),
+            [Tokens.GETOPENPOS] = (s, p) => s.Table(Acc(s, p).Positions.Select(x => PositionRow(Acc(s, p), x))),
+            [Tokens.GET_PENDING_ORDERS] = (s, p) => s.Table(Acc(s, p).Orders.Select(OrderRow)),
+            [Tokens.GET_DEPARTMENTS] = (s, p) => s.Table(D.Departments.Select(d => Row(d.Id, d.Name, B(d.IsBranch)))),
+            [Tokens.GET_ALL_MAILS] = (s, p) => s.Table(Inbox(s).OrderByDescending(m => m.Time).Select(m => Row(m.Id, m.FromName, m.Subject,
                 m.Time.ToString("yyyy/MM/dd HH:mm:ss", Inv), B(m.Read), m.From, 2))),
-            [Tk.GET_MAIL] = GetMail,
-            [Tk.DELETE_MAIL] = (s, p) =>
+            [Tokens.GET_MAIL] = GetMail,
+            [Tokens.DELETE_MAIL] = (s, p) =>
             {
                 D.Mails.RemoveAll(m => m.Id.ToString() == At(p, 2) && Inbox(s).Contains(m));
                 s.Result(At(p, 0), At(p, 1), At(p, 2));
             },
-            [Tk.SEND_MAIL_TO_UN] = (s, p) => SendMail(s, At(p, 3).Split(','), At(p, 4), At(p, 5)),
-            [Tk.SEND_MAIL_TO_DEP] = (s, p) => SendMail(s, At(p, 2).Split(',').SelectMany(id => D.Departments.Where(d => d.Id.ToString() == id.Trim()).SelectMany(d => d.Members)),
+            [Tokens.SEND_MAIL_TO_UN] = (s, p) => SendMail(s, At(p, 3).Split(','), At(p, 4), At(p, 5)),
+            [Tokens.SEND_MAIL_TO_DEP] = (s, p) => SendMail(s, At(p, 2).Split(',').SelectMany(id => D.Departments.Where(d => d.Id.ToString() == id.Trim()).SelectMany(d => d.Members)),
                 At(p, 3), At(p, 4)),
-            [Tk.GET_ALL_ALERTS] = (s, p) => s.Table(Acc(s, p).Alerts.Select(a => Row(a.Id, a.Sym.Id, a.Cond, P(a.Sym, a.Value), a.Type, B(a.Enabled), a.HitTime, a.HitPrice))),
-            [Tk.NEW_ALERT] = NewAlert,
-            [Tk.UPDATE_ALERT] = UpdateAlert,
-            [Tk.DELETE_ALERT] = (s, p) =>
+            [Tokens.GET_ALL_ALERTS] = (s, p) => s.Table(Acc(s, p).Alerts.Select(a => Row(a.Id, a.Sym.Id, a.Cond, P(a.Sym, a.Value), a.Type, B(a.Enabled), a.HitTime, a.HitPrice))),
+            [Tokens.NEW_ALERT] = NewAlert,
+            [Tokens.UPDATE_ALERT] = UpdateAlert,
+            [Tokens.DELETE_ALERT] = (s, p) =>
             {
                 Acc(s, p).Alerts.RemoveAll(a => a.Id.ToString() == At(p, 2));
                 s.Result(p.ToArray());
             },
-            [Tk.START_MARKET] = (s, p) =>
+            [Tokens.START_MARKET] = (s, p) =>
             {
                 s.Started = true;
                 s.Result("1");
                 // The time at once, by which the app opens and closes the symbols, then with the others each minute.
-                s.Push(Tk.TIME, T(Now + Program.ClockOffset));
+                s.Push(Tokens.TIME, T(Now + Program.ClockOffset));
             },
-            [Tk.NEW_ORDER] = NewOrder,
-            [Tk.CLOSE_POS_ORDER] = ClosePositions,
-            [Tk.CLOSE_HEDGE] = CloseHedge,
-            [Tk.NEW_LIMIT_ORDER] = NewLimit,
-            [Tk.UPDATE_LIMIT_ORDER] = UpdateLimit,
-            [Tk.DELETE_LIMIT_ORDER] = (s, p) => DeleteOrders(s, p, "LO", "-217"),
-            [Tk.NEW_SL_TP] = NewManage,
-            [Tk.UPDATE_SL_TP_ORDER] = UpdateManage,
-            [Tk.DELETE_SL_TP_ORDER] = (s, p) => DeleteOrders(s, p, "ST", "-4"),
-            [Tk.ACCEPT_ORDER] = AcceptRequote,
-            [Tk.REJECT_ORDER] = (s, p) =>
+            [Tokens.NEW_ORDER] = NewOrder,
+            [Tokens.CLOSE_POS_ORDER] = ClosePositions,
+            [Tokens.CLOSE_HEDGE] = CloseHedge,
+            [Tokens.NEW_LIMIT_ORDER] = NewLimit,
+            [Tokens.UPDATE_LIMIT_ORDER] = UpdateLimit,
+            [Tokens.DELETE_LIMIT_ORDER] = (s, p) => DeleteOrders(s, p, "LO", "-217"),
+            [Tokens.NEW_SL_TP] = NewManage,
+            [Tokens.UPDATE_SL_TP_ORDER] = UpdateManage,
+            [Tokens.DELETE_SL_TP_ORDER] = (s, p) => DeleteOrders(s, p, "ST", "-4"),
+            [Tokens.ACCEPT_ORDER] = AcceptRequote,
+            [Tokens.REJECT_ORDER] = (s, p) =>
             {
                 requotes.Remove(At(p, 2));
                 s.Result(At(p, 2));
             },
-            [Tk.GET_ACCOUNT_HISTORY] = History,
-            [Tk.GET_STMT_ACCOUNTS] = Statement,
-            [Tk.GET_STMT_ACC_TRANS] = (s, p) => s.Table(Acc(s, p).History.Where(d => d.Time >= Date(At(p, 2), DateTime.MinValue) && d.Time <= Date(At(p, 3), DateTime.MaxValue)).Select(DealRow)),
-            [Tk.GET_STMT_ACC_POS] = (s, p) => s.Table(Acc(s, p).Positions.Where(x => x.OpenTime <= Date(At(p, 3), DateTime.MaxValue))
+            [Tokens.GET_ACCOUNT_HISTORY] = History,
+            [Tokens.GET_STMT_ACCOUNTS] = Statement,
+            [Tokens.GET_STMT_ACC_TRANS] = (s, p) => s.Table(Acc(s, p).History.Where(d => d.Time >= Date(At(p, 2), DateTime.MinValue) && d.Time <= Date(At(p, 3), DateTime.MaxValue)).Select(DealRow)),
+            [Tokens.GET_STMT_ACC_POS] = (s, p) => s.Table(Acc(s, p).Positions.Where(x => x.OpenTime <= Date(At(p, 3), DateTime.MaxValue))
                 .Select(x => Row(x.Id, T(x.OpenTime), N(x.Amount), P(x.Sym, x.OpenPrice), x.Sym.Id, x.Sym.Name, 0, x.Side, P(x.Sym, ClosePx(x)), 0))),
-            [Tk.GET_CHART_DATA] = Chart,
-            [Tk.GET_SYMBOL_HALF_TICK] = HalfTick,
-            [Tk.GET_NEWS_HEADLINES] = (s, p) => s.Table(D.News.OrderByDescending(n => n.Time).Select(n => Row(n.Id, n.Time.ToString("yyyy/MM/dd HH:mm", Inv), n.Title))),
-            [Tk.GET_NEWS_BODY] = (s, p) => s.Result(At(p, 0), D.News.FirstOrDefault(n => n.Id.ToString() == At(p, 0))?.Body ?? ""),
-            [Tk.ACCEPT_TERMS] = (s, p) =>
+            [Tokens.GET_CHART_DATA] = Chart,
+            [Tokens.GET_SYMBOL_HALF_TICK] = HalfTick,
+            [Tokens.GET_NEWS_HEADLINES] = (s, p) => s.Table(D.News.OrderByDescending(n => n.Time).Select(n => Row(n.Id, n.Time.ToString("yyyy/MM/dd HH:mm", Inv), n.Title))),
+            [Tokens.GET_NEWS_BODY] = (s, p) => s.Result(At(p, 0), D.News.FirstOrDefault(n => n.Id.ToString() == At(p, 0))?.Body ?? ""),
+            [Tokens.ACCEPT_TERMS] = (s, p) =>
             {
                 s.User.TermsAccepted = true;
                 s.Result("1");
             },
-            [Tk.CHANGE_PASSWORD] = ChangePassword,
+            [Tokens.CHANGE_PASSWORD] = ChangePassword,
             [BackOffice.ONLINE_PAYMENT_TRANS] = (s, p) => BackOffice.Order(s, Acc(s, p), Dec(At(p, 2))),
-            [Tk.SUBMIT_OTP] = (s, p) =>
+            [Tokens.SUBMIT_OTP] = (s, p) =>
             {
                 bool ok = At(p, 0).Trim() == s.User.Otp;
                 s.OtpPending &= !ok;
                 s.Result(LoginReply(s, ok ? "1" : "0"));
             },
-            [Tk.SEND_OTP] = (s, p) =>
+            [Tokens.SEND_OTP] = (s, p) =>
             {
                 Console.WriteLine($"OTP for {s.User.Username}: {s.User.Otp}");
                 s.Result("1");
             },
-            [Tk.GET_DELIVERY_ITEMS] = (s, p) => s.Table(D.Items.Where(i => i.SymbolId.ToString() == At(p, 0)).Select(i => Row(i.SymbolId, i.Id, i.Image, i.Name, i.Desc, N(i.Weight), 1))),
-            [Tk.GET_ALL_DELIVERY_ITEM] = (s, p) => s.Table(D.Items.Select(i => Row(i.SymbolId, i.Id, i.Name, i.Desc, i.ProviderId, i.Image, i.Nop, 1, N(i.Markup)))),
-            [Tk.GET_SYM_DEL_ITEM] = (s, p) => s.Table(D.Items.Where(i => i.SymbolId.ToString() == At(p, 0)).Select(i => Row(i.Id, i.SymbolId, i.Name, i.Id, N(i.Weight), 1, i.ProviderId, i.Nop))),
-            [Tk.GET_ALL_PROVIDER] = (s, p) => s.Table(D.Providers.Select(v => Row("", v.Id, v.Name, v.Desc, v.Email, v.Mobile, v.Address, 1))),
-            [Tk.GET_FIXED_ORDER] = (s, p) => s.Table(Acc(s, p).Fixed.Select(f => Row(f.Id, "", T(f.Time), N(f.Amount), N(f.Delivered), P(f.Sym, f.Price), f.Sym.Id, f.Note, "", f.MainTicket))),
-            [Tk.NEW_FIXED_ORDER] = NewFixed,
-            [Tk.SENT_DELIVERY] = (s, p) => s.Result(Delivery(Acc(s, p), Sym(At(p, 2)), Dec(At(p, 4)), At(p, 13), At(p, 12), At(p, 17) == "1", At(p, 18)).ToString()),
+            [Tokens.GET_DELIVERY_ITEMS] = (s, p) => s.Table(D.Items.Where(i => i.SymbolId.ToString() == At(p, 0)).Select(i => Row(i.SymbolId, i.Id, i.Image, i.Name, i.Desc, N(i.Weight), 1))),
+            [Tokens.GET_ALL_DELIVERY_ITEM] = (s, p) => s.Table(D.Items.Select(i => Row(i.SymbolId, i.Id, i.Name, i.Desc, i.ProviderId, i.Image, i.Nop, 1, N(i.Markup)))),
+            [Tokens.GET_SYM_DEL_ITEM] = (s, p) => s.Table(D.Items.Where(i => i.SymbolId.ToString() == At(p, 0)).Select(i => Row(i.Id, i.SymbolId, i.Name, i.Id, N(i.Weight), 1, i.ProviderId, i.Nop))),
+            [Tokens.GET_ALL_PROVIDER] = (s, p) => s.Table(D.Providers.Select(v => Row("", v.Id, v.Name, v.Desc, v.Email, v.Mobile, v.Address, 1))),
+            [Tokens.GET_FIXED_ORDER] = (s, p) => s.Table(Acc(s, p).Fixed.Select(f => Row(f.Id, "", T(f.Time), N(f.Amount), N(f.Delivered), P(f.Sym, f.Price), f.Sym.Id, f.Note, "", f.MainTicket))),
+            [Tokens.NEW_FIXED_ORDER] = NewFixed,
+            [Tokens.SENT_DELIVERY] = (s, p) => s.Result(Delivery(Acc(s, p), Sym(At(p, 2)), Dec(At(p, 4)), At(p, 13), At(p, 12), At(p, 17) == "1", At(p, 18)).ToString()),
         };
 
         public static void Handle(Session s, string key, List<string> p)
         {
-            if (key == Tk.LOGIN)
+            if (key == Tokens.LOGIN)
             {
                 Login(s, p);
                 return;
             }
-            if (!s.LoggedIn || (s.OtpPending && key != Tk.SUBMIT_OTP && key != Tk.SEND_OTP))
+            if (!s.LoggedIn || (s.OtpPending && key != Tokens.SUBMIT_OTP && key != Tokens.SEND_OTP))
                 return;
             if (map.TryGetValue(key, out var h))
                 h(s, p);
@@ -177,7 +177,7 @@ namespace TradingServer
             f[49] = s.CloseDay;
             f[50] = string.Join(",", minis);
             f[51] = "1";
-            return string.Join(Tk.RowSep, f);
+            return string.Join(Tokens.RowSep, f);
         }
 
         private static void Complement(Session s, List<string> p)
@@ -217,7 +217,7 @@ namespace TradingServer
             var al = new Alert { Id = NextId(), Sym = sym, Cond = cond, Value = Dec(At(p, 4)), Type = At(p, 5) == "" ? "1" : At(p, 5) };
             a.Alerts.Add(al);
             s.Result(al.Id.ToString());
-            Hub.ToAccount(a, Tk.NEW_ALERT, s.User.ClientId.ToString(), a.AccountId.ToString(), al.Id.ToString(), sym.Id.ToString(), cond.ToString(), P(sym, al.Value));
+            Hub.ToAccount(a, Tokens.NEW_ALERT, s.User.ClientId.ToString(), a.AccountId.ToString(), al.Id.ToString(), sym.Id.ToString(), cond.ToString(), P(sym, al.Value));
         }
 
         private static void UpdateAlert(Session s, List<string> p)
@@ -264,7 +264,7 @@ namespace TradingServer
             requotes[id] = (a, sym, side, lots, price, note);
             s.Result(id, "2", T(Now), N(lots), side.ToString(), P(sym, asked), sym.Id.ToString(), "");
             string oldPx = P(sym, asked), newPx = P(sym, price);
-            s.Push(Tk.ORDER_AUDIT, Row(id, s.User.ClientId, s.Sid, id, "30", "", "", "", side > 0 ? newPx : "", side > 0 ? "" : newPx, "0", "",
+            s.Push(Tokens.ORDER_AUDIT, Row(id, s.User.ClientId, s.Sid, id, "30", "", "", "", side > 0 ? newPx : "", side > 0 ? "" : newPx, "0", "",
                 side > 0 ? oldPx : "", side > 0 ? "" : oldPx, side, T(Now)));
         }
 
@@ -324,7 +324,7 @@ namespace TradingServer
             return NextId();
         }
 
-        private static void PushFixed(Account a, FixedOrder f, string action) => Hub.ToAccount(a, Tk.NEW_FIXED, action, f.Id.ToString(), a.Owner.ClientId.ToString(),
+        private static void PushFixed(Account a, FixedOrder f, string action) => Hub.ToAccount(a, Tokens.NEW_FIXED, action, f.Id.ToString(), a.Owner.ClientId.ToString(),
             a.AccountId.ToString(), T(f.Time), N(f.Amount), N(f.Delivered), P(f.Sym, f.Price), f.Sym.Id.ToString(), f.Note, f.MainTicket.ToString());
 
         private static void NewFixed(Session s, List<string> p)
@@ -431,7 +431,7 @@ namespace TradingServer
             o.Up = price > (side > 0 ? sym.Ask : sym.Bid);
             a.Orders.Add(o);
             s.Result(o.Id.ToString());
-            Hub.ToAccount(a, Tk.NEW_PENDING_ORDER, s.User.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
+            Hub.ToAccount(a, Tokens.NEW_PENDING_ORDER, s.User.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
         }
 
         private static void UpdateLimit(Session s, List<string> p)
@@ -452,7 +452,7 @@ namespace TradingServer
             o.Note = At(p, 14);
             o.Up = price > (o.Side > 0 ? o.Sym.Ask : o.Sym.Bid);
             s.Result(o.Id.ToString(), "");
-            Hub.ToAccount(a, Tk.NEW_PENDING_ORDER, s.User.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
+            Hub.ToAccount(a, Tokens.NEW_PENDING_ORDER, s.User.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
         }
 
         private static void DeleteOrders(Session s, List<string> p, string type, string missing)
@@ -501,7 +501,7 @@ namespace TradingServer
             o.SL = Level(At(p, 6));
             o.TP = Level(At(p, 7));
             s.Result(o.Id.ToString(), "1");
-            Hub.ToAccount(a, Tk.NEW_PENDING_ORDER, s.User.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
+            Hub.ToAccount(a, Tokens.NEW_PENDING_ORDER, s.User.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
         }
 
         private static void History(Session s, List<string> p)
@@ -562,7 +562,7 @@ namespace TradingServer
         private static void ChangePassword(Session s, List<string> p)
         {
             string old = At(p, 2), pw = At(p, 3);
-            string code = old != s.User.Password ? "-239" : pw.Length < 4 || pw.Contains(Tk.ParamSep) ? "-238" : pw == old ? "-237" : "1";
+            string code = old != s.User.Password ? "-239" : pw.Length < 4 || pw.Contains(Tokens.ParamSep) ? "-238" : pw == old ? "-237" : "1";
             if (code == "1")
                 s.User.Password = pw;
             s.Result(code);

@@ -62,9 +62,9 @@ namespace TradingServer
                     foreach (var s in Hub.All())
                     {
                         if (n % 10 == 0)
-                            s.Push(Tk.CONNECT_HANDCHAKE, "1");
+                            s.Push(Tokens.CONNECT_HANDCHAKE, "1");
                         if (s.Started && tell)
-                            s.Push(Tk.TIME, T(Now + ClockOffset));
+                            s.Push(Tokens.TIME, T(Now + ClockOffset));
                     }
                 }
             }

@@ -147,9 +147,9 @@ namespace TradingServer
             return new[] { a.Owner.ClientId.ToString(), a.AccountId.ToString(), M(a.Balance), M(a.Credit), M(used), M(eq - used), M(eq), M(net), M(fl) };
         }
 
-        public static void PushSummary(Account a) => Hub.ToAccount(a, Tk.SUMMARIES_CHANGED, Summary(a));
+        public static void PushSummary(Account a) => Hub.ToAccount(a, Tokens.SUMMARIES_CHANGED, Summary(a));
 
-        public static string Row(params object[] f) => string.Join(Tk.RowSep, f.Select(x => Convert.ToString(x, Inv)));
+        public static string Row(params object[] f) => string.Join(Tokens.RowSep, f.Select(x => Convert.ToString(x, Inv)));
 
         public static string PositionRow(Account a, Position p) => Row(a.Owner.ClientId, a.AccountId, p.Id, T(p.OpenTime), p.Side > 0 ? "Buy" : "Sell",
             N(p.Amount), p.Sym.Id, P(p.Sym, p.OpenPrice), "", "", "", M(p.Amount * p.Sym.Margin), "", "0", "", p.Note, p.Frozen ? "1" : "0");
@@ -186,7 +186,7 @@ namespace TradingServer
                 return -2;
             pos = new Position { Id = NextId(), Sym = s, Side = side, Amount = amount, OpenPrice = price > 0 ? price : side > 0 ? s.Ask : s.Bid, OpenTime = Now, Note = note ?? "" };
             a.Positions.Add(pos);
-            Hub.ToAccount(a, Tk.NEW_OPEN_POSITION, a.AccountId.ToString(), PositionRow(a, pos));
+            Hub.ToAccount(a, Tokens.NEW_OPEN_POSITION, a.AccountId.ToString(), PositionRow(a, pos));
             PushSummary(a);
             return pos.Id;
         }
@@ -208,10 +208,10 @@ namespace TradingServer
                 else if (o.Amount > p.Amount)
                 {
                     o.Amount = p.Amount;
-                    Hub.ToAccount(a, Tk.NEW_PENDING_ORDER, a.Owner.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
+                    Hub.ToAccount(a, Tokens.NEW_PENDING_ORDER, a.Owner.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
                 }
             }
-            Hub.ToAccount(a, Tk.CLOSE_OPEN_POSITION, a.Owner.ClientId.ToString(), a.AccountId.ToString(), "", p.Id.ToString(), "", "", DealRow(d), "", "0");
+            Hub.ToAccount(a, Tokens.CLOSE_OPEN_POSITION, a.Owner.ClientId.ToString(), a.AccountId.ToString(), "", p.Id.ToString(), "", "", DealRow(d), "", "0");
             PushSummary(a);
             return d;
         }
@@ -219,7 +219,7 @@ namespace TradingServer
         public static void Cancel(Account a, Order o)
         {
             a.Orders.Remove(o);
-            Hub.ToAccount(a, Tk.DELETE_PENDING_ORDER, a.Owner.ClientId.ToString(), a.AccountId.ToString(), o.Id.ToString());
+            Hub.ToAccount(a, Tokens.DELETE_PENDING_ORDER, a.Owner.ClientId.ToString(), a.AccountId.ToString(), o.Id.ToString());
         }
 
         public static void Deliver(User from, string to, string subject, string body, DateTime time)
@@ -229,7 +229,7 @@ namespace TradingServer
                 return;
             var m = new Mail { Id = NextId(), From = from.Username, FromName = from.FullName, To = u.Username, Subject = subject, Body = body, Time = time };
             D.Mails.Add(m);
-            Hub.ToUser(u, Tk.NEW_MAIL, u.ClientId.ToString(), "", m.Id.ToString(), m.FromName, m.Subject, T(m.Time), m.From, "2");
+            Hub.ToUser(u, Tokens.NEW_MAIL, u.ClientId.ToString(), "", m.Id.ToString(), m.FromName, m.Subject, T(m.Time), m.From, "2");
         }
 
         public static void Tick()
@@ -268,13 +268,13 @@ namespace TradingServer
             {
                 string md = T(now) + "," + string.Join(",", moved.Select(s => $"{s.Id},{P(s, s.Bid)},{P(s, s.Ask)}"));
                 foreach (var x in started)
-                    x.Push(Tk.MARKET_DATA, md);
+                    x.Push(Tokens.MARKET_DATA, md);
             }
             if (hilo.Count > 0)
             {
                 string hl = string.Join(",", hilo.Select(s => $"{s.Id},{P(s, s.High)},{P(s, s.Low)}"));
                 foreach (var x in started)
-                    x.Push(Tk.NEW_HIGH_LOW, hl);
+                    x.Push(Tokens.NEW_HIGH_LOW, hl);
             }
             foreach (var a in Accounts.ToList())
             {
@@ -306,7 +306,7 @@ namespace TradingServer
                 if (c == null)
                     continue;
                 foreach (var x in started)
-                    x.Push(Tk.NEW_SERVER_TICK, s.Id.ToString(), p.ToString(), TM(c.T), P(s, c.O), P(s, c.H), P(s, c.L), P(s, c.C), c.V.ToString(),
+                    x.Push(Tokens.NEW_SERVER_TICK, s.Id.ToString(), p.ToString(), TM(c.T), P(s, c.O), P(s, c.H), P(s, c.L), P(s, c.C), c.V.ToString(),
                         TM(Bucket(m, p)), P(s, s.Bid), "1");
             }
         }
@@ -357,7 +357,7 @@ namespace TradingServer
         {
             var o = new Order { Id = NextId(), Sym = p.Sym, Side = -p.Side, Amount = amount, Type = "ST", PositionId = p.Id, SL = Level(sl), TP = Level(tp), Time = Now };
             a.Orders.Add(o);
-            Hub.ToAccount(a, Tk.NEW_PENDING_ORDER, a.Owner.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
+            Hub.ToAccount(a, Tokens.NEW_PENDING_ORDER, a.Owner.ClientId.ToString(), a.AccountId.ToString(), OrderRow(o));
             return o;
         }
 
@@ -371,7 +371,7 @@ namespace TradingServer
                 al.Enabled = false;
                 al.HitTime = T(Now);
                 al.HitPrice = P(al.Sym, v);
-                Hub.ToAccount(a, Tk.ALERT_HIT, a.Owner.ClientId.ToString(), a.AccountId.ToString(), al.Id.ToString(), al.Sym.Id.ToString(), al.Cond.ToString(),
+                Hub.ToAccount(a, Tokens.ALERT_HIT, a.Owner.ClientId.ToString(), a.AccountId.ToString(), al.Id.ToString(), al.Sym.Id.ToString(), al.Cond.ToString(),
                     P(al.Sym, al.Value), al.HitTime, al.HitPrice);
             }
         }

@@ -6,7 +6,7 @@ using System.Text;
 
 namespace TradingServer
 {
-    public static class Tk
+    public static class Tokens
     {
         public const string TKN_END = "s?<";
         public const string SID_END = "&h,";
@@ -106,10 +106,10 @@ namespace TradingServer
 
         public static string Build(string key, long sid, IEnumerable<string> ps)
         {
-            var sb = new StringBuilder(key).Append(Tk.TKN_END).Append(sid).Append(Tk.SID_END);
+            var sb = new StringBuilder(key).Append(Tokens.TKN_END).Append(sid).Append(Tokens.SID_END);
             foreach (var p in ps)
-                sb.Append(Tk.ParamSep).Append(p);
-            return sb.Append(Tk.m_SROWEND).ToString();
+                sb.Append(Tokens.ParamSep).Append(p);
+            return sb.Append(Tokens.m_SROWEND).ToString();
         }
 
         public void SendRaw(string text)
@@ -140,7 +140,7 @@ namespace TradingServer
         public void Result(params string[] ps)
         {
             Replied = true;
-            SendRaw(Build(Tk.RESULT, Sid, ps));
+            SendRaw(Build(Tokens.RESULT, Sid, ps));
         }
 
         // A list reply: NO_ROWS when empty, else RESULT_COUNT and one RESULT per row, written in one go.
@@ -150,12 +150,12 @@ namespace TradingServer
             var list = rows.ToList();
             if (list.Count == 0)
             {
-                SendRaw(Build(Tk.NO_ROWS, Sid, new string[0]));
+                SendRaw(Build(Tokens.NO_ROWS, Sid, new string[0]));
                 return;
             }
-            var sb = new StringBuilder(Build(Tk.RESULT_COUNT, Sid, new[] { list.Count.ToString() }));
+            var sb = new StringBuilder(Build(Tokens.RESULT_COUNT, Sid, new[] { list.Count.ToString() }));
             for (int i = 0; i < list.Count; i++)
-                sb.Append(Build(Tk.RESULT, Sid, new[] { (i + 1).ToString(), list[i] }));
+                sb.Append(Build(Tokens.RESULT, Sid, new[] { (i + 1).ToString(), list[i] }));
             SendRaw(sb.ToString());
         }
 
@@ -195,10 +195,10 @@ namespace TradingServer
                     pending.Append(chars, 0, c);
                     string text = pending.ToString();
                     int end;
-                    while ((end = text.IndexOf(Tk.m_SROWEND, StringComparison.Ordinal)) >= 0)
+                    while ((end = text.IndexOf(Tokens.m_SROWEND, StringComparison.Ordinal)) >= 0)
                     {
                         string piece = text.Substring(0, end);
-                        text = text.Substring(end + Tk.m_SROWEND.Length);
+                        text = text.Substring(end + Tokens.m_SROWEND.Length);
                         Handle(piece);
                     }
                     pending.Clear().Append(text);
@@ -213,14 +213,14 @@ namespace TradingServer
 
         private void Handle(string piece)
         {
-            int k = piece.IndexOf(Tk.TKN_END, StringComparison.Ordinal);
+            int k = piece.IndexOf(Tokens.TKN_END, StringComparison.Ordinal);
             if (k < 0)
                 return;
             string key = piece.Substring(0, k);
-            string rest = piece.Substring(k + Tk.TKN_END.Length);
-            int s = rest.IndexOf(Tk.SID_END, StringComparison.Ordinal);
-            rest = s < 0 ? "" : rest.Substring(s + Tk.SID_END.Length);
-            var ps = new List<string>(rest.Split(Tk.ParamSep));
+            string rest = piece.Substring(k + Tokens.TKN_END.Length);
+            int s = rest.IndexOf(Tokens.SID_END, StringComparison.Ordinal);
+            rest = s < 0 ? "" : rest.Substring(s + Tokens.SID_END.Length);
+            var ps = new List<string>(rest.Split(Tokens.ParamSep));
             ps.RemoveAt(0);
             Replied = false;
             lock (Market.Sync)
