@@ -78,7 +78,7 @@ namespace TradingServer
                         Send(sessions, FREEZE_POSITION, "1", a.AccountId.ToString(), pos.Id.ToString(), pos.Frozen ? "1" : "0");
                         break;
                     case "factors":
-                        var sym = D.Symbols.FirstOrDefault(x => x.Name == q["symbol"]);
+                        var sym = Store.Symbols.FirstOrDefault(x => x.Name == q["symbol"]);
                         if (sym == null)
                             return null;
                         sym.Desc = q["desc"] ?? sym.Desc;

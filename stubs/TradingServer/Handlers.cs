@@ -14,23 +14,23 @@ namespace TradingServer
         {
             [Tokens.GET_ACCOUNTS] = (s, p) => s.Table(s.User.Accounts.Select(a => Row(s.User.ClientId, a.AccountId, 1, B(a.IsDemo), B(a.Locked), 0, 0, 0, B(a.MarginAccount), 1,
                 s.User.FirstName, "", "", s.User.LastName, s.User.Username, B(s.User.ReadOnly), s.User.Email, B(a.EnableHedging), 0, 0))),
-            [Tokens.GET_ALL_SYMBOLS] = (s, p) => s.Table(D.Symbols.Select(SymbolRow)),
+            [Tokens.GET_ALL_SYMBOLS] = (s, p) => s.Table(Store.Symbols.Select(SymbolRow)),
             [Tokens.GET_ACCOUNT_COMPLEMENT_DATA] = Complement,
-            [Tokens.GET_UNITS] = (s, p) => s.Table(D.Units.Select(u => Row(u.Id, u.Desc, N(u.Factor)))),
+            [Tokens.GET_UNITS] = (s, p) => s.Table(Store.Units.Select(u => Row(u.Id, u.Desc, N(u.Factor)))),
             [Tokens.GET_SUMMARIES] = (s, p) => s.Result(Summary(Acc(s, p))),
             [Tokens.GETOPENPOS] = (s, p) => s.Table(Acc(s, p).Positions.Select(x => PositionRow(Acc(s, p), x))),
             [Tokens.GET_PENDING_ORDERS] = (s, p) => s.Table(Acc(s, p).Orders.Select(OrderRow)),
-            [Tokens.GET_DEPARTMENTS] = (s, p) => s.Table(D.Departments.Select(d => Row(d.Id, d.Name, B(d.IsBranch)))),
+            [Tokens.GET_DEPARTMENTS] = (s, p) => s.Table(Store.Departments.Select(d => Row(d.Id, d.Name, B(d.IsBranch)))),
             [Tokens.GET_ALL_MAILS] = (s, p) => s.Table(Inbox(s).OrderByDescending(m => m.Time).Select(m => Row(m.Id, m.FromName, m.Subject,
                 m.Time.ToString("yyyy/MM/dd HH:mm:ss", Inv), B(m.Read), m.From, 2))),
             [Tokens.GET_MAIL] = GetMail,
             [Tokens.DELETE_MAIL] = (s, p) =>
             {
-                D.Mails.RemoveAll(m => m.Id.ToString() == At(p, 2) && Inbox(s).Contains(m));
+                Store.Mails.RemoveAll(m => m.Id.ToString() == At(p, 2) && Inbox(s).Contains(m));
                 s.Result(At(p, 0), At(p, 1), At(p, 2));
             },
             [Tokens.SEND_MAIL_TO_UN] = (s, p) => SendMail(s, At(p, 3).Split(','), At(p, 4), At(p, 5)),
-            [Tokens.SEND_MAIL_TO_DEP] = (s, p) => SendMail(s, At(p, 2).Split(',').SelectMany(id => D.Departments.Where(d => d.Id.ToString() == id.Trim()).SelectMany(d => d.Members)),
+            [Tokens.SEND_MAIL_TO_DEP] = (s, p) => SendMail(s, At(p, 2).Split(',').SelectMany(id => Store.Departments.Where(d => d.Id.ToString() == id.Trim()).SelectMany(d => d.Members)),
                 At(p, 3), At(p, 4)),
             [Tokens.GET_ALL_ALERTS] = (s, p) => s.Table(Acc(s, p).Alerts.Select(a => Row(a.Id, a.Sym.Id, a.Cond, P(a.Sym, a.Value), a.Type, B(a.Enabled), a.HitTime, a.HitPrice))),
             [Tokens.NEW_ALERT] = NewAlert,
@@ -69,8 +69,8 @@ namespace TradingServer
                 .Select(x => Row(x.Id, T(x.OpenTime), N(x.Amount), P(x.Sym, x.OpenPrice), x.Sym.Id, x.Sym.Name, 0, x.Side, P(x.Sym, ClosePx(x)), 0))),
             [Tokens.GET_CHART_DATA] = Chart,
             [Tokens.GET_SYMBOL_HALF_TICK] = HalfTick,
-            [Tokens.GET_NEWS_HEADLINES] = (s, p) => s.Table(D.News.OrderByDescending(n => n.Time).Select(n => Row(n.Id, n.Time.ToString("yyyy/MM/dd HH:mm", Inv), n.Title))),
-            [Tokens.GET_NEWS_BODY] = (s, p) => s.Result(At(p, 0), D.News.FirstOrDefault(n => n.Id.ToString() == At(p, 0))?.Body ?? ""),
+            [Tokens.GET_NEWS_HEADLINES] = (s, p) => s.Table(Store.News.OrderByDescending(n => n.Time).Select(n => Row(n.Id, n.Time.ToString("yyyy/MM/dd HH:mm", Inv), n.Title))),
+            [Tokens.GET_NEWS_BODY] = (s, p) => s.Result(At(p, 0), Store.News.FirstOrDefault(n => n.Id.ToString() == At(p, 0))?.Body ?? ""),
             [Tokens.ACCEPT_TERMS] = (s, p) =>
             {
                 s.User.TermsAccepted = true;
@@ -89,10 +89,10 @@ namespace TradingServer
                 Console.WriteLine($"OTP for {s.User.Username}: {s.User.Otp}");
                 s.Result("1");
             },
-            [Tokens.GET_DELIVERY_ITEMS] = (s, p) => s.Table(D.Items.Where(i => i.SymbolId.ToString() == At(p, 0)).Select(i => Row(i.SymbolId, i.Id, i.Image, i.Name, i.Desc, N(i.Weight), 1))),
-            [Tokens.GET_ALL_DELIVERY_ITEM] = (s, p) => s.Table(D.Items.Select(i => Row(i.SymbolId, i.Id, i.Name, i.Desc, i.ProviderId, i.Image, i.Nop, 1, N(i.Markup)))),
-            [Tokens.GET_SYM_DEL_ITEM] = (s, p) => s.Table(D.Items.Where(i => i.SymbolId.ToString() == At(p, 0)).Select(i => Row(i.Id, i.SymbolId, i.Name, i.Id, N(i.Weight), 1, i.ProviderId, i.Nop))),
-            [Tokens.GET_ALL_PROVIDER] = (s, p) => s.Table(D.Providers.Select(v => Row("", v.Id, v.Name, v.Desc, v.Email, v.Mobile, v.Address, 1))),
+            [Tokens.GET_DELIVERY_ITEMS] = (s, p) => s.Table(Store.Items.Where(i => i.SymbolId.ToString() == At(p, 0)).Select(i => Row(i.SymbolId, i.Id, i.Image, i.Name, i.Desc, N(i.Weight), 1))),
+            [Tokens.GET_ALL_DELIVERY_ITEM] = (s, p) => s.Table(Store.Items.Select(i => Row(i.SymbolId, i.Id, i.Name, i.Desc, i.ProviderId, i.Image, i.Nop, 1, N(i.Markup)))),
+            [Tokens.GET_SYM_DEL_ITEM] = (s, p) => s.Table(Store.Items.Where(i => i.SymbolId.ToString() == At(p, 0)).Select(i => Row(i.Id, i.SymbolId, i.Name, i.Id, N(i.Weight), 1, i.ProviderId, i.Nop))),
+            [Tokens.GET_ALL_PROVIDER] = (s, p) => s.Table(Store.Providers.Select(v => Row("", v.Id, v.Name, v.Desc, v.Email, v.Mobile, v.Address, 1))),
             [Tokens.GET_FIXED_ORDER] = (s, p) => s.Table(Acc(s, p).Fixed.Select(f => Row(f.Id, "", T(f.Time), N(f.Amount), N(f.Delivered), P(f.Sym, f.Price), f.Sym.Id, f.Note, "", f.MainTicket))),
             [Tokens.NEW_FIXED_ORDER] = NewFixed,
             [Tokens.SENT_DELIVERY] = (s, p) => s.Result(Delivery(Acc(s, p), Sym(At(p, 2)), Dec(At(p, 4)), At(p, 13), At(p, 12), At(p, 17) == "1", At(p, 18)).ToString()),
@@ -117,7 +117,7 @@ namespace TradingServer
 
         private static Account Acc(Session s, List<string> p) => s.User.Accounts.FirstOrDefault(a => a.AccountId.ToString() == At(p, 1)) ?? s.User.Accounts.First();
 
-        private static IEnumerable<Mail> Inbox(Session s) => D.Mails.Where(m => string.Equals(m.To, s.User.Username, StringComparison.OrdinalIgnoreCase)).ToList();
+        private static IEnumerable<Mail> Inbox(Session s) => Store.Mails.Where(m => string.Equals(m.To, s.User.Username, StringComparison.OrdinalIgnoreCase)).ToList();
 
         private static DateTime Date(string v, DateTime fallback) =>
             DateTime.TryParseExact(v?.Trim(), dateFormats, Inv, DateTimeStyles.None, out var d) ? d : fallback;
@@ -125,7 +125,7 @@ namespace TradingServer
         private static void Login(Session s, List<string> p)
         {
             var u = FindUser(At(p, 0));
-            var wl = D.Servers.FirstOrDefault(x => x.Wlid == At(p, 3)) ?? new ServerEntry();
+            var wl = Store.Servers.FirstOrDefault(x => x.Wlid == At(p, 3)) ?? new ServerEntry();
             if (u == null || u.Password != At(p, 1))
             {
                 s.Result(LoginReply(null, "0"));
@@ -183,7 +183,7 @@ namespace TradingServer
         private static void Complement(Session s, List<string> p)
         {
             var a = Acc(s, p);
-            var recs = D.Symbols.Where(x => x.Type == 1).Select(x => string.Join(",", x.Id, "", 0, 0, 0, N(x.Commission), N(x.MaxLots), N(x.MinLots), 0, "", "", N(x.Margin), 1, "", 1));
+            var recs = Store.Symbols.Where(x => x.Type == 1).Select(x => string.Join(",", x.Id, "", 0, 0, 0, N(x.Commission), N(x.MaxLots), N(x.MinLots), 0, "", "", N(x.Margin), 1, "", 1));
             s.Result(s.User.ClientId.ToString(), a.AccountId.ToString(), "", M(Used(a)), "", "", "0", string.Join(",", recs) + ",", B(a.EnableHedging).ToString(),
                 B(a.MarginAccount).ToString(), "0", "15");
         }
@@ -573,13 +573,13 @@ namespace TradingServer
         {
             lock (Sync)
             {
-                long id = D.Users.Max(u => u.ClientId) + 1;
+                long id = Store.Users.Max(u => u.ClientId) + 1;
                 long aid = Accounts.Max(a => a.AccountId) + 1;
                 var u = new User { ClientId = id, Username = "DEMO" + id, Password = string.IsNullOrWhiteSpace(tel) ? "demo" + id : tel.Trim(), FirstName = name ?? "", Email = email ?? "" };
                 var a = new Account { AccountId = aid, Balance = Dec(deposit) > 0 ? Dec(deposit) : 10000, Owner = u };
                 a.History.Add(new Deal { Ticket = NextId(), Time = Now, Type = "DP", Cash = a.Balance, Note = "Demo deposit" });
                 u.Accounts.Add(a);
-                D.Users.Add(u);
+                Store.Users.Add(u);
                 Console.WriteLine($"demo user {u.Username} / {u.Password}, account {aid}");
                 return u;
             }

@@ -135,7 +135,7 @@ namespace TradingServer
         private static string ServerList()
         {
             var entries = new StringBuilder();
-            foreach (var e in D.Servers)
+            foreach (var e in Store.Servers)
             {
                 entries.Append("<Server>");
                 void X(string k, object v) => entries.Append($"<{k}>{SecurityElement(v)}</{k}>");

@@ -9,7 +9,7 @@ namespace TradingServer
     {
         public static readonly object Sync = new object();
         public static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-        public static Data D;
+        public static Data Store;
         private static long nextId = 10001;
         private static readonly Random rnd = new Random();
 
@@ -21,25 +21,25 @@ namespace TradingServer
         public static string T(DateTime t) => t.ToString("dd/MM/yyyy HH:mm:ss", Inv);
         public static string TM(DateTime t) => t.ToString("dd/MM/yyyy HH:mm", Inv);
         public static decimal Dec(string s) => decimal.TryParse(s, NumberStyles.Float, Inv, out var v) ? v : 0;
-        public static IEnumerable<Account> Accounts => D.Users.SelectMany(u => u.Accounts);
-        public static IEnumerable<Symbol> Instruments => D.Symbols.Where(s => s.Type == 1 && s.Id != 1);
+        public static IEnumerable<Account> Accounts => Store.Users.SelectMany(u => u.Accounts);
+        public static IEnumerable<Symbol> Instruments => Store.Symbols.Where(s => s.Type == 1 && s.Id != 1);
 
         public static void Load(string path)
         {
-            D = JsonSerializer.Deserialize<Data>(File.ReadAllText(path), new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true, ReadCommentHandling = JsonCommentHandling.Skip });
+            Store = JsonSerializer.Deserialize<Data>(File.ReadAllText(path), new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true, ReadCommentHandling = JsonCommentHandling.Skip });
             var now = Now;
-            foreach (var u in D.Users)
+            foreach (var u in Store.Users)
                 foreach (var a in u.Accounts)
                 {
                     a.Owner = u;
                     a.History.Add(new Deal { Ticket = NextId(), Time = now.AddDays(-30), Type = "DP", Cash = a.Balance, Note = "Initial deposit" });
                 }
-            foreach (var n in D.News)
+            foreach (var n in Store.News)
                 n.Time = now.AddMinutes(-n.MinutesAgo);
-            foreach (var m in D.Mails.ToList())
+            foreach (var m in Store.Mails.ToList())
                 Deliver(FindUser(m.From), m.To, m.Subject, m.Body, now);
-            D.Mails.RemoveAll(m => m.FromName == null);
-            foreach (var s in D.Symbols)
+            Store.Mails.RemoveAll(m => m.FromName == null);
+            foreach (var s in Store.Symbols)
             {
                 s.Bid = s.Price;
                 s.High = s.Low = s.PrevClose = s.Price;
@@ -126,9 +126,9 @@ namespace TradingServer
 
         public static string Candle(Symbol s, Bar b) => $"{TM(b.T)},{P(s, b.O)},{P(s, b.H)},{P(s, b.L)},{P(s, b.C)},{b.V}";
 
-        public static User FindUser(string name) => D.Users.FirstOrDefault(u => string.Equals(u.Username, name?.Trim(), StringComparison.OrdinalIgnoreCase));
+        public static User FindUser(string name) => Store.Users.FirstOrDefault(u => string.Equals(u.Username, name?.Trim(), StringComparison.OrdinalIgnoreCase));
 
-        public static Symbol Sym(string id) => D.Symbols.FirstOrDefault(s => s.Id.ToString() == id?.Trim());
+        public static Symbol Sym(string id) => Store.Symbols.FirstOrDefault(s => s.Id.ToString() == id?.Trim());
 
         public static decimal ClosePx(Position p) => p.Side > 0 ? p.Sym.Bid : p.Sym.Ask;
 
@@ -228,7 +228,7 @@ namespace TradingServer
             if (from == null || u == null)
                 return;
             var m = new Mail { Id = NextId(), From = from.Username, FromName = from.FullName, To = u.Username, Subject = subject, Body = body, Time = time };
-            D.Mails.Add(m);
+            Store.Mails.Add(m);
             Hub.ToUser(u, Tokens.NEW_MAIL, u.ClientId.ToString(), "", m.Id.ToString(), m.FromName, m.Subject, T(m.Time), m.From, "2");
         }
 

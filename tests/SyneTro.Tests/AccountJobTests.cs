@@ -166,7 +166,7 @@ namespace SyneTro.Tests
             // The server sends no summary on ticks: with the box expanded the app follows a price move itself.
             decimal equity = Money(phone.Screen(), "\"Equity\"");
             lock (TradingServer.Market.Sync)
-                TradingServer.Market.D.Symbols.First(x => x.Name == "AUD/USD").Bid += 0.01m;
+                TradingServer.Market.Store.Symbols.First(x => x.Name == "AUD/USD").Bid += 0.01m;
             Assert.True(SpinWait.SpinUntil(() => Money(phone.Screen(), "\"Equity\"") > equity + 500, 10000), phone.Screen());
             // Closing the position books its result: the balance follows, and the equity is the balance.
             phone.Execute("tap Trades");

@@ -272,7 +272,7 @@ namespace SyneTro.Tests
                 Assert.True(k > 0, Phone.Screen());
 
                 // With no item to deliver (NOP 0) the cart stays shut and the loading ends.
-                var bar = TradingServer.Market.D.Items.First(i => i.Id == 1003);
+                var bar = TradingServer.Market.Store.Items.First(i => i.Id == 1003);
                 lock (TradingServer.Market.Sync)
                     bar.Nop = 0;
                 try

@@ -114,7 +114,7 @@ namespace SyneTro.Tests
             // BTC/USD at the default price, 20 pips over the bid; then the market jumps over it.
             CreateAlert("BTC/USD", null);
             lock (TradingServer.Market.Sync)
-                TradingServer.Market.D.Symbols.First(x => x.Name == "BTC/USD").Bid += 500;
+                TradingServer.Market.Store.Symbols.First(x => x.Name == "BTC/USD").Bid += 500;
             Assert.True(SpinWait.SpinUntil(() => phone.ShownLines.Skip(before).Any(l => l.Contains("BTC/USD Bid greater than")), 15000),
                 string.Join("\n", phone.ShownLines.Skip(before)));
             CreateAlert("EUR/USD", "2");
