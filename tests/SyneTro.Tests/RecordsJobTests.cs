@@ -8,7 +8,7 @@ using Xunit;
 
 namespace SyneTro.Tests
 {
-    /// <summary>Trade history, analytics, statement PDF, price alerts, mail and news (jobs 31 to 36).</summary>
+    /// <summary>Trade history, analytics, statement PDF, price alerts, mail and news.</summary>
     [Collection("app")]
     public class RecordsJobTests : IDisposable
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace SyneTro.Tests
 {
-    /// <summary>Start, broker choice, login checks, fingerprint, disclaimer, OTP and demo accounts (jobs 1 to 7).</summary>
+    /// <summary>Start, broker choice, login checks, fingerprint, disclaimer, OTP and demo accounts.</summary>
     [Collection("app")]
     public class StartLoginJobTests
     {
