@@ -33,7 +33,7 @@ namespace SyneTro.ServerMessages
                 OpenPosition Pos = VertexAppManager.Instance.DataBuffer.GetOpenPosition(PosID);
                 // With no open position known, only the history row is recorded and nothing else
                 // is recalculated.
-                if (Pos == null)//#AID-445497
+                if (Pos == null)
                 {
                     DefineAccHistory(ProcessParameters[6] + ProcessParameters[2], ProcessParameters[3]);
                     return;//No OP
@@ -84,7 +84,7 @@ namespace SyneTro.ServerMessages
                         }
 
                         if (VertexAppManager.Instance.TradePage != null)
-                            VertexAppManager.Instance.TradePage.OrderListDataSource.Refresh();//#AID-289365 SLTP orders in App not removed when Position closed from PC
+                            VertexAppManager.Instance.TradePage.OrderListDataSource.Refresh();// SLTP orders in App not removed when Position closed from PC
 
                     });
 
@@ -118,7 +118,7 @@ namespace SyneTro.ServerMessages
                             // Margin accounts get equity as balance plus credit plus floating
                             // result, then free margin as equity less required margin.
                             VertexAppManager.Instance.DataBuffer.AccountSummary.Equity = VertexAppManager.Instance.DataBuffer.AccountSummary.Balance + VertexAppManager.Instance.DataBuffer.AccountSummary.Credit + VertexAppManager.Instance.DataBuffer.AccountSummary.FloatingPL;
-                            VertexAppManager.Instance.DataBuffer.AccountSummary.FreeMargin = VertexAppManager.Instance.DataBuffer.AccountSummary.Equity - VertexAppManager.Instance.DataBuffer.AccountSummary.ReqMargin;//#AID-434035
+                            VertexAppManager.Instance.DataBuffer.AccountSummary.FreeMargin = VertexAppManager.Instance.DataBuffer.AccountSummary.Equity - VertexAppManager.Instance.DataBuffer.AccountSummary.ReqMargin;
                             VertexAppManager.Instance.DataBuffer.AccountSummary.CalculateMarginLevel();
                         }
                         else
@@ -289,7 +289,7 @@ namespace SyneTro.ServerMessages
                 OpenPosition OrigOpenPos = VertexAppManager.Instance.DataBuffer.GetOpenPosition(OpenTiket);
 
                 string[] ValuesArray;
-                ValuesArray = CloseRow.Split(new string[] { "R,@" }, StringSplitOptions.None);//#AID-437757 crashed on logout
+                ValuesArray = CloseRow.Split(new string[] { "R,@" }, StringSplitOptions.None);// crashed on logout
 
                 AccountHistory HistoryRow = new AccountHistory();
 
