@@ -39,9 +39,9 @@ namespace SyneTro.ServerMessages
 
                 // The saved Id is read as text. When it is empty, cartdposid stays 0 and matches
                 // no position unless one has Id 0.
-                if (!string.IsNullOrEmpty(App.ReadPreferences("CartPositionID")))
+                if (!string.IsNullOrEmpty(App.ReadPreferences(SyneTro.Helpers.Constant.CartPositionID)))
                 {
-                    cartdposid = Convert.ToInt64(App.ReadPreferences("CartPositionID"));
+                    cartdposid = Convert.ToInt64(App.ReadPreferences(SyneTro.Helpers.Constant.CartPositionID));
                 }
                 foreach (string processParamete in ProcessParameters)
                 {

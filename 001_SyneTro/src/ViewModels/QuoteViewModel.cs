@@ -377,9 +377,9 @@ namespace SyneTro.ViewModels
 
             // The cart is represented by a stored position ID. On servers with the new delivery
             // flow, the delivery items are requested instead of opening the cart page.
-            if (!string.IsNullOrEmpty(App.ReadPreferences("CartPositionID")))
+            if (!string.IsNullOrEmpty(App.ReadPreferences(SyneTro.Helpers.Constant.CartPositionID)))
             {
-                var position = VertexAppManager.Instance.DataBuffer.PositionsBuffer.Where(x => x.Id == Convert.ToInt64(App.ReadPreferences("CartPositionID"))).LastOrDefault();
+                var position = VertexAppManager.Instance.DataBuffer.PositionsBuffer.Where(x => x.Id == Convert.ToInt64(App.ReadPreferences(SyneTro.Helpers.Constant.CartPositionID))).LastOrDefault();
                 if (position != null)
                 {
 

@@ -289,7 +289,7 @@ namespace SyneTro.Views
         {
             try
             {
-                App.SavePreferences("CartPositionID", CartViewModel.Position.Id.ToString());
+                App.SavePreferences(SyneTro.Helpers.Constant.CartPositionID, CartViewModel.Position.Id.ToString());
                 // The whole BucketList replaces the stored cart each time, and the row Id is taken
                 // from the position before the update.
                 DBsymbol.Cart = JsonConvert.SerializeObject(CartViewModel.BucketList);

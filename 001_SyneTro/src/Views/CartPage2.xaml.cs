@@ -581,7 +581,7 @@ namespace SyneTro.Views
             {
                 if (CartViewModel.Position != null)
                 {
-                    App.SavePreferences("CartPositionID", CartViewModel.Position.Id.ToString());
+                    App.SavePreferences(SyneTro.Helpers.Constant.CartPositionID, CartViewModel.Position.Id.ToString());
                     // An empty bucket is never written. Removing the last item therefore leaves
                     // the previous cart stored, and it reloads on the next visit.
                     if (CartViewModel.BucketList.Count > 0)

@@ -83,7 +83,7 @@ namespace SyneTro.ViewsModels
                 }
                 VertexAppManager.Instance.ClientService.NewDeliveryOrder(Position.SymbolId, 1, DeliveryTotal, Position.PosSymbol.AskWithSpread, freeMargin, VertexAppManager.Instance.DataBuffer.LastTickTime, Position.PosSymbol.LastQuoteTime, "DeliveryFromMobileLite", "", itemsConsignment, Position.Id, SelectedDepartment.ID, "", "");
 
-                App.SavePreferences("CartPositionID", "");
+                App.SavePreferences(SyneTro.Helpers.Constant.CartPositionID, "");
                 VertexAppManager.Instance.IsCartVisible = false;
                 DBsymbol.Cart = "";
                 BucketList = new List<DeliveryItem>();
@@ -168,7 +168,7 @@ namespace SyneTro.ViewsModels
                 }
                 // After sending, clear every trace of the cart: the saved cart position id, cart
                 // visibility and the stored Cart text. Without this an old cart could come back.
-                App.SavePreferences("CartPositionID", "");
+                App.SavePreferences(SyneTro.Helpers.Constant.CartPositionID, "");
                 VertexAppManager.Instance.IsCartVisible = false;
                 if (DBsymbol != null)
                 {
