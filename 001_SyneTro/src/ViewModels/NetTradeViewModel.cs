@@ -245,7 +245,7 @@ namespace SyneTro.ViewModels
                             App.SaveInJournal($"Cannot place order, invalid Amount for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
                         }
                         else
-                            VertexAppManager.Instance.ClientService.newSellOrder(sym.Id, (int)-1, Math.Abs(diffAmt), sym.BidWithSpread, freeMargin, VertexAppManager.Instance.DataBuffer.LastTickTime, sym.LastQuoteTime, "", "", "", 0, -1, "", "");
+                            VertexAppManager.Instance.ClientService.newSellOrder(sym.Id, -1, Math.Abs(diffAmt), sym.BidWithSpread, freeMargin, VertexAppManager.Instance.DataBuffer.LastTickTime, sym.LastQuoteTime, "", "", "", 0, -1, "", "");
                     }
                     else
                     {

@@ -47,7 +47,7 @@ namespace SyneTro.Views
             // Zero means no opposite position has been picked yet.
             if (SelectedID != 0)
             {
-                OpenPosition posSelect = VertexAppManager.Instance.DataBuffer.GetOpenPosition((long)SelectedID);
+                OpenPosition posSelect = VertexAppManager.Instance.DataBuffer.GetOpenPosition(SelectedID);
                 if (txtAmount.Value == null)
                 {
 

@@ -58,7 +58,7 @@ namespace SyneTro.Views
             if (maxAmount > order.OrderSymbol.MaxAmountPerDeal)
                 maxAmount = order.OrderSymbol.MaxAmountPerDeal;
 
-            txtAmount.Maximum = (double)(decimal)maxAmount;
+            txtAmount.Maximum = (double)maxAmount;
             // Once this binding is set, Maximum follows the view model's MaxAmount instead of the
             // value computed above.
             txtAmount.SetBinding(Syncfusion.SfNumericUpDown.XForms.SfNumericUpDown.MaximumProperty, new Xamarin.Forms.Binding("MaxAmount"));
