@@ -82,8 +82,7 @@ namespace SyneTro.ServerMessages
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
                         VertexAppManager.Instance.DataBuffer.PositionsBuffer.Add(NewPosition);
-                        if
- (VertexAppManager.Instance.TradePage != null)
+                        if (VertexAppManager.Instance.TradePage != null)
                         {
                             VertexAppManager.Instance.TradePage.TradeListDataSource.Refresh();
                         }
