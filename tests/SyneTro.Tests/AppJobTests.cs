@@ -86,6 +86,20 @@ namespace SyneTro.Tests
             return Get($"http://127.0.0.1:{app.HttpPort}/backoffice?user=demo&{query}");
         }
 
+        /// <summary>Buys 0.01 XAU/USD from its drawer's trade page; returns the new position's id.</summary>
+        string BuyGold()
+        {
+            Do("tap XAU/USD");
+            Do("tap DrawerTradeButton");
+            Assert.True(app.Phone.WaitFor("SymbolsCombo: [XAU/USD]", 5), app.Phone.Screen());
+            Do("type numericUpDown4 0.01");
+            int shown = app.Phone.ShownLines.Count;
+            Do("tap BUY");
+            Assert.True(Shown("was executed", shown), app.Phone.Screen());
+            return Regex.Match(app.Phone.ShownLines.Skip(shown).First(l => l.Contains("was executed")), "#(\\d+)").Groups[1].Value;
+        }
+
+
         static string Get(string url)
         {
             using (var http = new HttpClient(new HttpClientHandler { UseProxy = false }))
@@ -385,14 +399,7 @@ namespace SyneTro.Tests
             Assert.True(Shown("Account #5001 has been liquidated", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
 
             // A frozen position cannot be turned over; unfrozen, it closes.
-            Do("tap XAU/USD");
-            Do("tap DrawerTradeButton");
-            Assert.True(app.Phone.WaitFor("SymbolsCombo: [XAU/USD]", 5), app.Phone.Screen());
-            Do("type numericUpDown4 0.01");
-            shown = app.Phone.ShownLines.Count;
-            Do("tap BUY");
-            Assert.True(Shown("was executed", shown), app.Phone.Screen());
-            string id = Regex.Match(app.Phone.ShownLines.Skip(shown).First(l => l.Contains("was executed")), "#(\\d+)").Groups[1].Value;
+            string id = BuyGold();
             Assert.Equal("1", BackOffice("notice=freeze&position=" + id));
             Do("tap Trades");
             Do("type tradeSearchBar " + id);
@@ -403,14 +410,7 @@ namespace SyneTro.Tests
             Assert.True(Shown("Position is frozen", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
             // Close selected leaves the ticked frozen position out and closes the other one.
             app.Home();
-            Do("tap XAU/USD");
-            Do("tap DrawerTradeButton");
-            Assert.True(app.Phone.WaitFor("SymbolsCombo: [XAU/USD]", 5), app.Phone.Screen());
-            Do("type numericUpDown4 0.01");
-            shown = app.Phone.ShownLines.Count;
-            Do("tap BUY");
-            Assert.True(Shown("was executed", shown), app.Phone.Screen());
-            string other = Regex.Match(app.Phone.ShownLines.Skip(shown).First(l => l.Contains("was executed")), "#(\\d+)").Groups[1].Value;
+            string other = BuyGold();
             Do("tap Trades");
             for (int i = 0; i < 2 && !Do("type tradeSearchBar").Contains("ic_box_checked:"); i++)
                 Do("tap SelectAllButton");
