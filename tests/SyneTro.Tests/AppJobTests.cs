@@ -443,6 +443,14 @@ namespace SyneTro.Tests
             Assert.True(Shown("Your session was disconnected", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
             Assert.True(app.Phone.WaitFor("LoginButton", 10), app.Phone.Screen());
             app.Home();
+
+            // A deleted client's user is logged out once, with no account of that client picked first.
+            shown = app.Phone.ShownLines.Count;
+            BackOffice("notice=delete");
+            Assert.True(Shown("Logging out, client deleted", shown), string.Join("\n", app.Phone.ShownLines.Skip(shown)));
+            Assert.True(app.Phone.WaitFor("LoginButton", 10), app.Phone.Screen());
+            Assert.DoesNotContain(app.Phone.ShownLines.Skip(shown), l => l.Contains("Selected account deleted"));
+            app.Home();
         }
     }
 }

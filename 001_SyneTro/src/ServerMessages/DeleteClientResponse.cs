@@ -30,27 +30,26 @@ namespace SyneTro.ServerMessages
                     }
                     VertexAppManager.Instance.DataBuffer.AccountsBuffer.Remove(account);
                 }
-                // This check runs inside the loop. Once SelectedDeleted is true, the toast,
-                // journal entry or logout repeats for each later account.
-                if (SelectedDeleted)
-                {
-                    // Another account with a positive id counts as a replacement; if none exists
-                    // the user is logged out.
-                    Responses.Account accountlogininfo = VertexAppManager.Instance.DataBuffer.AccountsBuffer.FirstOrDefault(x => x.AccountId > 0);
-                    if (accountlogininfo == null)
-                    {
-                        App.ToastMSG(LocalizationResourceManager.Current.GetValue("LogOutClientDel"), true);
-                        App.SaveInJournal($"Logging out..., Client Deleted for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
-                        VertexAppManager.Instance.ClientService.Logout();
-                        App.NavigateToHomePage(false);
-                    }
-                    else
-                    {
-                        App.ToastMSG(LocalizationResourceManager.Current.GetValue("SelectedAccDel") + accountlogininfo.AccountId + "selected", true);
-                        App.SaveInJournal($"Selected Account Deleted , account #{accountlogininfo.AccountId} selected for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
-                    }
-                }
             });
+            // Runs once, after every account of the client has been removed.
+            if (SelectedDeleted)
+            {
+                // Another account with a positive id counts as a replacement; if none exists
+                // the user is logged out.
+                Responses.Account accountlogininfo = VertexAppManager.Instance.DataBuffer.AccountsBuffer.FirstOrDefault(x => x.AccountId > 0);
+                if (accountlogininfo == null)
+                {
+                    App.ToastMSG(LocalizationResourceManager.Current.GetValue("LogOutClientDel"), true);
+                    App.SaveInJournal($"Logging out..., Client Deleted for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
+                    VertexAppManager.Instance.ClientService.Logout();
+                    App.NavigateToHomePage(false);
+                }
+                else
+                {
+                    App.ToastMSG(LocalizationResourceManager.Current.GetValue("SelectedAccDel") + accountlogininfo.AccountId + "selected", true);
+                    App.SaveInJournal($"Selected Account Deleted , account #{accountlogininfo.AccountId} selected for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
+                }
+            }
         }
     }
 }
