@@ -302,6 +302,30 @@ namespace SyneTro.Tests
                 Assert.True(Shown(shown, "Delivered"), Phone.Screen());
                 Assert.True(Gone("Fixing", "XPT/USD", "0.01"), Phone.Screen());
                 Assert.True(Gone("Trade", "XPT/USD", "0.01", "BUY"), Phone.Screen());
+
+                // A cart of two items, the heavier added first, comes back whole from the cart button
+                // (the cart is kept on the symbol's stored row, which a favourite set and cleared makes).
+                app.Home();
+                for (int i = 0; i < 2; i++)
+                {
+                    Phone.Execute("tap XAU/USD");
+                    Assert.True(Phone.WaitFor("DrawerFavoriteButton", 5), Phone.Screen());
+                    Phone.Execute("tap DrawerFavoriteButton");
+                }
+                OpenPosition("XAU/USD", "0.11", "BUY");
+                OpenActions("Trade", "0.11", "XAU/USD", "0.11", "BUY");
+                Phone.Execute("answer Delivery");
+                Assert.True(Phone.WaitFor("== Cart ==", 5), Phone.Screen());
+                foreach (var name in new[] { "Gold bar 10 oz", "Gold bar 1 oz" })
+                    Phone.Execute($"tap #{Item(Phone.Screen(), name)}/Add to cart");
+                Assert.Contains("\"Delivery 0.11\"", Phone.Screen());
+                Phone.Execute("back");
+                Phone.Execute("tap Quotes");
+                Phone.Execute("tap CartButton");
+                Assert.True(Phone.WaitFor("== Cart ==", 5), Phone.Screen());
+                Assert.Contains("\"Delivery 0.11\"", Phone.Screen());
+                Phone.Execute("back");
+                ClosePosition("XAU/USD", "0.11", "BUY");
             }
             finally
             {

@@ -78,12 +78,10 @@ namespace SyneTro.Views
             {
                 foreach (DeliveryItem dit in CartViewModel.DeliveryItems)
                 {
-                    var isFound = false;
                     foreach (DeliveryItem bdi in CartViewModel.BucketList)
                     {
                         if (bdi.ItemID == dit.ItemID)
                         {
-                            isFound = true;
                             // The outer filter already guarantees ItemEnabled and NOP > 0, so the
                             // reset branch is not reached for listed items.
                             if (dit.ItemEnabled && dit.NOP > 0)
@@ -116,10 +114,8 @@ namespace SyneTro.Views
                                 bdi.Quantity = 0;
                             }
                         }
-                        // isFound is checked inside the inner loop, so every bucket entry before
-                        // the match has its quantity zeroed. That includes entries that belong to
-                        // later items.
-                        if (!isFound)
+                        // Only a bucket entry that no listed item matches has its quantity zeroed.
+                        if (!CartViewModel.DeliveryItems.Any(x => x.ItemID == bdi.ItemID))
                         {
                             bdi.Quantity = 0;
                         }
@@ -209,14 +205,11 @@ namespace SyneTro.Views
             {
                 foreach (DeliveryItem dit in CartViewModel.DeliveryItems)
                 {
-                    var isFound = false;
-
                     foreach (DeliveryItem bdi in CartViewModel.BucketList)
                     {
 
                         if (bdi.ItemID == dit.ItemID)
                         {
-                            isFound = true;
                             if (dit.ItemEnabled && dit.NOP > 0)
                             {
                                 if (dit.ItemEnabled == true)
@@ -247,7 +240,7 @@ namespace SyneTro.Views
                             }
                             
                         }
-                        if (!isFound)
+                        if (!CartViewModel.DeliveryItems.Any(x => x.ItemID == bdi.ItemID))
                         {
                             bdi.Quantity = 0;
                         }
