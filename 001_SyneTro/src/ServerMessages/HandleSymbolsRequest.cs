@@ -516,9 +516,8 @@ namespace SyneTro.ServerMessages
                                 }
                                 else
                                 {
-                                    // Real accounts only, without online payment. The Index values
-                                    // and names here differ from the other lists, so compare them
-                                    // item by item before copying from another branch.
+                                    // Real accounts only, without online payment: the live-account
+                                    // entry (12) is shown, with no demo entry.
                                     MenuItems = new ObservableCollection<FlyoutPage1FlyoutMenuItem>
                                 {
                                             new FlyoutPage1FlyoutMenuItem ()
@@ -575,21 +574,28 @@ namespace SyneTro.ServerMessages
                                                         new FlyoutPage1FlyoutMenuItem ()
                                                         {
                                                             Index = 8,
+                                                             Name = LocalizationResourceManager.Current["MenuMails"],
+                                                            Image = "mail" ,
+                                                            Badge=""
+                                                        },
+                                                        new FlyoutPage1FlyoutMenuItem ()
+                                                        {
+                                                            Index = 9,
                                                              Name = LocalizationResourceManager.Current["MenuNews"],
                                                             Image = "news" ,
                                                             Badge=""
                                                         },
                                                         new FlyoutPage1FlyoutMenuItem ()
                                                         {
-                                                            Index = 9,
+                                                            Index = 10,
                                                             Name = LocalizationResourceManager.Current["MenuAlerts"],
                                                             Image = "alert" ,
                                                             Badge=""
                                                         },
                                                         new FlyoutPage1FlyoutMenuItem ()
                                                         {
-                                                            Index = 10,
-                                                             Name = LocalizationResourceManager.Current["MenuQuotes"],
+                                                            Index = 12,
+                                                             Name = LocalizationResourceManager.Current["MenuOpenLiveAccount"],
                                                             Image = "realaccount" ,
                                                             Badge=""
                                                         },
@@ -786,7 +792,7 @@ namespace SyneTro.ServerMessages
                                         },
                                         new FlyoutPage1FlyoutMenuItem ()
                                         {
-                                            Index = 11,
+                                            Index = 10,
                                              Name = LocalizationResourceManager.Current["MenuAlerts"],
                                             Image = "alert" ,
                                             Badge=""
@@ -1006,9 +1012,7 @@ namespace SyneTro.ServerMessages
                         }
                         else
                         {
-                            // With ConfigureAwait(false), the lines after this await may run off
-                            // the UI thread, although they update the dialog and view model state.
-                            await VertexAppManager.Instance.Navigation.PopAsync().ConfigureAwait(false);
+                            await VertexAppManager.Instance.Navigation.PopAsync();
                             Acr.UserDialogs.UserDialogs.Instance.HideLoading();
                             VertexAppManager.Instance.ClientService.LoginViewModel.Loading = false;
                             VertexAppManager.Instance.ClientService.LoginViewModel.LoadingMsg = "";
