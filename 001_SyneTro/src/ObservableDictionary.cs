@@ -40,18 +40,18 @@ public class ObservableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, INot
     }
 
     /// <summary>
-    /// Index and value are read before removal so the event reports where the item was. A missing
-    /// key does nothing.
+    /// Index and value are read before removal so the event reports where the item was; the
+    /// events are raised after it. A missing key does nothing.
     /// </summary>
     public new void Remove(TKey key)
     {
         if (!TryGetValue(key, out TValue value))
             return;
         int index = IndexOf(Keys, key);
+        base.Remove(key);
         OnPropertyChanged("Count");
         OnPropertyChanged("Values");
         OnCollectionChanged(NotifyCollectionChangedAction.Remove, value, index);
-        base.Remove(key);
     }
 
     /// <summary>
@@ -59,8 +59,8 @@ public class ObservableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, INot
     /// </summary>
     public new void Clear()
     {
-        OnCollectionChanged(NotifyCollectionChangedAction.Reset, null);
         base.Clear();
+        OnCollectionChanged(NotifyCollectionChangedAction.Reset, null);
     }
 
     #endregion Public Methods

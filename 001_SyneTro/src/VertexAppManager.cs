@@ -278,7 +278,7 @@ namespace SyneTro
             {
                 WebClientWithTimeout client = new WebClientWithTimeout();
                 client.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.BypassCache);
-                string responseString = await client.DownloadStringTaskAsync(new Uri("http://203.0.113.10/webtrader/ServerDetailsV2.xml"));
+                string responseString = await client.DownloadStringTaskAsync(new Uri("https://203.0.113.10/webtrader/ServerDetailsV2.xml"));
 
                 XmlSerializer ser = new XmlSerializer(typeof(Servers));
                 Servers = (Servers)ser.Deserialize(new XmlTextReader(new StringReader(responseString)) { XmlResolver = null });

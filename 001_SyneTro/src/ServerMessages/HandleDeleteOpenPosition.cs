@@ -21,8 +21,6 @@ namespace SyneTro.ServerMessages
 
         public void DoAction(List<string> ProcessParameters)
         {
-            Object _lock = new object();
-
             string Account = ProcessParameters[0];
             Int64 AccountId = Int64.Parse(ProcessParameters[1]);
             string PositionId = ProcessParameters[2];
@@ -37,12 +35,12 @@ namespace SyneTro.ServerMessages
 
 
             //Delete Position from Positions
-            lock (_lock)
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
             {
                 VertexAppManager.Instance.DataBuffer.PositionsBuffer.Remove(VertexAppManager.Instance.DataBuffer.GetOpenPosition(PositionId));
                 if (VertexAppManager.Instance.TradePage != null)
                     VertexAppManager.Instance.TradePage.TradeListDataSource.Refresh();
-            }
+            });
 
             //Remove From History
             if (VertexAppManager.Instance.DataBuffer.HistoryBuffer != null)
@@ -52,10 +50,10 @@ namespace SyneTro.ServerMessages
                 HistoryRows.ForEach(historyRow =>
                 {
                     if (historyRow.OpenTicket == Params[2])
-                        lock (_lock)
+                        Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                         {
                             VertexAppManager.Instance.DataBuffer.HistoryBuffer.Remove(historyRow);
-                        }
+                        });
                 });
             }
         }

@@ -600,13 +600,12 @@ namespace SyneTro.ViewModels
 
         /// <summary>
         /// The loading indicator stays up for a fixed two seconds after the chart tab is selected.
-        /// If there is no client service, the method returns early and the indicator is never
-        /// hidden.
+        /// If there is no client service, the method returns early, before the indicator is shown.
         /// </summary>
         private async void ExecuteOpenSymbolChart(object obj)
         {
-            UserDialogs.Instance.ShowLoading();
             if (VertexAppManager.Instance.ClientService == null) return;
+            UserDialogs.Instance.ShowLoading();
             if (VertexAppManager.Instance.WebChartPage == null)
                 VertexAppManager.Instance.MainPage.Children[1] = new WebChartPage(symbol);
             else
@@ -630,10 +629,10 @@ namespace SyneTro.ViewModels
 
         private async void ExecuteOpenSymbolChart1(object obj)
         {
-            UserDialogs.Instance.ShowLoading();
             var pair = (KeyValuePair<long, MWSymbol>)obj;
             var s = pair.Value;
             if (VertexAppManager.Instance.ClientService == null) return;
+            UserDialogs.Instance.ShowLoading();
             if (VertexAppManager.Instance.WebChartPage == null)
                 VertexAppManager.Instance.MainPage.Children[1] = new WebChartPage(s);
             else

@@ -972,7 +972,7 @@ namespace SyneTro.ViewModels
             IsAllPosSelected = !IsAllPosSelected;
         }
         /// <summary>
-        /// Closes all checked, unfrozen positions in one request. Any exception is swallowed, so a
+        /// Closes all checked, unfrozen positions in one request. Any exception is only tracked, so a
         /// failure shows no message.
         /// </summary>
         void CloseSelected()
@@ -1112,8 +1112,9 @@ namespace SyneTro.ViewModels
                 }
                 SelectUnselectText = LocalizationResourceManager.Current.GetValue("SelectAll");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                VertexAppManager.Instance.TrackError(ex);
             }
         }
         /// <summary>
@@ -1233,8 +1234,9 @@ namespace SyneTro.ViewModels
                     App.SaveInJournal($"Cannot Close positions, no selected positions for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                VertexAppManager.Instance.TrackError(ex);
             }
         }
         /// <summary>
@@ -1350,8 +1352,9 @@ namespace SyneTro.ViewModels
                     App.SaveInJournal($"Cannot Close positions, no selected positions for {VertexAppManager.Instance.LoginViewModel.UserInfo.Username}: {VertexAppManager.Instance.LoginViewModel.UserInfo.AccountID}");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                VertexAppManager.Instance.TrackError(ex);
             }
         }
         /// <summary>

@@ -1108,7 +1108,7 @@ namespace SyneTro.ViewModels
         }
         /// <summary>
         /// Closes all checked positions in one CloseSelectedOrders request, after the per-symbol
-        /// and per-position amount checks. Any exception is swallowed, so a failure leaves the
+        /// and per-position amount checks. Any exception is only tracked, so a failure leaves the
         /// selection unchanged and shows nothing.
         /// </summary>
         private void CloseSelected()
@@ -1295,6 +1295,7 @@ namespace SyneTro.ViewModels
             }
             catch (Exception ex)
             {
+                VertexAppManager.Instance.TrackError(ex);
             }
         }
 
@@ -1432,6 +1433,7 @@ namespace SyneTro.ViewModels
             }
             catch (Exception ex)
             {
+                VertexAppManager.Instance.TrackError(ex);
             }
         }
         /// <summary>
@@ -1558,6 +1560,7 @@ namespace SyneTro.ViewModels
             }
             catch (Exception ex)
             {
+                VertexAppManager.Instance.TrackError(ex);
             }
         }
 

@@ -79,8 +79,8 @@ namespace SyneTro.ViewsModels
         void IncreaseAmount()
         {
             // Steps by MinAmountPerDeal. Any result outside [MinAmountPerDeal, MaxAmount] snaps to
-            // MaxAmount. With min 1 and max 3, decreasing from 1 gives 3. Text that does not parse
-            // leaves Amount unchanged.
+            // MaxAmount, or to MinAmount when a decrease goes below the minimum: with min 1 and max 3,
+            // decreasing from 1 gives 1. Text that does not parse leaves Amount unchanged.
             if (decimal.TryParse(Amount, out this.amount))
             {
                 this.amount = this.amount + Position.PosSymbol.MinAmountPerDeal;
@@ -102,7 +102,7 @@ namespace SyneTro.ViewsModels
                     Amount = VFXUtils.SetAmmount(this.amount, Position.PosSymbol);
                 }
                 else
-                    Amount = VFXUtils.SetAmmount((decimal)MaxAmount, Position.PosSymbol);
+                    Amount = VFXUtils.SetAmmount(this.amount < Position.PosSymbol.MinAmountPerDeal ? (decimal)MinAmount : (decimal)MaxAmount, Position.PosSymbol);
             }
         }
         /******************* Properties *******************/
@@ -201,7 +201,7 @@ namespace SyneTro.ViewsModels
                 // Parsed in the current culture with NumberStyles.Float. Sign, decimal point and
                 // exponent are allowed, thousands separators are not, so "1,000" fails where the
                 // comma is a group separator.
-                if (!decimal.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.NumberFormatInfo.CurrentInfo, out parsedAmount) || parsedAmount > (decimal)MaxAmount || parsedAmount < Position.PosSymbol.MinAmountPerDeal)
+                if (!decimal.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.NumberFormatInfo.CurrentInfo, out parsedAmount) || parsedAmount > (decimal)MaxAmount || parsedAmount < (decimal)MinAmount)
                 {
                     AmountHasError = true;
                     // The message includes the current min/max helper text.
