@@ -310,7 +310,7 @@ namespace SyneTro
                 client.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.BypassCache);
                 var random = new Random();
                 var generated = random.Next(1, 100000);
-                string responseString = await client.DownloadStringTaskAsync(new Uri("http://webtrader.vendor.example/webtrader/ServerDetailsV2.xml?" + generated));
+                string responseString = await client.DownloadStringTaskAsync(new Uri("https://webtrader.vendor.example/webtrader/ServerDetailsV2.xml?" + generated));
 
                 XmlSerializer ser = new XmlSerializer(typeof(Servers));
                 Servers = (Servers)ser.Deserialize(new XmlTextReader(new StringReader(responseString)) { XmlResolver = null });
