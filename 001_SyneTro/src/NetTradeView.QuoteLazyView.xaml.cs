@@ -55,7 +55,7 @@ namespace SyneTro
                         // reconnect. Any other result sends the user back to LoginPage.
                         if (result.Authenticated)
                         {
-                            string URI = "https://updates.example/downloads/VertexFXTraderLite_1.7.apk";
+                            string URI = SyneTro.Helpers.Constant.UpdateUrl;
                             // Compares the build number published by the server with the installed
                             // build. int.Parse throws if VersionTracking.CurrentBuild is not an
                             // integer. Example: server 42 and installed "41" shows the update
@@ -254,7 +254,7 @@ namespace SyneTro
                         // Biometrics are switched on but unavailable on the device. The same
                         // update check runs, and the session reconnects without a biometric
                         // prompt.
-                        string URI = "https://updates.example/downloads/VertexFXTraderLite_1.7.apk";
+                        string URI = SyneTro.Helpers.Constant.UpdateUrl;
                         if (VertexAppManager.Instance.SelectedServer.CurrentBuild > int.Parse(VersionTracking.CurrentBuild))
                         {
                             var alertConfig = new ConfirmConfig()
@@ -362,7 +362,7 @@ namespace SyneTro
                     // IS Update required
 
                     //If is fingerprint could not use
-                    string URI = "https://updates.example/downloads/VertexFXTraderLite_1.7.apk";
+                    string URI = SyneTro.Helpers.Constant.UpdateUrl;
                     // Saved login is off. The update check still runs, and the stored credentials
                     // are used to reconnect with no biometric step.
                     if (VertexAppManager.Instance.SelectedServer.CurrentBuild > int.Parse(VersionTracking.CurrentBuild))

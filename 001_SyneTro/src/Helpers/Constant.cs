@@ -4,5 +4,6 @@ namespace SyneTro.Helpers
     {
         public const string CartPositionID = "CartPositionID";
         public const string DataSeperatorWithComma = ",";
+        public const string UpdateUrl = "https://updates.example/downloads/VertexFXTraderLite_1.7.apk";
     }
 }

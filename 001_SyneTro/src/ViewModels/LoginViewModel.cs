@@ -346,7 +346,7 @@ namespace SyneTro.ViewModels
                     return;
                 }
 
-                string URI = "https://updates.example/downloads/VertexFXTraderLite_1.7.apk";
+                string URI = SyneTro.Helpers.Constant.UpdateUrl;
 
                 if (VertexAppManager.Instance.SelectedServer == null)
                 {
