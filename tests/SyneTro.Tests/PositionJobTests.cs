@@ -316,6 +316,14 @@ namespace SyneTro.Tests
                 OpenActions("Trade", "0.11", "XAU/USD", "0.11", "BUY");
                 Phone.Execute("answer Delivery");
                 Assert.True(Phone.WaitFor("== Cart ==", 5), Phone.Screen());
+                // Taking out the only item leaves an empty cart for the next visit.
+                Phone.Execute($"tap #{Item(Phone.Screen(), "Gold bar 10 oz")}/Add to cart");
+                Phone.Execute($"tap #{Item(Phone.Screen(), "Gold bar 10 oz")}/▼");
+                Phone.Execute("back");
+                OpenActions("Trade", "0.11", "XAU/USD", "0.11", "BUY");
+                Phone.Execute("answer Delivery");
+                Assert.True(Phone.WaitFor("== Cart ==", 5), Phone.Screen());
+                Assert.Contains("\"Delivery 0.00\"", Phone.Screen());
                 foreach (var name in new[] { "Gold bar 10 oz", "Gold bar 1 oz" })
                     Phone.Execute($"tap #{Item(Phone.Screen(), name)}/Add to cart");
                 Assert.Contains("\"Delivery 0.11\"", Phone.Screen());

@@ -230,7 +230,7 @@ namespace SyneTro.Views
                 CartViewModel.RemaningBalance = CartViewModel.PortfolioHoldings - CartViewModel.DeliveryTotal;
                 
                 // When the cart is over the holdings, every quantity goes back to zero and the
-                // balance is reset to the full amount; the BucketList is emptied as well.
+                // balance is reset to the full amount; the BucketList is emptied and saved as well.
                 if (CartViewModel.RemaningBalance < ((decimal)0.0))
                 {
                     foreach (DeliveryItem item in CartViewModel.DeliveryItems)
@@ -241,6 +241,7 @@ namespace SyneTro.Views
                         CartViewModel.RemaningBalance = CartViewModel.Position.Amount;
                     }
                     CartViewModel.BucketList.Clear();
+                    SaveBucketList();
                 }
             }
         

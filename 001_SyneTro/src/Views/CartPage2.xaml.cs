@@ -320,7 +320,7 @@ namespace SyneTro.Views
             data.CurrentMarkup = data.Quantity * data.Markup;
 
             // The cart is persisted before the totals are recomputed. A later reset in the status
-            // methods is therefore not written to the database until the next save.
+            // methods saves the emptied cart again.
             SaveBucketList();
             if (CartViewModel.Position != null)
             {
@@ -403,8 +403,8 @@ namespace SyneTro.Views
                     // PortfolioHoldings is the starting amount taken in the constructor, so the
                     // balance is always recomputed from scratch rather than adjusted step by step.
                     CartViewModel.RemaningBalance = CartViewModel.PortfolioHoldings - CartViewModel.DeliveryTotal;
-                    // Overspending clears every displayed item's quantity and button state and
-                    // empties BucketList, but leaves the stored cart untouched. The totals set inside the
+                    // Overspending clears every displayed item's quantity and button state,
+                    // empties BucketList and saves the empty cart. The totals set inside the
                     // loop are the same on each pass.
                     if (CartViewModel.RemaningBalance < 0)
                     {
@@ -417,6 +417,7 @@ namespace SyneTro.Views
                             CartViewModel.RemaningBalance = CartViewModel.Position.Amount;
                         }
                         CartViewModel.BucketList.Clear();
+                        SaveBucketList();
                     }
                 }
                 else
@@ -460,6 +461,7 @@ namespace SyneTro.Views
                             CartViewModel.RemaningBalance = CartViewModel.Order.RemainingAmount;
                         }
                         CartViewModel.BucketList.Clear();
+                        SaveBucketList();
                     }
                 }
                 else
@@ -575,36 +577,30 @@ namespace SyneTro.Views
                 if (CartViewModel.Position != null)
                 {
                     App.SavePreferences(SyneTro.Helpers.Constant.CartPositionID, CartViewModel.Position.Id.ToString());
-                    // An empty bucket is never written. Removing the last item therefore leaves
-                    // the previous cart stored, and it reloads on the next visit.
-                    if (CartViewModel.BucketList.Count > 0)
+                    // An empty bucket is written too, so removing the last item empties the
+                    // stored cart.
+                    if(DBsymbol != null)
                     {
-                        if(DBsymbol != null)
-                        {
-                            //update
-                            DBsymbol.Cart = JsonConvert.SerializeObject(CartViewModel.BucketList);
-                            // Stamping the position or order Id lets the constructor tell whether
-                            // the stored cart belongs to this position.
-                            DBsymbol.Id = CartViewModel.Position.Id;
-                            VertexAppManager.Instance.DBConn.db.Update(DBsymbol);
-                            // Exceptions during saving are swallowed, so a failed write leaves the
-                            // in-memory cart and the stored one out of step without notice.
-                            VertexAppManager.Instance.DBConn.db.Commit();
-                        }
+                        //update
+                        DBsymbol.Cart = JsonConvert.SerializeObject(CartViewModel.BucketList);
+                        // Stamping the position or order Id lets the constructor tell whether
+                        // the stored cart belongs to this position.
+                        DBsymbol.Id = CartViewModel.Position.Id;
+                        VertexAppManager.Instance.DBConn.db.Update(DBsymbol);
+                        // Exceptions during saving are swallowed, so a failed write leaves the
+                        // in-memory cart and the stored one out of step without notice.
+                        VertexAppManager.Instance.DBConn.db.Commit();
                     }
 
                 }
                 else if (CartViewModel.Order != null)
                 {
-                    if (CartViewModel.BucketList.Count > 0)
+                    if (DBsymbol != null)
                     {
-                        if (DBsymbol != null)
-                        {
-                            DBsymbol.Cart = JsonConvert.SerializeObject(CartViewModel.BucketList);
-                            DBsymbol.Id = CartViewModel.Order.Id;
-                            VertexAppManager.Instance.DBConn.db.Update(DBsymbol);
-                            VertexAppManager.Instance.DBConn.db.Commit();
-                        }
+                        DBsymbol.Cart = JsonConvert.SerializeObject(CartViewModel.BucketList);
+                        DBsymbol.Id = CartViewModel.Order.Id;
+                        VertexAppManager.Instance.DBConn.db.Update(DBsymbol);
+                        VertexAppManager.Instance.DBConn.db.Commit();
                     }
                 }
             }
